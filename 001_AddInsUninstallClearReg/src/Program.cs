@@ -321,7 +321,7 @@ namespace AddInsUninstallClearReg
             {
                 //\Software\Microsoft\Office\Excel\AddIns\adxxlFindAndReplace.AddInModule1
                 //remove leading key first
-                string[] keys = sourceRegistryPath.Split(Path.DirectorySeparatorChar);
+                string[] keys = sourceRegistryPath.Split('\\');
                 // Walks from the deepest key up to its ancestors. For "Software\A\UserSettings\X"
                 // it tries "Software\A\UserSettings\X\", then "Software\A\UserSettings\", then
                 // "Software\A\", and stops before reaching "Software\".
@@ -329,11 +329,11 @@ namespace AddInsUninstallClearReg
                 {
                     string fullKey = string.Empty;
                     for (int j = 0; j <= i; ++j)
-                        fullKey = fullKey + keys[j] + Path.DirectorySeparatorChar;
+                        fullKey = fullKey + keys[j] + '\\';
 
                     //http://stackoverflow.com/questions/14178099/registrykey-removes-another-key-i-guess
                     //base key must save at the first time
-                    if (fullKey.ToUpper().CompareTo(@"SOFTWARE" + Path.DirectorySeparatorChar) == 0)
+                    if (fullKey.ToUpper().CompareTo(@"SOFTWARE\") == 0)
                         return;
 
                     RegistryKey currentRKey = Registry.CurrentUser.OpenSubKey(fullKey, true);

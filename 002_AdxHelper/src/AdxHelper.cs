@@ -12,7 +12,8 @@ namespace AdxHelper
     public enum SelectionMode
     {
         Directly,
-        WizardActivate
+        WizardActivate,
+        Form
     }
     public enum OfficeHostVersion
     { 

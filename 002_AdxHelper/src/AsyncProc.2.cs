@@ -82,6 +82,11 @@ namespace AdxHelper
             }
         }
 
+        public void PostCallback(AsyncHandler callback, object param)
+        {
+            this.PostCallback(string.Empty, callback, param, 0);
+        }
+
         public void PostCallback(AsyncHandler callback, object param, int delay)
         {
             this.PostCallback(string.Empty, callback, param, delay);

@@ -1,7 +1,5 @@
 namespace AdxHelper
 {
-	delegate void AsyncHandler(object sender, AsyncArgs e);
-
 	/// <summary>
 	/// Stores a callback with its name, argument and id; invoking it is left to whoever holds it.
 	/// </summary>

@@ -8,9 +8,6 @@ using System.ComponentModel;
 
 namespace AdxHelper
 {
-    public delegate void ParamStoreHandler(ref Rectangle bounds, ref FloatingDock dockType);
-    public delegate void MoveToDockHandler(FloatingDock dockType, ref bool bCancel);
-
     public class FloatingForm : Form
     {
         public static Size MinSize = new Size(70, 70);

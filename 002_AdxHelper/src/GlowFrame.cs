@@ -5,6 +5,7 @@ namespace AdxHelper
 	using System.Windows.Forms;
 
 	using ObroVik.NativeMethods;
+	using NativeMethods = ObroVik.NativeMethods;
 
 	/// <summary>
 	/// Shadow window sized to the owner's window rectangle plus Painter.GlowOffsets, kept just

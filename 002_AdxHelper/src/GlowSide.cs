@@ -5,6 +5,7 @@ namespace AdxHelper
 	using System.Windows.Forms;
 
 	using ObroVik.NativeMethods;
+	using NativeMethods = ObroVik.NativeMethods;
 
     /// <summary>
     /// Glow window laid out like GlowFrame but updated only through its own UpdatePos.

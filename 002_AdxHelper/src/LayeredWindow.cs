@@ -5,6 +5,7 @@ namespace AdxHelper
 	using System.Windows.Forms;
 
 	using ObroVik.NativeMethods;
+	using NativeMethods = ObroVik.NativeMethods;
 
 	public class LayeredWindow : Form
 	{

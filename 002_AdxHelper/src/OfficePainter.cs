@@ -1,7 +1,6 @@
 namespace AdxHelper
 {
 	using System.Drawing;
-	using Utils = AdxHelper.Utils;
 
 	/// <summary>
 	/// Adds Office close-button glyphs and colour sets; the shadow cell matches the base painter.

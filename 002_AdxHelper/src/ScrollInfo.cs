@@ -1,6 +1,7 @@
 using System;
 using ObroVik.NativeMethods;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 
 namespace AdxHelper
 {
