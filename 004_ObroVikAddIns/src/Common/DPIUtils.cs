@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ObroVik.AddIns.ObdelixControls;
+using ObroVik.AddIns.AdxControls;
 
 namespace ObroVik.AddIns.Common
 {

@@ -15,10 +15,14 @@ using System.Security.Cryptography.X509Certificates;
 using ObroVik.AddIns.Templates.Localization;
 using System.Security.Cryptography;
 using System.IO.Compression;
+using ObdelixThreadInfo = ObroVik.AddIns.Common.AdxThreadInfo;
+using ObdelixThreadInfoProperties = ObroVik.AddIns.Common.AdxThreadInfoProperties;
+using ObdelixThreadInfoCache = ObroVik.AddIns.Common.AdxThreadInfoCache;
+using ObdelixThreadInfoCheck = ObroVik.AddIns.Common.AdxThreadInfoCheck;
 
 namespace ObroVik.AddIns.Common {
 	[System.Runtime.InteropServices.ComVisible(false)]
-	public class ObdelixThreadInfo : IDisposable {
+	public class AdxThreadInfo : IDisposable {
 		#region Static
 		/// <summary>
 		/// Static and shared by every instance; each load overwrites it with that instance's
@@ -104,7 +108,7 @@ namespace ObroVik.AddIns.Common {
 		/// Used for state-only instances: Cached is set so no licensing object is ever created
 		/// through AppObject.
 		/// </summary>
-		public ObdelixThreadInfo() {
+		public AdxThreadInfo() {
 			Cached = true;
 		}
 
@@ -113,7 +117,7 @@ namespace ObroVik.AddIns.Common {
 		/// the fresh-load path. With no interface type that path stores the all-false, zero-day
 		/// state in the cache.
 		/// </summary>
-		public ObdelixThreadInfo(ObdelixThreadInfoProperties properties) {
+		public AdxThreadInfo(ObdelixThreadInfoProperties properties) {
 			ObdelixThreadInfo cachedInfo = null;
 			try {
 				this.Properties = properties;

@@ -3,6 +3,9 @@ using ObroVik.AddIns.XL;
 using ObroVik.AddIns.Forms;
 using ObroVik.AddIns.Templates;
 using AddIns.Templates.Statistic;
+using ObdelixThreadInfo = ObroVik.AddIns.Common.AdxThreadInfo;
+using ObdelixThreadInfoProperties = ObroVik.AddIns.Common.AdxThreadInfoProperties;
+using ObdelixThreadInfoCheck = ObroVik.AddIns.Common.AdxThreadInfoCheck;
 
 namespace ObroVik.AddIns.Common
 {
@@ -12,13 +15,15 @@ namespace ObroVik.AddIns.Common
     /// decision.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(false)]
-    public class ObdelixThreadInfoCheck
+    public class AdxThreadInfoCheck
     {
         public enum DialogueMode
         {
             StartExcel,
             SuccessfulRun,
-            StartAddins
+            StartAddins,
+            // What the add-in passes at the first workbook activation of a session: the start-of-Excel schedule.
+            Default = StartExcel
         }
 
         private bool boIsCollection;
@@ -29,7 +34,7 @@ namespace ObroVik.AddIns.Common
         /// </summary>
         private int TRIAL_MIN_DAYS_LEFT = 1;
 
-        public ObdelixThreadInfoCheck(bool isCollection)
+        public AdxThreadInfoCheck(bool isCollection)
         {
             boIsCollection = isCollection;
         }

@@ -3,7 +3,7 @@ using System.Reflection;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 
-namespace ObroVik.Addins.Common
+namespace ObroVik.AddIns.Common
 {
     public static class adxRegistry
     {

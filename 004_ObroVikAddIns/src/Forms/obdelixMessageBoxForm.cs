@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using ObroVik.AddIns.Styles;
 using Localization = ObroVik.AddIns.Templates.Localization;
-using ObroVik.AddIns.ObdelixControls;
+using ObroVik.AddIns.AdxControls;
 using ObroVik.AddIns.Common;
 using System.ComponentModel;
 using Microsoft.Win32;
@@ -35,16 +35,16 @@ namespace ObroVik.AddIns.Forms
 
 		private void InitializeComponent() {
 			this.pictureBoxImage = new System.Windows.Forms.PictureBox();
-			this.labelText = new ObroVik.AddIns.ObdelixControls.Label();
-			this.panelTop = new ObroVik.AddIns.ObdelixControls.Panel();
+			this.labelText = new ObroVik.AddIns.AdxControls.Label();
+			this.panelTop = new ObroVik.AddIns.AdxControls.Panel();
 			this.webBrowser = new System.Windows.Forms.WebBrowser();
-			this.labelTextLink = new ObroVik.AddIns.ObdelixControls.LinkLabel();
-			this.panelBottom = new ObroVik.AddIns.ObdelixControls.Panel();
-			this.lineTop = new ObroVik.AddIns.ObdelixControls.LineSeparator();
-			this.checkEditDontShow = new ObroVik.AddIns.ObdelixControls.CheckBox();
-			this.buttonCancel = new ObroVik.AddIns.ObdelixControls.Button();
-			this.buttonYes = new ObroVik.AddIns.ObdelixControls.Button();
-			this.buttonNo = new ObroVik.AddIns.ObdelixControls.Button();
+			this.labelTextLink = new ObroVik.AddIns.AdxControls.LinkLabel();
+			this.panelBottom = new ObroVik.AddIns.AdxControls.Panel();
+			this.lineTop = new ObroVik.AddIns.AdxControls.LineSeparator();
+			this.checkEditDontShow = new ObroVik.AddIns.AdxControls.CheckBox();
+			this.buttonCancel = new ObroVik.AddIns.AdxControls.Button();
+			this.buttonYes = new ObroVik.AddIns.AdxControls.Button();
+			this.buttonNo = new ObroVik.AddIns.AdxControls.Button();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBoxImage)).BeginInit();
 			this.panelTop.SuspendLayout();
 			this.panelBottom.SuspendLayout();
@@ -58,7 +58,7 @@ namespace ObroVik.AddIns.Forms
 			this.pictureBoxImage.TabStop = false;
 			// labelText
 			this.labelText.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-			this.labelText.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Default;
+			this.labelText.LabelType = ObroVik.AddIns.AdxControls.LabelType.Default;
 			this.labelText.Location = new System.Drawing.Point(66, 25);
 			this.labelText.Margin = new System.Windows.Forms.Padding(9, 0, 3, 0);
 			this.labelText.Name = "labelText";
@@ -77,7 +77,7 @@ namespace ObroVik.AddIns.Forms
 			this.panelTop.Margin = new System.Windows.Forms.Padding(0);
 			this.panelTop.Name = "panelTop";
 			this.panelTop.Padding = new System.Windows.Forms.Padding(25, 25, 25, 0);
-			this.panelTop.PanelType = ObroVik.AddIns.ObdelixControls.PanelType.Gray;
+			this.panelTop.PanelType = ObroVik.AddIns.AdxControls.PanelType.Gray;
 			this.panelTop.Size = new System.Drawing.Size(412, 85);
 			this.panelTop.TabIndex = 1;
 			this.panelTop.Text = null;
@@ -119,7 +119,7 @@ namespace ObroVik.AddIns.Forms
 			this.panelBottom.Dock = System.Windows.Forms.DockStyle.Bottom;
 			this.panelBottom.Location = new System.Drawing.Point(0, 85);
 			this.panelBottom.Name = "panelBottom";
-			this.panelBottom.PanelType = ObroVik.AddIns.ObdelixControls.PanelType.Gray;
+			this.panelBottom.PanelType = ObroVik.AddIns.AdxControls.PanelType.Gray;
 			this.panelBottom.Size = new System.Drawing.Size(412, 51);
 			this.panelBottom.TabIndex = 2;
 			this.panelBottom.Text = null;
@@ -142,7 +142,7 @@ namespace ObroVik.AddIns.Forms
 			// buttonCancel
 			this.buttonCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
 			this.buttonCancel.Badge = -1;
-			this.buttonCancel.ButtonType = ObroVik.AddIns.ObdelixControls.ButtonType.Default;
+			this.buttonCancel.ButtonType = ObroVik.AddIns.AdxControls.ButtonType.Default;
 			this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.buttonCancel.Image = null;
 			this.buttonCancel.Location = new System.Drawing.Point(316, 14);
@@ -154,7 +154,7 @@ namespace ObroVik.AddIns.Forms
 			// buttonYes
 			this.buttonYes.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
 			this.buttonYes.Badge = -1;
-			this.buttonYes.ButtonType = ObroVik.AddIns.ObdelixControls.ButtonType.AcceptButton;
+			this.buttonYes.ButtonType = ObroVik.AddIns.AdxControls.ButtonType.AcceptButton;
 			this.buttonYes.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.buttonYes.Image = null;
 			this.buttonYes.Location = new System.Drawing.Point(232, 14);
@@ -166,7 +166,7 @@ namespace ObroVik.AddIns.Forms
 			// buttonNo
 			this.buttonNo.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
 			this.buttonNo.Badge = -1;
-			this.buttonNo.ButtonType = ObroVik.AddIns.ObdelixControls.ButtonType.Default;
+			this.buttonNo.ButtonType = ObroVik.AddIns.AdxControls.ButtonType.Default;
 			this.buttonNo.Image = null;
 			this.buttonNo.Location = new System.Drawing.Point(248, 14);
 			this.buttonNo.Name = "buttonNo";
@@ -204,15 +204,15 @@ namespace ObroVik.AddIns.Forms
 		#region Data
 
 		private bool internalCloseDialogWhenClickLink = false;
-		private ObroVik.AddIns.ObdelixControls.Label labelText;
-		private ObroVik.AddIns.ObdelixControls.Panel panelTop;
-		private ObroVik.AddIns.ObdelixControls.Panel panelBottom;
-		private ObroVik.AddIns.ObdelixControls.Button buttonCancel;
-		private ObroVik.AddIns.ObdelixControls.Button buttonYes;
-		private ObroVik.AddIns.ObdelixControls.CheckBox checkEditDontShow;
-		private ObroVik.AddIns.ObdelixControls.Button buttonNo;
+		private ObroVik.AddIns.AdxControls.Label labelText;
+		private ObroVik.AddIns.AdxControls.Panel panelTop;
+		private ObroVik.AddIns.AdxControls.Panel panelBottom;
+		private ObroVik.AddIns.AdxControls.Button buttonCancel;
+		private ObroVik.AddIns.AdxControls.Button buttonYes;
+		private ObroVik.AddIns.AdxControls.CheckBox checkEditDontShow;
+		private ObroVik.AddIns.AdxControls.Button buttonNo;
 		private LineSeparator lineTop;
-		private ObroVik.AddIns.ObdelixControls.LinkLabel labelTextLink;
+		private ObroVik.AddIns.AdxControls.LinkLabel labelTextLink;
 		private WebBrowser webBrowser;
 
 		#endregion

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using ObroVik.AddIns.Styles;
 using ObroVik.AddIns.Common;
 
-namespace ObroVik.AddIns.ObdelixControls
+namespace ObroVik.AddIns.AdxControls
 {
     #region CommandButton
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
-namespace ObroVik.AddIns.ObdelixControls
+namespace ObroVik.AddIns.AdxControls
 {
     /// <summary>
     /// Owner-drawn palette popup: a grid of theme colours, a row of standard colours and a "More

@@ -1,4 +1,4 @@
-using ObroVik.AddIns.ObdelixControls;
+using ObroVik.AddIns.AdxControls;
 using ObroVik.AddIns.Common;
 using ObroVik.AddIns.Styles;
 using System;
@@ -11,7 +11,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-namespace ObroVik.AddIns.ObdelixControls
+namespace ObroVik.AddIns.AdxControls
 {
   [ComVisible(false)]
   public class ComboBox : Control, IMessageFilter

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using ObroVik.AddIns.Styles;
 using ObroVik.AddIns.Common;
 
-namespace ObroVik.AddIns.ObdelixControls
+namespace ObroVik.AddIns.AdxControls
 {
     /// <summary>
     /// Represents info control.

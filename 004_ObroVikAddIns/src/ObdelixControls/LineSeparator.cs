@@ -9,7 +9,7 @@ using System.Drawing;
 using ObroVik.AddIns.Common;
 using ObroVik.AddIns.Styles;
 
-namespace ObroVik.AddIns.ObdelixControls {
+namespace ObroVik.AddIns.AdxControls {
 	[ComVisible(false)]
 	public class LineSeparator : System.Windows.Forms.Control {
 		private bool useDefaultStyle = true;

@@ -10,7 +10,7 @@ using ObroVik.AddIns;
 using ObroVik.AddIns.Common;
 using ObroVik.AddIns.Styles;
 
-namespace ObroVik.AddIns.ObdelixControls {
+namespace ObroVik.AddIns.AdxControls {
 	[ComVisible(false)]
 	public class LinkLabel : System.Windows.Forms.LinkLabel {
 		private bool useDefaultStyle = true;

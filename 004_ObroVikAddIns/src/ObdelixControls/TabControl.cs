@@ -10,7 +10,7 @@ using System.Drawing.Drawing2D;
 using ObroVik.AddIns.Common;
 
 
-namespace ObroVik.AddIns.ObdelixControls
+namespace ObroVik.AddIns.AdxControls
 {
     [ComVisible(false)]
     public class TabControl : Control

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using ObroVik.AddIns.Styles;
 using ObroVik.AddIns.Common;
 
-namespace ObroVik.AddIns.ObdelixControls
+namespace ObroVik.AddIns.AdxControls
 {
     [System.Runtime.InteropServices.ComVisible(false)]
     public class TabPage: Panel

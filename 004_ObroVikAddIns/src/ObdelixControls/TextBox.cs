@@ -9,7 +9,7 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-namespace ObroVik.AddIns.ObdelixControls
+namespace ObroVik.AddIns.AdxControls
 {
     /// <summary>
     /// Class that represents TextBox control

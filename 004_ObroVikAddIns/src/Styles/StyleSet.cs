@@ -6,7 +6,8 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Drawing;
-using ObroVik.AddIns.ObdelixControls;
+using ObroVik.AddIns.AdxControls;
+using ObdelixControls = ObroVik.AddIns.AdxControls;
 using Newtonsoft.Json;
 
 namespace ObroVik.AddIns.Styles {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using ObroVik.AddIns.ObdelixControls;
+using ObroVik.AddIns.AdxControls;
 
 namespace ObroVik.AddIns.Styles
 {

@@ -621,8 +621,8 @@ namespace ObroVik.AddIns.Templates
 		private void InitializeComponent()
 		{
 			this.progressBar = new System.Windows.Forms.ProgressBar();
-			this.cancelButton = new ObroVik.AddIns.ObdelixControls.Button();
-			this.lblHint = new ObroVik.AddIns.ObdelixControls.Label();
+			this.cancelButton = new ObroVik.AddIns.AdxControls.Button();
+			this.lblHint = new ObroVik.AddIns.AdxControls.Label();
 			this.marqueeProgressBarControl = new System.Windows.Forms.ProgressBar();
 			this.SuspendLayout();
 			// 
@@ -639,7 +639,7 @@ namespace ObroVik.AddIns.Templates
 			// 
 			this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.cancelButton.Location = new System.Drawing.Point(111, 53);
-			this.cancelButton.ButtonType = ObdelixControls.ButtonType.AcceptButton;
+			this.cancelButton.ButtonType = AdxControls.ButtonType.AcceptButton;
 			this.cancelButton.Name = "cancelButton";
 			this.cancelButton.Size = new System.Drawing.Size(84, 24);
 			this.cancelButton.TabIndex = 1;
@@ -694,9 +694,9 @@ namespace ObroVik.AddIns.Templates
 			this.PerformLayout();
 		}
 
-		internal ObroVik.AddIns.ObdelixControls.Label lblHint;
+		internal ObroVik.AddIns.AdxControls.Label lblHint;
 		private System.Windows.Forms.ProgressBar progressBar;
-		private ObroVik.AddIns.ObdelixControls.Button cancelButton;
+		private ObroVik.AddIns.AdxControls.Button cancelButton;
 		private System.Windows.Forms.ProgressBar marqueeProgressBarControl;
 		#endregion
 	}

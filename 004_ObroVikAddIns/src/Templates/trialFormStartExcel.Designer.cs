@@ -11,23 +11,23 @@ namespace ObroVik.AddIns.Templates {
     
         private const int WM_ACTIVATEAPP = 28;
     
-        private ObroVik.AddIns.Common.ObdelixThreadInfo          threadInfo;
+        private ObroVik.AddIns.Common.AdxThreadInfo          threadInfo;
         private System.ComponentModel.IContainer                  components;
     
-        private ObroVik.AddIns.ObdelixControls.Button            btnUseTrial;
-        private ObroVik.AddIns.ObdelixControls.Button            btnUninstall;
-        private ObroVik.AddIns.ObdelixControls.BottomPanel       bottomPanel;
-        private ObroVik.AddIns.ObdelixControls.Panel             panelControl3;
-        private ObroVik.AddIns.ObdelixControls.LineSeparator     separator;
+        private ObroVik.AddIns.AdxControls.Button            btnUseTrial;
+        private ObroVik.AddIns.AdxControls.Button            btnUninstall;
+        private ObroVik.AddIns.AdxControls.BottomPanel       bottomPanel;
+        private ObroVik.AddIns.AdxControls.Panel             panelControl3;
+        private ObroVik.AddIns.AdxControls.LineSeparator     separator;
         private global::System.Windows.Forms.PictureBox           btnClose;
-        private ObroVik.AddIns.ObdelixControls.Panel             panelControl1;
-        private ObroVik.AddIns.ObdelixControls.Label             lblHeader;
-        private ObroVik.AddIns.ObdelixControls.Label             labelControl2;
-        private ObroVik.AddIns.ObdelixControls.Label             labelControl1;
-        private ObroVik.AddIns.ObdelixControls.Button            btnBuyNow;
-        private ObroVik.AddIns.ObdelixControls.Button            btnEnterKey;
+        private ObroVik.AddIns.AdxControls.Panel             panelControl1;
+        private ObroVik.AddIns.AdxControls.Label             lblHeader;
+        private ObroVik.AddIns.AdxControls.Label             labelControl2;
+        private ObroVik.AddIns.AdxControls.Label             labelControl1;
+        private ObroVik.AddIns.AdxControls.Button            btnBuyNow;
+        private ObroVik.AddIns.AdxControls.Button            btnEnterKey;
     
-        public ObroVik.AddIns.Common.ObdelixThreadInfo ThreadInfo {
+        public ObroVik.AddIns.Common.AdxThreadInfo ThreadInfo {
             get { return this.threadInfo; }
             set { 
                 this.threadInfo = value;
@@ -54,8 +54,8 @@ namespace ObroVik.AddIns.Templates {
             Padding = new global::System.Windows.Forms.Padding(1);
             applyLanguage();
             bottomPanel.NeverShowActivateButton = true;
-            bottomPanel.ObdelixHomeClick += new ObroVik.AddIns.ObdelixControls.BottomPanel.ClickEventHandler(onHomeClick);
-            bottomPanel.ObdelixSupportClick += new ObroVik.AddIns.ObdelixControls.BottomPanel.ClickEventHandler(onSupportClick);
+            bottomPanel.AdxHomeClick += new ObroVik.AddIns.AdxControls.BottomPanel.ClickEventHandler(onHomeClick);
+            bottomPanel.AdxSupportClick += new ObroVik.AddIns.AdxControls.BottomPanel.ClickEventHandler(onSupportClick);
         }
 
         private void applyLanguage() {
@@ -125,7 +125,7 @@ namespace ObroVik.AddIns.Templates {
             try {
                 if (ThreadInfo != null) {
                     global::System.Windows.Forms.DialogResult result = showActivationWizard(ThreadInfo);
-                    ObroVik.AddIns.Common.ObdelixThreadInfoCache.Clear(ThreadInfo);
+                    ObroVik.AddIns.Common.AdxThreadInfoCache.Clear(ThreadInfo);
                     ThreadInfo.Reload();
                     DialogResult = result;
                 }
@@ -134,7 +134,7 @@ namespace ObroVik.AddIns.Templates {
             }
         }
 
-        private global::System.Windows.Forms.DialogResult showActivationWizard(ObroVik.AddIns.Common.ObdelixThreadInfo info) {
+        private global::System.Windows.Forms.DialogResult showActivationWizard(ObroVik.AddIns.Common.AdxThreadInfo info) {
             ObroVik.AddIns.Templates.ActivationWizard.ActivWizard activWizard = new ObroVik.AddIns.Templates.ActivationWizard.ActivWizard(info);
             return activWizard.ShowDialog(this);
         }
@@ -164,18 +164,18 @@ namespace ObroVik.AddIns.Templates {
         }
 
         private void InitializeComponent() {
-            this.btnUseTrial = new ObroVik.AddIns.ObdelixControls.Button();
-            this.btnUninstall = new ObroVik.AddIns.ObdelixControls.Button();
-            this.bottomPanel = new ObroVik.AddIns.ObdelixControls.BottomPanel();
-            this.separator = new ObroVik.AddIns.ObdelixControls.LineSeparator();
-            this.panelControl3 = new ObroVik.AddIns.ObdelixControls.Panel();
-            this.panelControl1 = new ObroVik.AddIns.ObdelixControls.Panel();
+            this.btnUseTrial = new ObroVik.AddIns.AdxControls.Button();
+            this.btnUninstall = new ObroVik.AddIns.AdxControls.Button();
+            this.bottomPanel = new ObroVik.AddIns.AdxControls.BottomPanel();
+            this.separator = new ObroVik.AddIns.AdxControls.LineSeparator();
+            this.panelControl3 = new ObroVik.AddIns.AdxControls.Panel();
+            this.panelControl1 = new ObroVik.AddIns.AdxControls.Panel();
             this.btnClose = new global::System.Windows.Forms.PictureBox();
-            this.lblHeader = new ObroVik.AddIns.ObdelixControls.Label();
-            this.labelControl2 = new ObroVik.AddIns.ObdelixControls.Label();
-            this.labelControl1 = new ObroVik.AddIns.ObdelixControls.Label();
-            this.btnBuyNow = new ObroVik.AddIns.ObdelixControls.Button();
-            this.btnEnterKey = new ObroVik.AddIns.ObdelixControls.Button();
+            this.lblHeader = new ObroVik.AddIns.AdxControls.Label();
+            this.labelControl2 = new ObroVik.AddIns.AdxControls.Label();
+            this.labelControl1 = new ObroVik.AddIns.AdxControls.Label();
+            this.btnBuyNow = new ObroVik.AddIns.AdxControls.Button();
+            this.btnEnterKey = new ObroVik.AddIns.AdxControls.Button();
             this.bottomPanel.SuspendLayout();
             this.panelControl3.SuspendLayout();
             this.panelControl1.SuspendLayout();
@@ -185,7 +185,7 @@ namespace ObroVik.AddIns.Templates {
             // btnUseTrial
             // 
             this.btnUseTrial.Badge = -1;
-            this.btnUseTrial.ButtonType = ObroVik.AddIns.ObdelixControls.ButtonType.Default;
+            this.btnUseTrial.ButtonType = ObroVik.AddIns.AdxControls.ButtonType.Default;
             this.btnUseTrial.Image = null;
             this.btnUseTrial.Location = new global::System.Drawing.Point(172, 16);
             this.btnUseTrial.Name = "btnUseTrial";
@@ -198,7 +198,7 @@ namespace ObroVik.AddIns.Templates {
             // btnUninstall
             // 
             this.btnUninstall.Badge = -1;
-            this.btnUninstall.ButtonType = ObroVik.AddIns.ObdelixControls.ButtonType.Default;
+            this.btnUninstall.ButtonType = ObroVik.AddIns.AdxControls.ButtonType.Default;
             this.btnUninstall.Image = null;
             this.btnUninstall.Location = new global::System.Drawing.Point(264, 16);
             this.btnUninstall.Name = "btnUninstall";
@@ -250,7 +250,7 @@ namespace ObroVik.AddIns.Templates {
             this.panelControl3.Dock = global::System.Windows.Forms.DockStyle.Fill;
             this.panelControl3.Location = new global::System.Drawing.Point(1, 1);
             this.panelControl3.Name = "panelControl3";
-            this.panelControl3.PanelType = ObroVik.AddIns.ObdelixControls.PanelType.White;
+            this.panelControl3.PanelType = ObroVik.AddIns.AdxControls.PanelType.White;
             this.panelControl3.Size = new global::System.Drawing.Size(365, 368);
             this.panelControl3.TabIndex = 11;
             this.panelControl3.Text = null;
@@ -268,7 +268,7 @@ namespace ObroVik.AddIns.Templates {
             this.panelControl1.Dock = global::System.Windows.Forms.DockStyle.Fill;
             this.panelControl1.Location = new global::System.Drawing.Point(0, 0);
             this.panelControl1.Name = "panelControl1";
-            this.panelControl1.PanelType = ObroVik.AddIns.ObdelixControls.PanelType.White;
+            this.panelControl1.PanelType = ObroVik.AddIns.AdxControls.PanelType.White;
             this.panelControl1.Size = new global::System.Drawing.Size(365, 317);
             this.panelControl1.TabIndex = 26;
             this.panelControl1.Text = null;
@@ -292,7 +292,7 @@ namespace ObroVik.AddIns.Templates {
             // 
             this.lblHeader.AutoSize = true;
             this.lblHeader.AutoSizeMode = global::System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.lblHeader.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Title;
+            this.lblHeader.LabelType = ObroVik.AddIns.AdxControls.LabelType.Title;
             this.lblHeader.Location = new global::System.Drawing.Point(12, 42);
             this.lblHeader.Name = "lblHeader";
             this.lblHeader.Size = new global::System.Drawing.Size(160, 15);
@@ -303,7 +303,7 @@ namespace ObroVik.AddIns.Templates {
             // 
             this.labelControl2.AutoSize = true;
             this.labelControl2.AutoSizeMode = global::System.Windows.Forms.AutoSizeMode.GrowOnly;
-            this.labelControl2.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Default;
+            this.labelControl2.LabelType = ObroVik.AddIns.AdxControls.LabelType.Default;
             this.labelControl2.Location = new global::System.Drawing.Point(12, 176);
             this.labelControl2.Name = "labelControl2";
             this.labelControl2.Size = new global::System.Drawing.Size(220, 64);
@@ -315,7 +315,7 @@ namespace ObroVik.AddIns.Templates {
             // 
             this.labelControl1.AutoSize = true;
             this.labelControl1.AutoSizeMode = global::System.Windows.Forms.AutoSizeMode.GrowOnly;
-            this.labelControl1.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Default;
+            this.labelControl1.LabelType = ObroVik.AddIns.AdxControls.LabelType.Default;
             this.labelControl1.Location = new global::System.Drawing.Point(12, 92);
             this.labelControl1.Name = "labelControl1";
             this.labelControl1.Size = new global::System.Drawing.Size(220, 49);
@@ -326,7 +326,7 @@ namespace ObroVik.AddIns.Templates {
             // btnBuyNow
             // 
             this.btnBuyNow.Badge = -1;
-            this.btnBuyNow.ButtonType = ObroVik.AddIns.ObdelixControls.ButtonType.Default;
+            this.btnBuyNow.ButtonType = ObroVik.AddIns.AdxControls.ButtonType.Default;
             this.btnBuyNow.Image = null;
             this.btnBuyNow.Location = new global::System.Drawing.Point(109, 268);
             this.btnBuyNow.Name = "btnBuyNow";
@@ -339,7 +339,7 @@ namespace ObroVik.AddIns.Templates {
             // btnEnterKey
             // 
             this.btnEnterKey.Badge = -1;
-            this.btnEnterKey.ButtonType = ObroVik.AddIns.ObdelixControls.ButtonType.Default;
+            this.btnEnterKey.ButtonType = ObroVik.AddIns.AdxControls.ButtonType.Default;
             this.btnEnterKey.Image = null;
             this.btnEnterKey.Location = new global::System.Drawing.Point(12, 268);
             this.btnEnterKey.Name = "btnEnterKey";

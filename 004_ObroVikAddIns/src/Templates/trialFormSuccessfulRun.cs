@@ -3,7 +3,8 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using Microsoft.Win32;
 using ObroVik.AddIns.Templates.Localization;
-using ObroVik.AddIns.ObdelixControls;
+using ObroVik.AddIns.AdxControls;
+using ObdelixControls = ObroVik.AddIns.AdxControls;
 
 namespace ObroVik.AddIns.Templates
 {
@@ -26,7 +27,7 @@ namespace ObroVik.AddIns.Templates
 		private ObdelixControls.Button btnBuyNow;
 		private ObdelixControls.Button btnEnterKey;
 		private ObdelixControls.Panel panelControl1;
-        private Common.ObdelixThreadInfo threadInfo;
+        private Common.AdxThreadInfo threadInfo;
         private const int WM_ACTIVATEAPP = 0x001C;
 
 
@@ -34,7 +35,7 @@ namespace ObroVik.AddIns.Templates
         /// Setting this fills the label and title placeholders in place. Set it once, after
         /// construction: a second set would format text that no longer holds placeholders.
         /// </summary>
-        public Common.ObdelixThreadInfo ThreadInfo
+        public Common.AdxThreadInfo ThreadInfo
         {
             get 
             {
@@ -92,8 +93,8 @@ namespace ObroVik.AddIns.Templates
             applyLanguage();
            
             bottomPanel.NeverShowActivateButton = true;
-            bottomPanel.ObdelixHomeClick +=new ObdelixControls.BottomPanel.ClickEventHandler(onHomeClick);
-            bottomPanel.ObdelixSupportClick += new ObdelixControls.BottomPanel.ClickEventHandler(onSupportClick);
+            bottomPanel.AdxHomeClick +=new ObdelixControls.BottomPanel.ClickEventHandler(onHomeClick);
+            bottomPanel.AdxSupportClick += new ObdelixControls.BottomPanel.ClickEventHandler(onSupportClick);
 
             //form
             allowClose = false;
@@ -239,7 +240,7 @@ namespace ObroVik.AddIns.Templates
                     DialogResult retval = showActivationWizard(ThreadInfo);
                     // The cache is cleared before Reload so that the reload reads the state the
                     // wizard has just written.
-                    Common.ObdelixThreadInfoCache.Clear(ThreadInfo);
+                    Common.AdxThreadInfoCache.Clear(ThreadInfo);
                     ThreadInfo.Reload();
                     this.DialogResult = retval;
                 }
@@ -250,7 +251,7 @@ namespace ObroVik.AddIns.Templates
             }            
         }
 
-        private DialogResult showActivationWizard(Common.ObdelixThreadInfo info)
+        private DialogResult showActivationWizard(Common.AdxThreadInfo info)
         {
             ActivationWizard.ActivWizard wizard = new ActivationWizard.ActivWizard(info);
             return wizard.ShowDialog(this);
@@ -298,18 +299,18 @@ namespace ObroVik.AddIns.Templates
 		/// </summary>
 		private void InitializeComponent()
 		{
-            this.btnUseTrial = new ObroVik.AddIns.ObdelixControls.Button();
-            this.btnUninstall = new ObroVik.AddIns.ObdelixControls.Button();
-            this.bottomPanel = new ObroVik.AddIns.ObdelixControls.BottomPanel();
-            this.separator = new ObroVik.AddIns.ObdelixControls.LineSeparator();
-            this.panelControl3 = new ObroVik.AddIns.ObdelixControls.Panel();
-            this.panelControl1 = new ObroVik.AddIns.ObdelixControls.Panel();
+            this.btnUseTrial = new ObroVik.AddIns.AdxControls.Button();
+            this.btnUninstall = new ObroVik.AddIns.AdxControls.Button();
+            this.bottomPanel = new ObroVik.AddIns.AdxControls.BottomPanel();
+            this.separator = new ObroVik.AddIns.AdxControls.LineSeparator();
+            this.panelControl3 = new ObroVik.AddIns.AdxControls.Panel();
+            this.panelControl1 = new ObroVik.AddIns.AdxControls.Panel();
             this.btnClose = new System.Windows.Forms.PictureBox();
-            this.lblHeader = new ObroVik.AddIns.ObdelixControls.Label();
-            this.labelControl2 = new ObroVik.AddIns.ObdelixControls.Label();
-            this.labelControl1 = new ObroVik.AddIns.ObdelixControls.Label();
-            this.btnBuyNow = new ObroVik.AddIns.ObdelixControls.Button();
-            this.btnEnterKey = new ObroVik.AddIns.ObdelixControls.Button();
+            this.lblHeader = new ObroVik.AddIns.AdxControls.Label();
+            this.labelControl2 = new ObroVik.AddIns.AdxControls.Label();
+            this.labelControl1 = new ObroVik.AddIns.AdxControls.Label();
+            this.btnBuyNow = new ObroVik.AddIns.AdxControls.Button();
+            this.btnEnterKey = new ObroVik.AddIns.AdxControls.Button();
             this.bottomPanel.SuspendLayout();
             this.panelControl3.SuspendLayout();
             this.panelControl1.SuspendLayout();
@@ -319,7 +320,7 @@ namespace ObroVik.AddIns.Templates
             // btnUseTrial
             // 
             this.btnUseTrial.Badge = -1;
-            this.btnUseTrial.ButtonType = ObroVik.AddIns.ObdelixControls.ButtonType.Default;
+            this.btnUseTrial.ButtonType = ObroVik.AddIns.AdxControls.ButtonType.Default;
             this.btnUseTrial.Image = null;
             this.btnUseTrial.Location = new System.Drawing.Point(172, 16);
             this.btnUseTrial.Name = "btnUseTrial";
@@ -332,7 +333,7 @@ namespace ObroVik.AddIns.Templates
             // btnUninstall
             // 
             this.btnUninstall.Badge = -1;
-            this.btnUninstall.ButtonType = ObroVik.AddIns.ObdelixControls.ButtonType.Default;
+            this.btnUninstall.ButtonType = ObroVik.AddIns.AdxControls.ButtonType.Default;
             this.btnUninstall.Image = null;
             this.btnUninstall.Location = new System.Drawing.Point(264, 16);
             this.btnUninstall.Name = "btnUninstall";
@@ -384,7 +385,7 @@ namespace ObroVik.AddIns.Templates
             this.panelControl3.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panelControl3.Location = new System.Drawing.Point(1, 1);
             this.panelControl3.Name = "panelControl3";
-            this.panelControl3.PanelType = ObroVik.AddIns.ObdelixControls.PanelType.White;
+            this.panelControl3.PanelType = ObroVik.AddIns.AdxControls.PanelType.White;
             this.panelControl3.Size = new System.Drawing.Size(365, 368);
             this.panelControl3.TabIndex = 11;
             this.panelControl3.Text = null;
@@ -402,7 +403,7 @@ namespace ObroVik.AddIns.Templates
             this.panelControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panelControl1.Location = new System.Drawing.Point(0, 0);
             this.panelControl1.Name = "panelControl1";
-            this.panelControl1.PanelType = ObroVik.AddIns.ObdelixControls.PanelType.White;
+            this.panelControl1.PanelType = ObroVik.AddIns.AdxControls.PanelType.White;
             this.panelControl1.Size = new System.Drawing.Size(365, 317);
             this.panelControl1.TabIndex = 26;
             this.panelControl1.Text = null;
@@ -426,7 +427,7 @@ namespace ObroVik.AddIns.Templates
             // 
             this.lblHeader.AutoSize = true;
             this.lblHeader.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.lblHeader.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Title;
+            this.lblHeader.LabelType = ObroVik.AddIns.AdxControls.LabelType.Title;
             this.lblHeader.Location = new System.Drawing.Point(12, 42);
             this.lblHeader.Name = "lblHeader";
             this.lblHeader.Size = new System.Drawing.Size(160, 15);
@@ -437,7 +438,7 @@ namespace ObroVik.AddIns.Templates
             // 
             this.labelControl2.AutoSize = true;
             this.labelControl2.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowOnly;
-            this.labelControl2.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Default;
+            this.labelControl2.LabelType = ObroVik.AddIns.AdxControls.LabelType.Default;
             this.labelControl2.Location = new System.Drawing.Point(12, 176);
             this.labelControl2.Name = "labelControl2";
             this.labelControl2.Size = new System.Drawing.Size(220, 64);
@@ -449,7 +450,7 @@ namespace ObroVik.AddIns.Templates
             // 
             this.labelControl1.AutoSize = true;
             this.labelControl1.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowOnly;
-            this.labelControl1.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Default;
+            this.labelControl1.LabelType = ObroVik.AddIns.AdxControls.LabelType.Default;
             this.labelControl1.Location = new System.Drawing.Point(12, 92);
             this.labelControl1.Name = "labelControl1";
             this.labelControl1.Size = new System.Drawing.Size(220, 49);
@@ -460,7 +461,7 @@ namespace ObroVik.AddIns.Templates
             // btnBuyNow
             // 
             this.btnBuyNow.Badge = -1;
-            this.btnBuyNow.ButtonType = ObroVik.AddIns.ObdelixControls.ButtonType.Default;
+            this.btnBuyNow.ButtonType = ObroVik.AddIns.AdxControls.ButtonType.Default;
             this.btnBuyNow.Image = null;
             this.btnBuyNow.Location = new System.Drawing.Point(109, 268);
             this.btnBuyNow.Name = "btnBuyNow";
@@ -473,7 +474,7 @@ namespace ObroVik.AddIns.Templates
             // btnEnterKey
             // 
             this.btnEnterKey.Badge = -1;
-            this.btnEnterKey.ButtonType = ObroVik.AddIns.ObdelixControls.ButtonType.Default;
+            this.btnEnterKey.ButtonType = ObroVik.AddIns.AdxControls.ButtonType.Default;
             this.btnEnterKey.Image = null;
             this.btnEnterKey.Location = new System.Drawing.Point(12, 268);
             this.btnEnterKey.Name = "btnEnterKey";

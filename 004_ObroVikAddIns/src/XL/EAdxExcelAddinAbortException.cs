@@ -1,4 +1,4 @@
-namespace ObroVik.Addins.Common.XL
+namespace ObroVik.AddIns.XL
 {
 	/// <summary>
 	/// This exception is used to abort normal execution of an Excel add-in.

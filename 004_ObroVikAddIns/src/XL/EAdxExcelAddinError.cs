@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace ObroVik.Addins.Common.XL
+namespace ObroVik.AddIns.XL
 {
 	/// <summary>
 	/// This exception is used when an Excel add-in unable to accomplish the assigned task.

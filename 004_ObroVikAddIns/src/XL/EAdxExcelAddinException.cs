@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace ObroVik.Addins.Common.XL
+namespace ObroVik.AddIns.XL
 {
 	/// <summary>
 	/// Base class for all ObroVik for Excel exceptions

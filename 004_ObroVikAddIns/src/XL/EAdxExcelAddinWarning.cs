@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace ObroVik.Addins.Common.XL
+namespace ObroVik.AddIns.XL
 {
 	/// <summary>
 	/// This exception is used to alert of potentially harmful situations.

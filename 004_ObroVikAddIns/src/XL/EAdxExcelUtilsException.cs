@@ -1,4 +1,4 @@
-namespace ObroVik.Addins.Common.XL
+namespace ObroVik.AddIns.XL
 {
     /// <summary>
     /// Base class for all AdxExcelUtils exceptions
@@ -56,6 +56,16 @@ namespace ObroVik.Addins.Common.XL
         {
             // Stored separately because the formatted message also embeds the code as text.
             FErrorCode = errorCode;
+        }
+
+        public enum adxExcelUtilsErrorCode
+        {
+            eUnionFailed = ERRNO_RangeUnionAreasCountLimit
+        };
+
+        public EAdxExcelUtilsException(string message, adxExcelUtilsErrorCode errorCode)
+            : this(message, (int)errorCode)
+        {
         }
     }
 }

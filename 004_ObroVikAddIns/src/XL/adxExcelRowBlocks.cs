@@ -56,7 +56,7 @@ namespace ObroVik.AddIns.XL
                 // Valid indexes run from 1 to Count inclusive.
                 if ((index < LowerBound) || (index > UpperBound))
                     throw new EAdxExcelUtilsException(string.Format("Index {0} is out of bounds", index),
-                                                      EAdxExcelUtilsExceptions.ADX_OUT_OF_BOUNDS);
+                                                      EAdxExcelUtilsException.ERRNO_IndexIsOutOfBounds);
 
                 Microsoft.Office.Interop.Excel.Range rgT = null;
                 Microsoft.Office.Interop.Excel.Range rgRows = null;

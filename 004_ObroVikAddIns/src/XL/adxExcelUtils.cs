@@ -1,4 +1,4 @@
-namespace ObroVik.Addins.Common.XL {
+namespace ObroVik.AddIns.XL {
 
 	#region usings
 
@@ -11,6 +11,7 @@ namespace ObroVik.Addins.Common.XL {
 	using System.Reflection;
 	using Excel = Microsoft.Office.Interop.Excel;
 	using Microsoft.Win32;
+	using ObroVik.AddIns.Common;
 
 	#endregion
 
@@ -47,6 +48,10 @@ namespace ObroVik.Addins.Common.XL {
 		/// This static field is for the global Excel Application object
 		/// </summary>
 		private static adxExcelUtils _Application;
+		/// <summary>
+		/// The English US culture, for late-bound calls that must not depend on the UI language
+		/// </summary>
+		public static readonly CultureInfo EnUsCulture = new CultureInfo(ENGLISH_US_LCID);
 		#endregion
 
 		#region public properties
@@ -136,6 +141,21 @@ namespace ObroVik.Addins.Common.XL {
 			}
 		}
 
+		/// <summary>
+		/// Reads a property of a COM object by late binding
+		/// </summary>
+		public static object GetProperty(object obj, string propertyName, object[] args) {
+			return obj.GetType().InvokeMember(propertyName, BindingFlags.GetProperty, null, obj, args, EnUsCulture);
+		}
+
+		/// <summary>
+		/// Frees the COM wrappers no longer referenced, so Excel is not kept holding their objects
+		/// </summary>
+		public static void ReleaseMemory() {
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+		}
+
 		#region private structures
 		/// <summary>
 		/// One row of the build table: the lowest build number at which a service pack level
@@ -210,6 +230,13 @@ namespace ObroVik.Addins.Common.XL {
 			get {
 				return _excelCulture;
 			}
+		}
+
+		/// <summary>
+		/// Returns the LCID Office uses for the given language setting (UI, help, ...).
+		/// </summary>
+		public int GetLanguageID(Microsoft.Office.Core.MsoAppLanguageID id) {
+			return _excelApp.LanguageSettings.get_LanguageID(id);
 		}
 
 		/// <summary>
@@ -306,6 +333,13 @@ namespace ObroVik.Addins.Common.XL {
 		}
 
 		/// <summary>
+		/// ConvertFormulaLocal with no absolute-reference change and no base cell.
+		/// </summary>
+		public string ConvertFormulaLocal(string FormulaLocal, Excel.XlReferenceStyle FromReferenceStyle, Object ToReferenceStyle) {
+			return ConvertFormulaLocal(FormulaLocal, FromReferenceStyle, ToReferenceStyle, Type.Missing, Type.Missing);
+		}
+
+		/// <summary>
 		/// A method that converts FormulaLocal property from the current Excel Culture to the system
 		/// Culture.
 		/// </summary>
@@ -350,6 +384,15 @@ namespace ObroVik.Addins.Common.XL {
 		public string ProductName {
 			get {
 				return _excelApp.Name + " " + VersionName(appVersion);
+			}
+		}
+
+		/// <summary>
+		/// The Excel version name ("2016") that help URLs take as their host version; empty when unknown.
+		/// </summary>
+		public string HelpUrlOfficeVersion {
+			get {
+				return VersionName(appVersion);
 			}
 		}
 
@@ -690,22 +733,6 @@ namespace ObroVik.Addins.Common.XL {
 
 	} //adxExcelUtils
 
-	/// <summary>
-	/// The exception raised by adxExcelUtils operations
-	/// </summary>
-	internal class EAdxExcelUtilsException : Exception {
-
-		public enum adxExcelUtilsErrorCode {
-			eUnionFailed = 7
-		};
-
-		public int Code { get; private set; }
-
-		public EAdxExcelUtilsException(String message, adxExcelUtilsErrorCode Errcode)
-			: base(message) {
-			Code = (int)Errcode;
-		}
-	}
 	#endregion
 
 

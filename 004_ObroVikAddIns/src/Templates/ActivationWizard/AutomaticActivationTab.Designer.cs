@@ -134,12 +134,12 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
             base.Dispose( disposing );
         }
 
-        private ObroVik.AddIns.ObdelixControls.Label lblAutomaticActivation;
-        private ObroVik.AddIns.ObdelixControls.Label lblAutomaticActivationInfo;
-        private ObroVik.AddIns.ObdelixControls.Label lblLicenseName;
-        private ObroVik.AddIns.ObdelixControls.Label lblLicenseKey;
-        private ObroVik.AddIns.ObdelixControls.TextBox edLicenseName;
-        internal ObroVik.AddIns.ObdelixControls.TextBox edLicenseKey;
+        private ObroVik.AddIns.AdxControls.Label lblAutomaticActivation;
+        private ObroVik.AddIns.AdxControls.Label lblAutomaticActivationInfo;
+        private ObroVik.AddIns.AdxControls.Label lblLicenseName;
+        private ObroVik.AddIns.AdxControls.Label lblLicenseKey;
+        private ObroVik.AddIns.AdxControls.TextBox edLicenseName;
+        internal ObroVik.AddIns.AdxControls.TextBox edLicenseKey;
         #endregion
 
         /// <summary> 
@@ -148,19 +148,19 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
         /// </summary>
         private void InitializeComponent()
         {
-            this.lblAutomaticActivation = new ObroVik.AddIns.ObdelixControls.Label();
-            this.lblAutomaticActivationInfo = new ObroVik.AddIns.ObdelixControls.Label();
-            this.lblLicenseName = new ObroVik.AddIns.ObdelixControls.Label();
-            this.lblLicenseKey = new ObroVik.AddIns.ObdelixControls.Label();
-            this.edLicenseName = new ObroVik.AddIns.ObdelixControls.TextBox();
-            this.edLicenseKey = new ObroVik.AddIns.ObdelixControls.TextBox();
+            this.lblAutomaticActivation = new ObroVik.AddIns.AdxControls.Label();
+            this.lblAutomaticActivationInfo = new ObroVik.AddIns.AdxControls.Label();
+            this.lblLicenseName = new ObroVik.AddIns.AdxControls.Label();
+            this.lblLicenseKey = new ObroVik.AddIns.AdxControls.Label();
+            this.edLicenseName = new ObroVik.AddIns.AdxControls.TextBox();
+            this.edLicenseKey = new ObroVik.AddIns.AdxControls.TextBox();
             this.SuspendLayout();
             // 
             // lblAutomaticActivation
             // 
             this.lblAutomaticActivation.AutoSize = true;
             this.lblAutomaticActivation.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.lblAutomaticActivation.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Title;
+            this.lblAutomaticActivation.LabelType = ObroVik.AddIns.AdxControls.LabelType.Title;
             this.lblAutomaticActivation.Location = new System.Drawing.Point(18, 19);
             this.lblAutomaticActivation.Name = "lblAutomaticActivation";
             this.lblAutomaticActivation.Size = new System.Drawing.Size(142, 21);
@@ -170,7 +170,7 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
             // lblAutomaticActivationInfo
             // 
             this.lblAutomaticActivationInfo.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.lblAutomaticActivationInfo.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Default;
+            this.lblAutomaticActivationInfo.LabelType = ObroVik.AddIns.AdxControls.LabelType.Default;
             this.lblAutomaticActivationInfo.Location = new System.Drawing.Point(18, 60);
             this.lblAutomaticActivationInfo.Name = "lblAutomaticActivationInfo";
             this.lblAutomaticActivationInfo.Size = new System.Drawing.Size(352, 38);
@@ -181,7 +181,7 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
             // 
             this.lblLicenseName.AutoSize = true;
             this.lblLicenseName.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.lblLicenseName.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Default;
+            this.lblLicenseName.LabelType = ObroVik.AddIns.AdxControls.LabelType.Default;
             this.lblLicenseName.Location = new System.Drawing.Point(18, 105);
             this.lblLicenseName.Name = "lblLicenseName";
             this.lblLicenseName.Size = new System.Drawing.Size(77, 15);
@@ -192,7 +192,7 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
             // 
             this.lblLicenseKey.AutoSize = true;
             this.lblLicenseKey.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.lblLicenseKey.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Default;
+            this.lblLicenseKey.LabelType = ObroVik.AddIns.AdxControls.LabelType.Default;
             this.lblLicenseKey.Location = new System.Drawing.Point(18, 141);
             this.lblLicenseKey.Name = "lblLicenseKey";
             this.lblLicenseKey.Size = new System.Drawing.Size(64, 15);
@@ -203,7 +203,7 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
             // 
             this.edLicenseName.AllowOnlyNumbers = false;
             this.edLicenseName.AutoResetErrorMode = true;
-            this.edLicenseName.ErrorMode = ObroVik.AddIns.ObdelixControls.TextBoxErrorMode.None;
+            this.edLicenseName.ErrorMode = ObroVik.AddIns.AdxControls.TextBoxErrorMode.None;
             this.edLicenseName.Location = new System.Drawing.Point(102, 101);
             this.edLicenseName.MaxLength = 32767;
             this.edLicenseName.Multiline = false;
@@ -220,7 +220,7 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
             // 
             this.edLicenseKey.AllowOnlyNumbers = false;
             this.edLicenseKey.AutoResetErrorMode = true;
-            this.edLicenseKey.ErrorMode = ObroVik.AddIns.ObdelixControls.TextBoxErrorMode.None;
+            this.edLicenseKey.ErrorMode = ObroVik.AddIns.AdxControls.TextBoxErrorMode.None;
             this.edLicenseKey.Location = new System.Drawing.Point(102, 137);
             this.edLicenseKey.MaxLength = 32767;
             this.edLicenseKey.Multiline = false;

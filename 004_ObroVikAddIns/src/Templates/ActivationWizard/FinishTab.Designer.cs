@@ -98,9 +98,9 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
                 components.Dispose();
             base.Dispose( disposing );
         }
-        private ObroVik.AddIns.ObdelixControls.Label labelFinishCaption;
-        private ObroVik.AddIns.ObdelixControls.Label labelRestartInfo;
-        private ObroVik.AddIns.ObdelixControls.LinkLabel linkKeepsWorkingInTrialMode;
+        private ObroVik.AddIns.AdxControls.Label labelFinishCaption;
+        private ObroVik.AddIns.AdxControls.Label labelRestartInfo;
+        private ObroVik.AddIns.AdxControls.LinkLabel linkKeepsWorkingInTrialMode;
         private System.Windows.Forms.PictureBox imgInfo;
         private System.Windows.Forms.Label labelFinishInfo;
         private System.Windows.Forms.Panel panel1;
@@ -111,9 +111,9 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
         /// </summary>
         private void InitializeComponent()
         {
-            this.labelFinishCaption = new ObroVik.AddIns.ObdelixControls.Label();
-            this.labelRestartInfo = new ObroVik.AddIns.ObdelixControls.Label();
-            this.linkKeepsWorkingInTrialMode = new ObroVik.AddIns.ObdelixControls.LinkLabel();
+            this.labelFinishCaption = new ObroVik.AddIns.AdxControls.Label();
+            this.labelRestartInfo = new ObroVik.AddIns.AdxControls.Label();
+            this.linkKeepsWorkingInTrialMode = new ObroVik.AddIns.AdxControls.LinkLabel();
             this.imgInfo = new System.Windows.Forms.PictureBox();
             this.labelFinishInfo = new System.Windows.Forms.Label();
             this.panel1 = new System.Windows.Forms.Panel();
@@ -125,7 +125,7 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
             // 
             this.labelFinishCaption.AutoSize = true;
             this.labelFinishCaption.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.labelFinishCaption.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Title;
+            this.labelFinishCaption.LabelType = ObroVik.AddIns.AdxControls.LabelType.Title;
             this.labelFinishCaption.Location = new System.Drawing.Point(18, 19);
             this.labelFinishCaption.Name = "labelFinishCaption";
             this.labelFinishCaption.Size = new System.Drawing.Size(251, 21);
@@ -136,7 +136,7 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
             // 
             this.labelRestartInfo.AutoSize = true;
             this.labelRestartInfo.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.labelRestartInfo.LabelType = ObroVik.AddIns.ObdelixControls.LabelType.Default;
+            this.labelRestartInfo.LabelType = ObroVik.AddIns.AdxControls.LabelType.Default;
             this.labelRestartInfo.Location = new System.Drawing.Point(11, 7);
             this.labelRestartInfo.Name = "labelRestartInfo";
             this.labelRestartInfo.Size = new System.Drawing.Size(237, 15);
