@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using System.Collections.Generic;using ObroVik.NativeMethods;using ObroVik.Helpers;
+using System.Collections.Generic;using ObroVik.NativeMethods;
 using static ObroVik.NativeMethods.WinAPI;
 using Rect = ObroVik.NativeMethods.WinAPI.RECT;
 using HWND = System.IntPtr;

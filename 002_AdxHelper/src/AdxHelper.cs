@@ -7,7 +7,6 @@ namespace AdxHelper
     using System.Media;
     using Microsoft.Win32;
     using ObroVik.NativeMethods;
-    using ObroVik.Helpers;
 
     public enum SelectionMode
     {

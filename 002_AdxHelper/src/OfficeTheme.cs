@@ -2,7 +2,6 @@ namespace AdxHelper
 {
     using Microsoft.Win32;
     using System.Windows.Forms;
-    using ObroVik.Helpers;
     using ObroVik.NativeMethods;
 
     public enum OfficeTheme
