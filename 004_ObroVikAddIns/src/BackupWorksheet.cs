@@ -44,15 +44,15 @@ namespace ObroVik.AddIns
 					// stale sheet or workbook objects; nothing happens when no workbook is active.
 					if (changedWorksheet != null)
 					{
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(changedWorksheet);
+						Common.adxUtils.ReleaseComObject(changedWorksheet);
 						changedWorksheet = null;
 					}
 					if (backupWorksheet != null)
 					{
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(backupWorksheet);
+						Common.adxUtils.ReleaseComObject(backupWorksheet);
 						backupWorksheet = null;
 					}
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
+					Common.adxUtils.ReleaseComObject(workbook);
 					workbook = null;
 				}
 			}

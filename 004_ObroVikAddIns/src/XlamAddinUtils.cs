@@ -242,7 +242,7 @@ namespace ObroVik.AddIns
                     AddinAvailable = false;
                     // The COM reference is released here, so the add-in object must not be used
                     // after this line.
-                    Marshal.ReleaseComObject(addin);
+                    Common.adxUtils.ReleaseComObject(addin);
                 }
             }
 #pragma warning disable CS0168
@@ -323,7 +323,7 @@ namespace ObroVik.AddIns
 
                             AddinAvailable = true;
 
-                            Marshal.ReleaseComObject(addin);
+                            Common.adxUtils.ReleaseComObject(addin);
                         }
                     }
                 }
@@ -337,7 +337,7 @@ namespace ObroVik.AddIns
                         AddinAvailable = false;
                     }
 
-                    Marshal.ReleaseComObject(addin);
+                    Common.adxUtils.ReleaseComObject(addin);
                 }
             }
 #pragma warning disable CS0168

@@ -123,7 +123,8 @@ namespace ObroVik.AddIns.AdxControls
         {
             get
             {
-                return text;
+                // Mono creates the window with this as its caption and refuses null.
+                return text ?? string.Empty;
             }
             set
             {
@@ -392,7 +393,8 @@ namespace ObroVik.AddIns.AdxControls
         {
             get
             {
-                return text;
+                // Mono creates the window with this as its caption and refuses null.
+                return text ?? string.Empty;
             }
             set
             {

@@ -69,7 +69,8 @@ namespace ObroVik.AddIns.AdxControls
         {
             get
             {
-                return this.text;
+                // Mono creates the window with this as its caption and refuses null.
+                return this.text ?? string.Empty;
             }
             set
             {

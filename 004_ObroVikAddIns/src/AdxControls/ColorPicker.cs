@@ -15,6 +15,7 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace ObroVik.AddIns.AdxControls
 {
+  using NativeMethods = ObroVik.AddIns.Windows.NativeMethods;
   #region
   public class ColorPicker : Control
   {

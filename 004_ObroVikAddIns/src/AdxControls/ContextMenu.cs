@@ -179,7 +179,7 @@ namespace ObroVik.AddIns.AdxControls
     [ComVisible(false)]
     public class TextBoxContextMenu : ContextMenu
     {
-        TextBox parentTextBox;
+        System.Windows.Forms.TextBox parentTextBox;
         ContextMenuItem innerContextMenuUndo;
         ContextMenuSeparator innerContextMenuSeparator1;
         ContextMenuItem innerContextMenuCut;
@@ -190,7 +190,7 @@ namespace ObroVik.AddIns.AdxControls
         /// <summary>
         /// Class constructor
         /// </summary>
-        public TextBoxContextMenu(TextBox _parentTextBox)
+        public TextBoxContextMenu(System.Windows.Forms.TextBox _parentTextBox)
         {
             this.parentTextBox = _parentTextBox;
 

@@ -10,7 +10,6 @@ using System.Threading;
 using System.Timers;
 using System.Windows.Forms;
 using ObroVik.AddIns.Common;
-using ObroVik.AddIns.Common.VisualStyles;
 using ObroVik.AddIns.Styles;
 
 namespace ObroVik.AddIns.AdxControls

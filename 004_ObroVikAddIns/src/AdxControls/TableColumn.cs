@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObroVik.AddIns.MSO;
 
 using System.Windows.Forms;
 using System.ComponentModel;

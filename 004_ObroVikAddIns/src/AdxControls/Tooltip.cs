@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using ObroVik.AddIns.Common;
-using System.Windows;
 using ObroVik.AddIns.Windows;
 using ObroVik.AddIns.Styles;
 using System.Runtime.InteropServices;
@@ -11,6 +10,7 @@ using System.Reflection;
 
 namespace ObroVik.AddIns.AdxControls
 {
+	using NativeMethods = ObroVik.AddIns.Windows.NativeMethods;
 	/// <summary>
 	/// Owner-drawn tooltip that sizes itself in Popup and draws a title with text, or an image
 	/// alone.

@@ -36,7 +36,7 @@ namespace ObroVik.AddIns.Common
 			}
 		}
 
-		public static int GetSizeFromDpiInt(int baseSize)
+		public static int GetSizeFromDpiInt(this int baseSize)
 		{
 			// Scale from the 96 DPI baseline. Convert.ToInt32 rounds halves to even: at 144 DPI,
 			// 11 gives 16.5, which becomes 16. At 120 DPI, 19 gives 23.75, which becomes 24.

@@ -78,7 +78,7 @@ namespace ObroVik.AddIns.Common
             // parent, so the dialog stays in front of it.
             if (owner == null || owner.Handle == IntPtr.Zero)
             {
-                owner = new Win32WindowAdapter(NativeMethods.GetActiveWindow());
+                owner = new Win32WindowAdapter(ObroVik.AddIns.Windows.NativeMethods.GetActiveWindow());
             }
 
             // Нам надо отключить список задач

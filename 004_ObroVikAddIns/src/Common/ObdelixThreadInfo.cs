@@ -19,8 +19,11 @@ using ObdelixThreadInfo = ObroVik.AddIns.Common.AdxThreadInfo;
 using ObdelixThreadInfoProperties = ObroVik.AddIns.Common.AdxThreadInfoProperties;
 using ObdelixThreadInfoCache = ObroVik.AddIns.Common.AdxThreadInfoCache;
 using ObdelixThreadInfoCheck = ObroVik.AddIns.Common.AdxThreadInfoCheck;
+using obdelixExcelUtils = ObroVik.AddIns.XL.adxExcelUtils;
+using obdelixUtils = ObroVik.AddIns.Common.adxUtils;
 
 namespace ObroVik.AddIns.Common {
+	using NativeMethods = ObroVik.AddIns.Windows.NativeMethods;
 	[System.Runtime.InteropServices.ComVisible(false)]
 	public class AdxThreadInfo : IDisposable {
 		#region Static

@@ -6,6 +6,7 @@ using AddIns.Templates.Statistic;
 using ObdelixThreadInfo = ObroVik.AddIns.Common.AdxThreadInfo;
 using ObdelixThreadInfoProperties = ObroVik.AddIns.Common.AdxThreadInfoProperties;
 using ObdelixThreadInfoCheck = ObroVik.AddIns.Common.AdxThreadInfoCheck;
+using obdelixRangeUtils = ObroVik.AddIns.XL.adxRangeUtils;
 
 namespace ObroVik.AddIns.Common
 {

@@ -164,7 +164,7 @@ namespace ObroVik.AddIns.Common
             {
                 // The COM reference is released in finally so the Excel object is freed even when
                 // the check throws.
-                if (xlActiveSheet != null) Marshal.ReleaseComObject(xlActiveSheet);
+                if (xlActiveSheet != null) adxUtils.ReleaseComObject(xlActiveSheet);
                 xlActiveSheet = null;
             }
             return retRes;
@@ -195,7 +195,7 @@ namespace ObroVik.AddIns.Common
             }
             finally
             {
-                if (excelSheetParentBook != null) Marshal.ReleaseComObject(excelSheetParentBook);
+                if (excelSheetParentBook != null) adxUtils.ReleaseComObject(excelSheetParentBook);
                 excelSheetParentBook = null;
             }
 
@@ -221,13 +221,13 @@ namespace ObroVik.AddIns.Common
             }
             finally
             {
-                if (rng != null) Marshal.ReleaseComObject(rng);
+                if (rng != null) adxUtils.ReleaseComObject(rng);
                 rng = null;
 
-                if (rangeSheet != null) Marshal.ReleaseComObject(rangeSheet);
+                if (rangeSheet != null) adxUtils.ReleaseComObject(rangeSheet);
                 rangeSheet = null;
 
-                if (rangeSheetParentBook != null) Marshal.ReleaseComObject(rangeSheetParentBook);
+                if (rangeSheetParentBook != null) adxUtils.ReleaseComObject(rangeSheetParentBook);
                 rangeSheetParentBook = null;
             }
 
@@ -260,7 +260,7 @@ namespace ObroVik.AddIns.Common
             }
             finally
             {
-                if (excelSheetParentBook != null) Marshal.ReleaseComObject(excelSheetParentBook);
+                if (excelSheetParentBook != null) adxUtils.ReleaseComObject(excelSheetParentBook);
                 excelSheetParentBook = null;
             }
 
@@ -474,7 +474,7 @@ namespace ObroVik.AddIns.Common
                 }
                 finally
                 {
-                    if (rng != null) Marshal.ReleaseComObject(rng);
+                    if (rng != null) adxUtils.ReleaseComObject(rng);
                     rng = null;
                 }
 
@@ -538,10 +538,10 @@ namespace ObroVik.AddIns.Common
 			{
 				// Both COM references are released in finally whether or not SetRange succeeds or
 				// throws.
-				if (usedDataRange != null) Marshal.ReleaseComObject(usedDataRange);
+				if (usedDataRange != null) adxUtils.ReleaseComObject(usedDataRange);
 				usedDataRange = null;
 
-				if (excelSelection != null) Marshal.ReleaseComObject(excelSelection);
+				if (excelSelection != null) adxUtils.ReleaseComObject(excelSelection);
 				excelSelection = null;
 			}
 		}
@@ -591,7 +591,7 @@ namespace ObroVik.AddIns.Common
             }
             finally
             {
-                if (rng != null) Marshal.ReleaseComObject(rng);
+                if (rng != null) adxUtils.ReleaseComObject(rng);
                 rng = null;
             }
 
@@ -629,7 +629,7 @@ namespace ObroVik.AddIns.Common
             }
             finally
             {
-                if (ws != null) Marshal.ReleaseComObject(ws);
+                if (ws != null) adxUtils.ReleaseComObject(ws);
                 ws = null;
             }
             return Result;
@@ -729,9 +729,9 @@ namespace ObroVik.AddIns.Common
                 }
                 finally
                 {
-                    if (rng != null) Marshal.ReleaseComObject(rng);
+                    if (rng != null) adxUtils.ReleaseComObject(rng);
                     rng = null;
-                    if (usedDataRange != null) Marshal.ReleaseComObject(usedDataRange);
+                    if (usedDataRange != null) adxUtils.ReleaseComObject(usedDataRange);
                     usedDataRange = null;
                 }
             }
@@ -795,16 +795,16 @@ namespace ObroVik.AddIns.Common
             {
                 // Each COM object obtained from the range is released separately, since each
                 // property access returns its own reference.
-                if (TestRange != null) Marshal.ReleaseComObject(TestRange);
+                if (TestRange != null) adxUtils.ReleaseComObject(TestRange);
                 TestRange = null;
 
-                if (areas != null) Marshal.ReleaseComObject(areas);
+                if (areas != null) adxUtils.ReleaseComObject(areas);
                 areas = null;
 
-                if (rows != null) Marshal.ReleaseComObject(rows);
+                if (rows != null) adxUtils.ReleaseComObject(rows);
                 rows = null;
 
-                if (columns != null) Marshal.ReleaseComObject(columns);
+                if (columns != null) adxUtils.ReleaseComObject(columns);
                 columns = null;
             }
         }
@@ -836,7 +836,7 @@ namespace ObroVik.AddIns.Common
             }
             finally
             {
-                if (book != null) Marshal.ReleaseComObject(book);
+                if (book != null) adxUtils.ReleaseComObject(book);
                 book = null;
             }
 
@@ -902,7 +902,7 @@ namespace ObroVik.AddIns.Common
             }
             finally
             {
-                if (activeBook != null) Marshal.ReleaseComObject(activeBook);
+                if (activeBook != null) adxUtils.ReleaseComObject(activeBook);
                 activeBook = null;
             }
         }
@@ -1077,7 +1077,7 @@ namespace ObroVik.AddIns.Common
                 }
                 finally
                 {
-                    if (rng != null) Marshal.ReleaseComObject(rng);
+                    if (rng != null) adxUtils.ReleaseComObject(rng);
                     rng = null;
                 }
             }
@@ -1119,9 +1119,9 @@ namespace ObroVik.AddIns.Common
             }
             finally
             {
-                if (ws != null) Marshal.ReleaseComObject(ws);
+                if (ws != null) adxUtils.ReleaseComObject(ws);
                 ws = null;
-                if (rng != null) Marshal.ReleaseComObject(rng);
+                if (rng != null) adxUtils.ReleaseComObject(rng);
                 rng = null;
             }
         }

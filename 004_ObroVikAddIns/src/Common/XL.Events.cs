@@ -172,13 +172,15 @@ namespace ObroVik.AddIns.AdxControls {
   public enum TableEditorBehavior {
     Default,
     DoubleClick,
-    Programmatically
+    Programmatically,
+    ClickFocusedNode = Default
   }
 
   [ComVisible(false)]
   public enum TextBoxErrorMode {
     None,
-    Error
+    Error,
+    ErrorFrame = Error
   }
   #endregion
 

@@ -63,7 +63,7 @@ namespace ObroVik.AddIns.Common
         public static void EnableControl(Control control, bool enabled)
         {
             if (control.IsHandleCreated)
-                NativeMethods.EnableWindow(control.Handle, enabled);
+                ObroVik.AddIns.Windows.NativeMethods.EnableWindow(control.Handle, enabled);
             if (control.Controls.Count > 0)
                 foreach (Control c in control.Controls)
                     EnableControl(c, enabled);

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using ObroVik.AddIns.Templates;
 using System.Drawing;
+using Localization = ObroVik.AddIns.Templates.Localization;
 
 namespace ObroVik.AddIns.Common
 {

@@ -51,8 +51,9 @@ namespace ObroVik.AddIns.Common
 
         public static int ReleaseComObject(object o)
         {
-            // A null object returns 0 instead of throwing.
-            if (o != null)
+            // A null object returns 0 instead of throwing, and so does an object that is not a COM
+            // object (Mono throws for those).
+            if (o != null && Marshal.IsComObject(o))
                 return Marshal.ReleaseComObject(o);
             else return 0;
         }

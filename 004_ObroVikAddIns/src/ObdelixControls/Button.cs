@@ -27,7 +27,9 @@ namespace ObroVik.AddIns.AdxControls
         {
             get
             {
-                if (ButtonType == ButtonType.Default)
+                // Only None draws with the per-instance Style; Default reads StyleSet.Button, as
+                // its preview (GetButtonPreviewConrols) shows.
+                if (ButtonType == ButtonType.None)
                     return this.Style;
                 else
                     if (ButtonType == ButtonType.ToolbarButton)
@@ -148,7 +150,7 @@ namespace ObroVik.AddIns.AdxControls
         /// </summary>
         public override String Text
         {
-            get { return text; }
+            get { return text ?? string.Empty; } // Mono refuses a null window caption
             set
             {
                 text = value;

@@ -46,7 +46,7 @@ namespace ObroVik.AddIns.AdxControls
     #endregion
 
     #region Private fields
-    private TextBox innerTextBox;
+    private System.Windows.Forms.TextBox innerTextBox;
     private Label selectedTextLabel;
     private Label selectedTextDescriptionLabel;
     private Button dropButton;
@@ -123,7 +123,7 @@ namespace ObroVik.AddIns.AdxControls
     [Category("Custom")]
     [Browsable(false)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    public TextBox InnerTextBox
+    public System.Windows.Forms.TextBox InnerTextBox
     {
       get { return innerTextBox; }
     }
@@ -511,7 +511,7 @@ namespace ObroVik.AddIns.AdxControls
         ControlState currentControlState = this.getState();
         if (innerTextBox == null)
         {
-          innerTextBox = new TextBox();
+          innerTextBox = new System.Windows.Forms.TextBox();
           innerTextBox.ContextMenuStrip = new TextBoxContextMenu(innerTextBox);
           innerTextBox.GotFocus += onInnerTextBoxGotFocus;
           innerTextBox.LostFocus += onInnerTextBoxLostFocus;
@@ -987,7 +987,7 @@ namespace ObroVik.AddIns.AdxControls
         char decimalSeparator = Convert.ToChar(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
         if (!char.IsControl(e.KeyChar) && !char.IsDigit(e.KeyChar) && e.KeyChar != decimalSeparator)
           e.Handled = true;
-        if (e.KeyChar == decimalSeparator && (sender as TextBox).Text != null && (sender as TextBox).Text.IndexOf(decimalSeparator) > -1)
+        if (e.KeyChar == decimalSeparator && (sender as System.Windows.Forms.TextBox).Text != null && (sender as System.Windows.Forms.TextBox).Text.IndexOf(decimalSeparator) > -1)
           e.Handled = true;
       }
       if (IsSymbolsTyping)

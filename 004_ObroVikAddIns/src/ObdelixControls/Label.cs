@@ -20,12 +20,12 @@ namespace ObroVik.AddIns.AdxControls {
 		int prevBoundsWidth = -1;
 
 		/// <summary>
-		/// Only LabelType.Default uses the per-instance Style; every other type ignores it and
-		/// reads the shared StyleSet entry, so editing Style has no visible effect for those types.
+		/// Only LabelType.None uses the per-instance Style; every other type ignores it and
+		/// reads the shared StyleSet entry (Default reads StyleSet.Label, as its preview shows).
 		/// </summary>
 		private LabelStyle currentStyle {
 			get {
-				if (this.LabelType == LabelType.Default)
+				if (this.LabelType == LabelType.None)
 					return this.Style;
 				else if (this.LabelType == LabelType.Title)
 					return ObroVik.AddIns.Styles.StyleSet.Instance.TitleLabel;
@@ -69,7 +69,7 @@ namespace ObroVik.AddIns.AdxControls {
 		}
 
 		public override string Text {
-			get { return this.text; }
+			get { return this.text ?? string.Empty; } // Mono refuses a null window caption
 			set {
 				this.text = value;
 				this.setAutoSize();

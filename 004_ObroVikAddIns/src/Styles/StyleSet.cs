@@ -96,7 +96,8 @@ namespace ObroVik.AddIns.Styles {
             this.TextBox = new TextBoxStyle(this, ObdelixControls.TextBox.GetTextBoxPreviewControls);
             this.TextBoxError = new TextBoxStyle(this, ObdelixControls.TextBox.GetTextBoxErrorPreviewControls);
             this.ComboBoxItem = new ComboBoxItemStyle(this, ObdelixControls.TextBox.GetComboBoxItemPreviewControls);
-            this.Spinner = new SpinnerStyle(this, ObdelixControls.Spinner.GetPreviewControls);
+            // The Spinner control is not part of this library, so its style has no preview.
+            this.Spinner = new SpinnerStyle(this, null);
             this.ContextMenu = new ContextMenuStyle(this, ObdelixControls.ContextMenu.GetPreviewControls);
             // The context menu, its items and its separator share one preview callback, so editing
             // any of them previews the same controls.
@@ -153,7 +154,7 @@ namespace ObroVik.AddIns.Styles {
         [EditorBrowsable(EditorBrowsableState.Always)]
         public BordersSet Borders { get; set; } = new BordersSet();
 
-        public TabHeaderStyle(StyleSet parent, Func<List<Control>> previewMethod) {
+        public TabHeaderStyle(StyleSet parent = null, Func<List<Control>> previewMethod = null) {
             this.Parent = parent;
             this.GetPreviewControlsFunc = previewMethod;
         }
@@ -557,7 +558,7 @@ namespace ObroVik.AddIns.Styles {
         [EditorBrowsable(EditorBrowsableState.Always)]
         public BordersSet Borders { get; set; } = new BordersSet();        
 
-        public TabStyle(StyleSet parent, Func<List<Control>> previewMethod) {
+        public TabStyle(StyleSet parent = null, Func<List<Control>> previewMethod = null) {
             this.Parent = parent;
             this.GetPreviewControlsFunc = previewMethod;
         }

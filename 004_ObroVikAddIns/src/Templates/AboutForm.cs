@@ -10,6 +10,7 @@ using System.Diagnostics;
 
 namespace ObroVik.AddIns.Templates
 {
+	using NativeMethods = ObroVik.AddIns.Windows.NativeMethods;
 	[System.Runtime.InteropServices.ComVisible(false)]
 	public partial class aboutForm : Form
 	{

@@ -90,25 +90,25 @@ namespace ObroVik.AddIns.Templates
 			{
 				if (DPIUtils.DPI >= 192)
 				{
-					return ImagesBuyNow.ekaterina_2x;
+					return ImagesBuyNow.assistant_2x;
 				}
 
 				if (DPIUtils.DPI >= 168)
 				{
-					return ImagesBuyNow.ekaterina_1_75x;
+					return ImagesBuyNow.assistant_1_75x;
 				}
 
 				if (DPIUtils.DPI >= 144)
 				{
-					return ImagesBuyNow.ekaterina_150;
+					return ImagesBuyNow.assistant_150;
 				}
 
 				if (DPIUtils.DPI >= 120)
 				{
-					return ImagesBuyNow.ekaterina_1_25x;
+					return ImagesBuyNow.assistant_1_25x;
 				}
 
-				return ImagesBuyNow.ekaterina;
+				return ImagesBuyNow.assistant;
 			}
 		}
 

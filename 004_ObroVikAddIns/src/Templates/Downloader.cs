@@ -137,9 +137,9 @@ namespace ObroVik.AddIns.Templates
             }
             finally
             {
-                if (excelWorkbooks != null) Marshal.ReleaseComObject(excelWorkbooks);
+                if (excelWorkbooks != null) Common.adxUtils.ReleaseComObject(excelWorkbooks);
                 excelWorkbooks = null;
-                if (excelObject != null) Marshal.ReleaseComObject(excelObject);
+                if (excelObject != null) Common.adxUtils.ReleaseComObject(excelObject);
                 excelObject = null;
             }
 

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace ObroVik.AddIns.Templates
 {
 	[System.Runtime.InteropServices.ComVisible(false)]
-	public class FixedLinkLabel : LinkLabel
+	public class FixedLinkLabel : System.Windows.Forms.LinkLabel
 	{
 		/// <summary>
 		/// Swaps the hand cursor that LinkLabel sets for the system hand cursor when Utils provides

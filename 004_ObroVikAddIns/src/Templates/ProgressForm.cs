@@ -6,11 +6,13 @@ using System.Runtime.InteropServices;
 
 using ObroVik.AddIns.Windows;
 using ObroVik.AddIns.Windows.Hooks;
+using ObroVik.AddIns.Common.Windows;
 
 using ObroVik.AddIns.Templates;
 
 namespace ObroVik.AddIns.Templates
 {
+	using NativeMethods = ObroVik.AddIns.Windows.NativeMethods;
 	/// <summary>
 	/// Progress dialog that runs a job either inline in its Activated handler or on a separate UI
 	/// thread, reporting progress through a registered window message.

@@ -30,7 +30,7 @@ namespace ObroVik.AddIns.Templates
 		/// </summary>
 		public void SendStopClickedCommand()
 		{
-			ProgressForm.MsgProgressCommand.SendMessage(Handle, (IntPtr)ProgressCommand.cmdStopBtnClicked, IntPtr.Zero);
+			ProgressForm.MsgProgressCommand.SendMessage(Handle, (IntPtr)ProgressCommand.cmdStopClicked, IntPtr.Zero);
 		}
 	}
 }

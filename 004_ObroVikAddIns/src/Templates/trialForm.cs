@@ -7,6 +7,7 @@ using System.Threading;
 
 namespace ObroVik.AddIns.Templates
 {
+    using NativeMethods = ObroVik.AddIns.Windows.NativeMethods;
     public partial class trialForm : Form 
     {
         private const int WM_ACTIVATEAPP = 0x001C;

@@ -188,7 +188,7 @@ namespace ObroVik.AddIns.Templates
 
         private System.Windows.Forms.DialogResult showActivationWizard(AdxThreadInfo info)
         {
-            Form activationWizard = null;
+            Form activationWizard = new ActivationWizard.ActivWizard(info);
             return activationWizard.ShowDialog(this);
         }
 

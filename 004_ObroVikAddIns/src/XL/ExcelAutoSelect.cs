@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Excel = Microsoft.Office.Interop.Excel;
-using ObroVik.OL.DDEx;
 
 namespace ObroVik.AddIns.XL
 {
@@ -14,7 +13,7 @@ namespace ObroVik.AddIns.XL
 		#region public
 		public static Excel.Range GetTableRange()
 		{
-			return GetTableRange(ObroVik.OL.DDEx.adxExcelUtils.Application.excelApp);
+			return GetTableRange(adxExcelUtils.Application.excelApp);
 		}
 
 		public static Excel.Range GetTableRange(Excel._Application xlApp)
@@ -29,7 +28,7 @@ namespace ObroVik.AddIns.XL
 					result = r;
 					// The selection is released only when a different range is returned; otherwise
 					// it is the result itself.
-					Marshal.ReleaseComObject(range);
+					Common.adxUtils.ReleaseComObject(range);
 				}
 				else
 					result = range;
@@ -75,10 +74,10 @@ namespace ObroVik.AddIns.XL
 							// same top-left cell.
 							result = excelRange.Resize[excelRows.Count - tRows.Count];
 
-							Marshal.ReleaseComObject(excelRange);
-							Marshal.ReleaseComObject(tRows);
-							Marshal.ReleaseComObject(excelRows);
-							Marshal.ReleaseComObject(tRange);
+							Common.adxUtils.ReleaseComObject(excelRange);
+							Common.adxUtils.ReleaseComObject(tRows);
+							Common.adxUtils.ReleaseComObject(excelRows);
+							Common.adxUtils.ReleaseComObject(tRange);
 						}
 					}
 
@@ -95,7 +94,7 @@ namespace ObroVik.AddIns.XL
 						// Only a widened region gets autoExpand, which lets the bottom-right edge
 						// follow neighbouring filled cells.
 						result = GetUsedDataRange(xlApp, r, true);
-						Marshal.ReleaseComObject(r);
+						Common.adxUtils.ReleaseComObject(r);
 					}
 				}					
 			}
@@ -123,18 +122,18 @@ namespace ObroVik.AddIns.XL
 					// the top edge; with no such cell the range keeps its used-range bounds.
 					if (startCell.Value == null)
 					{
-						Marshal.ReleaseComObject(startCell);
+						Common.adxUtils.ReleaseComObject(startCell);
 						startCell = usedRange.Find("*", Type.Missing, Excel.XlFindLookIn.xlFormulas, Excel.XlLookAt.xlPart, Excel.XlSearchOrder.xlByRows, Excel.XlSearchDirection.xlNext, Type.Missing, Type.Missing, Type.Missing) as Excel.Range;
 					}
 					if (startCell != null)
 					{
 						firstRow = startCell.Row;
-						Marshal.ReleaseComObject(startCell);
+						Common.adxUtils.ReleaseComObject(startCell);
 
 						Excel.Range firstColCell = usedRange[1, 1] as Excel.Range;
 						if (firstColCell.Value == null)
 						{
-							Marshal.ReleaseComObject(firstColCell);
+							Common.adxUtils.ReleaseComObject(firstColCell);
 							// Searching by columns gives the leftmost filled cell, which can
 							// differ from the first row's first filled cell.
 							firstColCell = usedRange.Find("*", Type.Missing, Excel.XlFindLookIn.xlFormulas, Excel.XlLookAt.xlPart, Excel.XlSearchOrder.xlByColumns, Excel.XlSearchDirection.xlNext, Type.Missing, Type.Missing, Type.Missing) as Excel.Range;
@@ -142,7 +141,7 @@ namespace ObroVik.AddIns.XL
 						if (firstColCell != null)
 						{
 							firstCol = firstColCell.Column;
-							Marshal.ReleaseComObject(firstColCell);
+							Common.adxUtils.ReleaseComObject(firstColCell);
 						}
 
 						Excel.Range lastCell = null;
@@ -179,7 +178,7 @@ namespace ObroVik.AddIns.XL
 									if (lastCell != null)
 									{
 										lastRow = lastCell.Row;
-										Marshal.ReleaseComObject(lastCell);
+										Common.adxUtils.ReleaseComObject(lastCell);
 									}
 
 									lastCell = usedRange.Find("*", cell, Excel.XlFindLookIn.xlFormulas, Excel.XlLookAt.xlPart,
@@ -189,11 +188,11 @@ namespace ObroVik.AddIns.XL
 										lastCol = lastCell.Column;
 										if (lastCell.Row > lastRow)
 											lastRow = lastCell.Row;
-										Marshal.ReleaseComObject(lastCell);
+										Common.adxUtils.ReleaseComObject(lastCell);
 									}
 								}
 							}
-							Marshal.ReleaseComObject(cell);
+							Common.adxUtils.ReleaseComObject(cell);
 						}
 					}
 
@@ -219,14 +218,14 @@ namespace ObroVik.AddIns.XL
 						// GetRange takes offsets, not counts: rows 3..7 become row 3 with rowCount
 						// 4.
 						result = GetRange(sheet, firstRow, firstCol, lastRow - firstRow, lastCol - firstCol);
-						Marshal.ReleaseComObject(sheet);
+						Common.adxUtils.ReleaseComObject(sheet);
 					}
 				}
 
 				if (result == null)
 					result = usedRange;
 				else
-					Marshal.ReleaseComObject(usedRange);
+					Common.adxUtils.ReleaseComObject(usedRange);
 			}
 
 			return result;
@@ -258,9 +257,9 @@ namespace ObroVik.AddIns.XL
 
 					// The used range is released only when it is not the object being handed back.
 					if (result != usedRange)
-						Marshal.ReleaseComObject(usedRange);
+						Common.adxUtils.ReleaseComObject(usedRange);
 				}
-				Marshal.ReleaseComObject(sheet);
+				Common.adxUtils.ReleaseComObject(sheet);
 			}
 			return result;
 		}
@@ -311,8 +310,8 @@ namespace ObroVik.AddIns.XL
 
 				callback(range.Row, range.Column, rows.Count, cols.Count);
 
-				Marshal.ReleaseComObject(rows);
-				Marshal.ReleaseComObject(cols);
+				Common.adxUtils.ReleaseComObject(rows);
+				Common.adxUtils.ReleaseComObject(cols);
 			}
 		}
 
@@ -324,7 +323,7 @@ namespace ObroVik.AddIns.XL
 				if (obj != null)
 				{
 					getObject(obj);
-					Marshal.ReleaseComObject(obj);
+					Common.adxUtils.ReleaseComObject(obj);
 				}
 			}
 		}
@@ -349,7 +348,7 @@ namespace ObroVik.AddIns.XL
 				// The callback decides ownership: returning true lets this method release the
 				// cell.
 				if ((cell != null) && (getCell(cell)))
-					Marshal.ReleaseComObject(cell);
+					Common.adxUtils.ReleaseComObject(cell);
 			});
 		}
 
@@ -363,7 +362,7 @@ namespace ObroVik.AddIns.XL
 					if (mergeArea != null)
 					{
 						getMerge(mergeArea);
-						Marshal.ReleaseComObject(mergeArea);
+						Common.adxUtils.ReleaseComObject(mergeArea);
 					}
 				}
 				catch (Exception)
@@ -379,8 +378,8 @@ namespace ObroVik.AddIns.XL
 			Excel.Range last = sheet.Cells[row + rowCount, col + colCount] as Excel.Range;
 			Excel.Range result = sheet.get_Range(first, last);
 
-			Marshal.ReleaseComObject(first);
-			Marshal.ReleaseComObject(last);
+			Common.adxUtils.ReleaseComObject(first);
+			Common.adxUtils.ReleaseComObject(last);
 
 			return result;
 		}
@@ -399,7 +398,7 @@ namespace ObroVik.AddIns.XL
 					getRow(nextCell);
 					done = true;
 				}
-				Marshal.ReleaseComObject(nextCell);
+				Common.adxUtils.ReleaseComObject(nextCell);
 
 				if (!done)
 				{
@@ -410,7 +409,7 @@ namespace ObroVik.AddIns.XL
 						{
 							getRow(nextCell);
 						}
-						Marshal.ReleaseComObject(nextCell);
+						Common.adxUtils.ReleaseComObject(nextCell);
 					}
 				}
 			}
@@ -430,7 +429,7 @@ namespace ObroVik.AddIns.XL
 					getColumn(nextCell);
 					done = true;
 				}
-				Marshal.ReleaseComObject(nextCell);
+				Common.adxUtils.ReleaseComObject(nextCell);
 
 				if (!done)
 				{
@@ -441,7 +440,7 @@ namespace ObroVik.AddIns.XL
 						{
 							getColumn(nextCell);
 						}
-						Marshal.ReleaseComObject(nextCell);
+						Common.adxUtils.ReleaseComObject(nextCell);
 					}
 				}
 			}

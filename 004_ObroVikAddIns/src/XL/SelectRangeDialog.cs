@@ -12,6 +12,7 @@ using Timer = System.Timers.Timer;
 
 namespace ObroVik.AddIns.XL
 {
+    using NativeMethods = ObroVik.AddIns.Windows.NativeMethods;
     /// <summary>
     /// Defines Excel worksheet range selection controls.
     /// Allows end users to configure display of Excel nuy programmable range selection dialog.

@@ -80,11 +80,11 @@ namespace ObroVik.AddIns.XL
                 finally
                 {
                     if (rgT != null)
-                        Marshal.ReleaseComObject(rgT);
+                        Common.adxUtils.ReleaseComObject(rgT);
                     rgT = null;
 
                     if (rgRows != null)
-                        Marshal.ReleaseComObject(rgRows);
+                        Common.adxUtils.ReleaseComObject(rgRows);
                     rgRows = null;
                 }
             }

@@ -108,7 +108,7 @@ namespace ObroVik.AddIns.XL {
 				const string VIRTUAL_EXCEL = "VirtualExcel";
 				// The Virtual key is opened in the 32-bit registry view. The installation counts
 				// as streamed only when the VirtualExcel value exists, whatever its content.
-				using (var subKey = adxRegistry.OpenSubKey(Registry.LocalMachine, string.Format(@"Software\Microsoft\Office\{0}\Common\InstallRoot\Virtual", Version), false, adxRegistry.RegWow64Options.KEY_WOW64_32KEY)) {
+				using (var subKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey(string.Format(@"Software\Microsoft\Office\{0}\Common\InstallRoot\Virtual", Version), false)) {
 					if (subKey != null) {
 						IsClickToRun = ((string)subKey.GetValue(VIRTUAL_EXCEL) != null);
 					}

@@ -3,6 +3,13 @@ using System.Reflection;
 using System.Text;
 using ObroVik.AddIns.Common;
 using Microsoft.Office.Interop.Excel;
+using obdelixRangeUtils = ObroVik.AddIns.XL.adxRangeUtils;
+using obdelixUtils = ObroVik.AddIns.Common.adxUtils;
+using obdelixExcelUtils = ObroVik.AddIns.XL.adxExcelUtils;
+using obdelixListObjectUtils = ObroVik.AddIns.Common.XL.adxListObjectUtils;
+using obdelixExcelRowBlocks = ObroVik.AddIns.XL.adxExcelRowBlocks;
+using EObdelixExcelUtilsException = ObroVik.AddIns.XL.EAdxExcelUtilsException;
+using obdelixWorksheetUtils = ObroVik.AddIns.Common.XL.adxWorksheetUtils;
 
 namespace ObroVik.AddIns.XL
 {
@@ -11,7 +18,7 @@ namespace ObroVik.AddIns.XL
 	///  <para>The obdelixRangeUtils class provides extended functionality for the Excel Range COM object.</para>
 	///  </summary>
 	[System.Runtime.InteropServices.ComVisible(false)]
-	public static class obdelixRangeUtils
+	public static class adxRangeUtils
 	{
 		public const int EXCEL_LIMIT_AREASCOUNT_MAX = 32767;
 
@@ -146,19 +153,19 @@ namespace ObroVik.AddIns.XL
 		}
 		finally
 		{
-		  if ( worksheet != null ) System.Runtime.InteropServices.Marshal.ReleaseComObject( worksheet );
+		  if ( worksheet != null ) adxUtils.ReleaseComObject( worksheet );
 		  worksheet = null;
-		  if ( usedRange != null ) System.Runtime.InteropServices.Marshal.ReleaseComObject( usedRange );
+		  if ( usedRange != null ) adxUtils.ReleaseComObject( usedRange );
 		  usedRange = null;
-		  if ( rows != null ) System.Runtime.InteropServices.Marshal.ReleaseComObject( rows );
+		  if ( rows != null ) adxUtils.ReleaseComObject( rows );
 		  rows = null;
-		  if ( columns != null ) System.Runtime.InteropServices.Marshal.ReleaseComObject( columns );
+		  if ( columns != null ) adxUtils.ReleaseComObject( columns );
 		  columns = null;
-		  if ( cellFirst != null ) System.Runtime.InteropServices.Marshal.ReleaseComObject( cellFirst );
+		  if ( cellFirst != null ) adxUtils.ReleaseComObject( cellFirst );
 		  cellFirst = null;
-		  if ( cellLast != null ) System.Runtime.InteropServices.Marshal.ReleaseComObject( cellLast );
+		  if ( cellLast != null ) adxUtils.ReleaseComObject( cellLast );
 		  cellLast = null;
-		  if ( found != null ) System.Runtime.InteropServices.Marshal.ReleaseComObject( found );
+		  if ( found != null ) adxUtils.ReleaseComObject( found );
 		  found = null;
 		}
 	  }
@@ -191,19 +198,19 @@ namespace ObroVik.AddIns.XL
 		}
 		finally
 		{
-		  if (worksheet != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
+		  if (worksheet != null) adxUtils.ReleaseComObject(worksheet);
 		  worksheet = null;
-		  if (usedRange != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(usedRange);
+		  if (usedRange != null) adxUtils.ReleaseComObject(usedRange);
 		  usedRange = null;
-		  if (cellFirst != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(cellFirst);
+		  if (cellFirst != null) adxUtils.ReleaseComObject(cellFirst);
 		  cellFirst = null;
-		  if (cellLast != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(cellLast);
+		  if (cellLast != null) adxUtils.ReleaseComObject(cellLast);
 		  cellLast = null;
-		  if (found != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(found);
+		  if (found != null) adxUtils.ReleaseComObject(found);
 		  found = null;
-		  if (rows != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(rows);
+		  if (rows != null) adxUtils.ReleaseComObject(rows);
 		  rows = null;
-		  if (columns != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(columns);
+		  if (columns != null) adxUtils.ReleaseComObject(columns);
 		  columns = null;
 		}
 	  }
@@ -304,9 +311,9 @@ namespace ObroVik.AddIns.XL
 				}
 				finally
 				{
-					ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areas);
+					ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areas);
 					areas = null;
-					ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(area);
+					ObroVik.AddIns.Common.adxUtils.ReleaseComObject(area);
 					area = null;
 				}
 			}
@@ -328,7 +335,7 @@ namespace ObroVik.AddIns.XL
           }
           finally 
           {
-            ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( areaCols );
+            ObroVik.AddIns.Common.adxUtils.ReleaseComObject( areaCols );
             areaCols = null;
           }
         }
@@ -434,7 +441,7 @@ namespace ObroVik.AddIns.XL
 					}
 					finally
 					{
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(area);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(area);
 						area = null;
 					}
 
@@ -444,7 +451,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areas);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areas);
 				areas = null;
 			}
 		}
@@ -462,11 +469,11 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 				cells = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(topLeftCell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(topLeftCell);
 				topLeftCell = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(bottomRightCell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(bottomRightCell);
 				bottomRightCell = null;
 			}
 		}
@@ -486,7 +493,7 @@ namespace ObroVik.AddIns.XL
 			}
 			catch
 			{
-				throw new EObdelixExcelUtilsException("Range reference is not valid!", (int)EObdelixExcelUtilsException.ErrorCode.ecInvalidRangeReference);
+				throw new EObdelixExcelUtilsException("Range reference is not valid!", EObdelixExcelUtilsException.ERRNO_ReferenceIsNotValid);
 			}
 		}
 
@@ -520,19 +527,19 @@ namespace ObroVik.AddIns.XL
 				}
 				finally
 				{
-					ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(workBooks);
+					ObroVik.AddIns.Common.adxUtils.ReleaseComObject(workBooks);
 					workBooks = null;
-					ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(sheets);
+					ObroVik.AddIns.Common.adxUtils.ReleaseComObject(sheets);
 					sheets = null;
-					ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(sheet);
+					ObroVik.AddIns.Common.adxUtils.ReleaseComObject(sheet);
 					sheet = null;
-					ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(workBook);
+					ObroVik.AddIns.Common.adxUtils.ReleaseComObject(workBook);
 					workBook = null;
 				}
 			}
 			catch
 			{
-				throw new EObdelixExcelUtilsException("Range reference is not valid!", (int)EObdelixExcelUtilsException.ErrorCode.ecInvalidRangeReference);
+				throw new EObdelixExcelUtilsException("Range reference is not valid!", EObdelixExcelUtilsException.ERRNO_ReferenceIsNotValid);
 			}
 		}
 
@@ -565,7 +572,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(workSheetfunc);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(workSheetfunc);
 				workSheetfunc = null;
 			}
 		}
@@ -624,9 +631,9 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(rows);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(rows);
 				rows = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(columns);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(columns);
 				columns = null;
 			}
 			return result;
@@ -683,9 +690,9 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cell);
 				cell = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(valueRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(valueRange);
 				valueRange = null;
 			}
 		}
@@ -780,15 +787,15 @@ namespace ObroVik.AddIns.XL
 			}//try
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 				cells = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(oneCell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(oneCell);
 				oneCell = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(comment);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(comment);
 				comment = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(rowRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(rowRange);
 				rowRange = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(colRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(colRange);
 				colRange = null;
 			}
 			return specialCellsRange;
@@ -817,7 +824,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(resRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(resRange);
 				resRange = null;
 			}
 
@@ -838,7 +845,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areas);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areas);
 				areas = null;
 			}
 		}
@@ -854,7 +861,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(rows);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(rows);
 				rows = null;
 			}
 		}
@@ -877,7 +884,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 				cells = null;
 			}
 		}
@@ -907,22 +914,22 @@ namespace ObroVik.AddIns.XL
 							}
 							finally 
 							{
-								ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areaRows);
+								ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areaRows);
 								areaRows = null;
-								ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areaCols);
+								ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areaCols);
 								areaCols = null;
 							}
 						}
 						finally
 						{
-							ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(area);
+							ObroVik.AddIns.Common.adxUtils.ReleaseComObject(area);
 							area = null;
 						}
 					}
 				}
 				finally 
 				{
-					ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areas);
+					ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areas);
 					areas = null;
 				}
 			}
@@ -952,20 +959,20 @@ namespace ObroVik.AddIns.XL
 							}
 							finally
 							{
-								ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areaRows);
+								ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areaRows);
 								areaRows = null;
 							}
 						}
 						finally
 						{
-							ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(area);
+							ObroVik.AddIns.Common.adxUtils.ReleaseComObject(area);
 							area = null;
 						}
 					}
 				}
 				finally
 				{
-					ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areas);
+					ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areas);
 					areas = null;
 				}
 			}
@@ -981,7 +988,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(rows);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(rows);
 				rows = null;
 			}
 		}
@@ -998,9 +1005,9 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(visCells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(visCells);
 				visCells = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(rows);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(rows);
 				rows = null;
 			}
 		}
@@ -1015,7 +1022,7 @@ namespace ObroVik.AddIns.XL
         }
         finally
         {
-			ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( cols );
+			ObroVik.AddIns.Common.adxUtils.ReleaseComObject( cols );
 			cols = null;
         }
       }
@@ -1061,7 +1068,7 @@ namespace ObroVik.AddIns.XL
                 // Block splitting works on one rectangle only, so a multi-area input taller than
                 // the limit is refused.
                 if (RangeAreasCount(range) > 1)
-                  throw new EObdelixExcelUtilsException("Execute SpecialCells doesn''t support range with multiple areas!", (int)EObdelixExcelUtilsException.ErrorCode.ecMultipleAreasConvertedNotSupported);
+                  throw new EObdelixExcelUtilsException("Execute SpecialCells doesn''t support range with multiple areas!", EObdelixExcelUtilsException.ERRNO_SpecialCellsMutlipleAreas);
 
 				// Ranges taller than the SpecialCells limit are split into row blocks of at most
 				// 16384 rows, and the per-block results are joined with Union.
@@ -1107,9 +1114,9 @@ namespace ObroVik.AddIns.XL
 					}
 					finally
 					{
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(topLeft);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(topLeft);
 						topLeft = null;
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(blockSpecialCellsRange);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(blockSpecialCellsRange);
 						blockSpecialCellsRange = null;
 					}
 				}
@@ -1125,9 +1132,9 @@ namespace ObroVik.AddIns.XL
 				if (workbook.Saved != saved)
 					workbook.Saved = saved;
 
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheet);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheet);
 				worksheet = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(workbook);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(workbook);
 				workbook = null;
 			}
 		}
@@ -1176,11 +1183,11 @@ namespace ObroVik.AddIns.XL
          }
          finally
          {
-           ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(sheet); sheet = null;
-           ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(names); names = null;
-           ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(name); name = null;
-           ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(rangeFilter); rangeFilter = null;
-           ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(rangeIntersect); rangeIntersect = null;
+           ObroVik.AddIns.Common.adxUtils.ReleaseComObject(sheet); sheet = null;
+           ObroVik.AddIns.Common.adxUtils.ReleaseComObject(names); names = null;
+           ObroVik.AddIns.Common.adxUtils.ReleaseComObject(name); name = null;
+           ObroVik.AddIns.Common.adxUtils.ReleaseComObject(rangeFilter); rangeFilter = null;
+           ObroVik.AddIns.Common.adxUtils.ReleaseComObject(rangeIntersect); rangeIntersect = null;
          }
       }
 
@@ -1293,7 +1300,7 @@ namespace ObroVik.AddIns.XL
 						  resizedRange = result.Resize[RowsCount(result) - (headerRowsCount - 1), ColumnsCount(result)];
 						  // The old result is released before it is replaced so its reference is
 						  // not lost.
-						  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(result);
+						  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(result);
 						  result = resizedRange.Offset[headerRowsCount - 1, 0];
 					  }
 				  }
@@ -1305,31 +1312,31 @@ namespace ObroVik.AddIns.XL
 		  }
 		  finally
 		  {
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(list);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(list);
 			  list = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(dataBodyRange);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(dataBodyRange);
 			  dataBodyRange = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(unionRange);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(unionRange);
 			  unionRange = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(headerRowRange);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(headerRowRange);
 			  headerRowRange = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(usedDataRange);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(usedDataRange);
 			  usedDataRange = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 			  cells = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheet);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheet);
 			  worksheet = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(filterRange);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(filterRange);
 			  filterRange = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(sheet);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(sheet);
 			  sheet = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(sheetCells);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(sheetCells);
 			  sheetCells = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(topLeftCell);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(topLeftCell);
 			  topLeftCell = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(bottomRightCell);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(bottomRightCell);
 			  bottomRightCell = null;
-			  ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(resizedRange);
+			  ObroVik.AddIns.Common.adxUtils.ReleaseComObject(resizedRange);
 			  resizedRange = null;
 		  }
 	  }
@@ -1400,13 +1407,13 @@ namespace ObroVik.AddIns.XL
 			finally
 			{
 
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(list);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(list);
 				list = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 				cells = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheet);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheet);
 				worksheet = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(_range);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(_range);
                 _range = null;
 			}
 		}
@@ -1457,15 +1464,15 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(list);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(list);
 				list = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 				cells = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(area);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(area);
 				area = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areas);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areas);
 				areas = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(_range);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(_range);
 				_range = null;
 			}
 		}
@@ -1487,7 +1494,7 @@ namespace ObroVik.AddIns.XL
 				}
 				finally
 				{
-					ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(area);
+					ObroVik.AddIns.Common.adxUtils.ReleaseComObject(area);
 					area = null;
 				}
 			}
@@ -1495,7 +1502,7 @@ namespace ObroVik.AddIns.XL
 		}
 		finally
 	      {
-		ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( areas );
+		ObroVik.AddIns.Common.adxUtils.ReleaseComObject( areas );
 		areas = null;
 	      }
       }
@@ -1520,7 +1527,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(workbook);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(workbook);
 				workbook = null;
 			}
 
@@ -1541,7 +1548,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(range_rows);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(range_rows);
 				range_rows = null;
 			}
 		}
@@ -1620,7 +1627,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(range_columns);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(range_columns);
 				range_columns = null;
 			}
 		}
@@ -1646,9 +1653,9 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(list);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(list);
 				list = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(FilterRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(FilterRange);
 				FilterRange = null;
 			}
 		}
@@ -1683,11 +1690,11 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheet);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheet);
 				worksheet = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(usedRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(usedRange);
 				usedRange = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(intersection);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(intersection);
 				intersection = null;
 			}
 		}
@@ -1715,11 +1722,11 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheet);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheet);
 				worksheet = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(usedRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(usedRange);
 				usedRange = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(items);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(items);
 				items = null;
 			}
 		}
@@ -1748,9 +1755,9 @@ namespace ObroVik.AddIns.XL
 		}
 		finally
 		{
-			ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(header);
+			ObroVik.AddIns.Common.adxUtils.ReleaseComObject(header);
 			header = null;
-			ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cols);
+			ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cols);
 			cols = null;
 		}
 			}
@@ -1772,7 +1779,7 @@ namespace ObroVik.AddIns.XL
 			finally
 			{
 				if (mergeChecker != null && mergeChecker.GetType().IsCOMObject)
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(mergeChecker);
+					adxUtils.ReleaseComObject(mergeChecker);
 				mergeChecker = null;
 			}
 		}
@@ -1815,9 +1822,9 @@ namespace ObroVik.AddIns.XL
 							}
 							finally
 							{
-								ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+								ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 								cells = null;
-								ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cell);
+								ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cell);
 								cell = null;
 							}
 							return;
@@ -1835,11 +1842,11 @@ namespace ObroVik.AddIns.XL
 							{
 								throw new EObdelixExcelUtilsException(
 									"Setting Value property of Range class failed.\nThe source array of values contain large strings.",
-									(int)EObdelixExcelUtilsException.ErrorCode.ecValueConvertFailed);
+									EObdelixExcelUtilsException.ERRNO_RangeValueArrayLimit);
 							}
 							finally
 							{
-								ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(area);
+								ObroVik.AddIns.Common.adxUtils.ReleaseComObject(area);
 								area = null;
 							}
 						}
@@ -1861,7 +1868,7 @@ namespace ObroVik.AddIns.XL
 								}
 								finally
 								{
-									ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(area);
+									ObroVik.AddIns.Common.adxUtils.ReleaseComObject(area);
 									area = null;
 								}
 							}
@@ -1875,7 +1882,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areas);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areas);
 				areas = null;
 			}
 		}
@@ -1903,7 +1910,7 @@ namespace ObroVik.AddIns.XL
 					list = GetListObject(result);
 					if (obdelixListObjectUtils.GetListRowsCount(list) > 0)
 					{
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(result);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(result);
 						result = null;
 						result = obdelixListObjectUtils.Get_DataBodyRange(list);
 
@@ -1911,7 +1918,7 @@ namespace ObroVik.AddIns.XL
 					else
 					{
 						cells = result.Cells;
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(result);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(result);
 						result = null;
 						result = cells[1, 1] as Range;
 					}
@@ -1920,11 +1927,11 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-                ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(_range);
+                ObroVik.AddIns.Common.adxUtils.ReleaseComObject(_range);
                 _range = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(list);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(list);
 				list = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 				cells = null;
 			}
 		}
@@ -1972,9 +1979,9 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(list);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(list);
 				list = null;
-                ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(_range);
+                ObroVik.AddIns.Common.adxUtils.ReleaseComObject(_range);
                 _range = null;
 			}
 		}
@@ -2026,11 +2033,11 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(list);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(list);
 				list = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 				cells = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(_range);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(_range);
 				_range = null;
 			}
 		}
@@ -2074,11 +2081,11 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(list);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(list);
 				list = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 				cells = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(_range);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(_range);
 				_range = null;
 			}
 		}
@@ -2101,9 +2108,9 @@ namespace ObroVik.AddIns.XL
 			}
 			finally 
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(UsedRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(UsedRange);
 				UsedRange = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(Entire);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(Entire);
 				Entire = null;
 			}
 			return ResRange;
@@ -2237,31 +2244,31 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(usedRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(usedRange);
 				usedRange = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cell);
 				cell = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(col);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(col);
 				col = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(row);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(row);
 				row = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(column);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(column);
 				column = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheetDataRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheetDataRange);
 				worksheetDataRange = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(topLeftCell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(topLeftCell);
 				topLeftCell = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheet);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheet);
 				worksheet = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 				cells = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(mergeTopLeft);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(mergeTopLeft);
 				mergeTopLeft = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(colMergeArea);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(colMergeArea);
 				colMergeArea = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(mergeBottomRight);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(mergeBottomRight);
 				mergeBottomRight = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(colMergeCell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(colMergeCell);
 				colMergeCell = null;
 			}
 		}
@@ -2278,7 +2285,7 @@ namespace ObroVik.AddIns.XL
 			{
 				// The previous candidate is released before each area so only the kept result
 				// stays alive after the loop.
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(find);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(find);
 				find = null;
 				find = r.Cells[1, 1] as Range;
 				if (find != null)
@@ -2290,7 +2297,7 @@ namespace ObroVik.AddIns.XL
 					}
 					else if (find.Column < result.Column)
 					{
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(result);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(result);
 						result = null;
 						result = find;
 						find = null;
@@ -2309,7 +2316,7 @@ namespace ObroVik.AddIns.XL
 			// cell are skipped, so the result is null when all are empty.
 			GetAreas(range, delegate(Range r, int i)
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(find);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(find);
 				find = null;
 				find = r.Find("*", Type.Missing, XlFindLookIn.xlFormulas, Type.Missing, XlSearchOrder.xlByColumns, XlSearchDirection.xlPrevious, true, Type.Missing, Type.Missing);
 				if (find != null)
@@ -2321,7 +2328,7 @@ namespace ObroVik.AddIns.XL
 					}
 					else if (find.Column > result.Column)
 					{
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(result);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(result);
 						result = null;
 						result = find;
 						find = null;
@@ -2338,7 +2345,7 @@ namespace ObroVik.AddIns.XL
 
 			GetAreas(range, delegate(Range r, int i)
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(find);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(find);
 				find = null;
 				find = r.Cells[1, 1] as Range;
 				if (find != null)
@@ -2350,7 +2357,7 @@ namespace ObroVik.AddIns.XL
 					}
 					else if (find.Row < result.Row)
 					{
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(result);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(result);
 						result = null;
 						result = find;
 						find = null;
@@ -2367,7 +2374,7 @@ namespace ObroVik.AddIns.XL
 
 			GetAreas(range, delegate(Range r, int i)
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(find);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(find);
 				find = null;
 				find = r.Find("*", Type.Missing, XlFindLookIn.xlFormulas, Type.Missing, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious, true, Type.Missing, Type.Missing);
 				if (find != null)
@@ -2379,7 +2386,7 @@ namespace ObroVik.AddIns.XL
 					}
 					else if (find.Row > result.Row)
 					{
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(result);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(result);
 						result = null;
 						result = find;
 						find = null;
@@ -2453,7 +2460,7 @@ namespace ObroVik.AddIns.XL
 								// Released early because mergeBottomRight is overwritten by
 								// nothing later but is also released again in finally; the helper
 								// is expected to tolerate a second release.
-								ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(mergeBottomRight);
+								ObroVik.AddIns.Common.adxUtils.ReleaseComObject(mergeBottomRight);
 							}
 							else
 							{
@@ -2468,7 +2475,7 @@ namespace ObroVik.AddIns.XL
 							{
 								colMergeCell = colMergeArea.Cells[RowsCount(colMergeArea), ColumnsCount(colMergeArea)];
 								usedDataRange.BottomRight.Column = colMergeCell.Column;
-								ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(colMergeCell);
+								ObroVik.AddIns.Common.adxUtils.ReleaseComObject(colMergeCell);
 							}
 							else
 							{
@@ -2501,31 +2508,31 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(usedRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(usedRange);
 				usedRange = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cell);
 				cell = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(col);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(col);
 				col = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(row);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(row);
 				row = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(column);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(column);
 				column = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheetDataRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheetDataRange);
 				worksheetDataRange = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(topLeftCell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(topLeftCell);
 				topLeftCell = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheet);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheet);
 				worksheet = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 				cells = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(mergeTopLeft);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(mergeTopLeft);
 				mergeTopLeft = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(colMergeArea);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(colMergeArea);
 				colMergeArea = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(mergeBottomRight);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(mergeBottomRight);
 				mergeBottomRight = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(colMergeCell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(colMergeCell);
 				colMergeCell = null;
 			}
 		}
@@ -2545,7 +2552,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(visibleRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(visibleRange);
 				visibleRange = null;
 			}
 			return result;
@@ -2571,7 +2578,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(list);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(list);
 				list = null;
 			}
 		}
@@ -2599,9 +2606,9 @@ namespace ObroVik.AddIns.XL
 				}
 				finally
 				{
-					ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(lo);
+					ObroVik.AddIns.Common.adxUtils.ReleaseComObject(lo);
 					lo = null;
-					ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(tableStyle);
+					ObroVik.AddIns.Common.adxUtils.ReleaseComObject(tableStyle);
 					tableStyle = null;
 				}
 			}
@@ -2621,7 +2628,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(borders);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(borders);
 				borders = null;
 			}
 		}
@@ -2665,13 +2672,13 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cell);
 				cell = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(findFormat);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(findFormat);
 				findFormat = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cells);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cells);
 				cells = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(find);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(find);
 				find = null;
 			}
 
@@ -2695,7 +2702,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(find);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(find);
 				find = null;
 			}
 		}
@@ -2718,7 +2725,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(query);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(query);
 				query = null;
 			}
 			return result;
@@ -2760,11 +2767,11 @@ namespace ObroVik.AddIns.XL
 					}
 					finally
 					{
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(currentPivot);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(currentPivot);
 						currentPivot = null;
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(pivotTableRange);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(pivotTableRange);
 						pivotTableRange = null;
-						ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(intersection);
+						ObroVik.AddIns.Common.adxUtils.ReleaseComObject(intersection);
 						intersection = null;
 					}
 				}
@@ -2777,9 +2784,9 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheet);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheet);
 				worksheet = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(pivotTables);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(pivotTables);
 				pivotTables = null;
 			}
 		}
@@ -2794,12 +2801,12 @@ namespace ObroVik.AddIns.XL
           rows = worksheet.Rows;
 
           if (range.Row + newRowsCount - 1 > rows.Count)  // check for know limit
-            throw new EObdelixExcelUtilsException("There is not enough space to insert new rows into the worksheet.", (int)EObdelixExcelUtilsException.ErrorCode.ecResizeOutOfRange);
+            throw new EObdelixExcelUtilsException("There is not enough space to insert new rows into the worksheet.", EObdelixExcelUtilsException.ERRNO_RangeResizeWorksheetRowsCountExceeded);
         }
         finally
         {
-          ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( rows ); rows = null;
-          ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( worksheet ); worksheet = null;
+          ObroVik.AddIns.Common.adxUtils.ReleaseComObject( rows ); rows = null;
+          ObroVik.AddIns.Common.adxUtils.ReleaseComObject( worksheet ); worksheet = null;
         }
       }
 
@@ -2811,7 +2818,7 @@ namespace ObroVik.AddIns.XL
 			}
 			catch (System.Runtime.InteropServices.COMException )
 			{
-				throw new EObdelixExcelUtilsException("There is not enough space to move the data within the worksheet.", (int)EObdelixExcelUtilsException.ErrorCode.ecMoveOutOfRange);
+				throw new EObdelixExcelUtilsException("There is not enough space to move the data within the worksheet.", EObdelixExcelUtilsException.ERRNO_RangeOffsetFailed);
 			}
 	  }
 
@@ -2864,11 +2871,11 @@ namespace ObroVik.AddIns.XL
         }
         finally
         {
-          ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(rows);
+          ObroVik.AddIns.Common.adxUtils.ReleaseComObject(rows);
           rows = null;
-          ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(columns);
+          ObroVik.AddIns.Common.adxUtils.ReleaseComObject(columns);
           columns = null;
-          ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(resize);
+          ObroVik.AddIns.Common.adxUtils.ReleaseComObject(resize);
           resize = null;
         }
 		return excludingRange;
@@ -2918,9 +2925,9 @@ namespace ObroVik.AddIns.XL
         {}
         finally 
         {
-          ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( worksheet );
+          ObroVik.AddIns.Common.adxUtils.ReleaseComObject( worksheet );
           worksheet = null;
-          ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( workbook );
+          ObroVik.AddIns.Common.adxUtils.ReleaseComObject( workbook );
           workbook = null;
         }
       }
@@ -3000,9 +3007,9 @@ namespace ObroVik.AddIns.XL
 			}
         }
         finally {
-          ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( rows );
+          ObroVik.AddIns.Common.adxUtils.ReleaseComObject( rows );
           rows = null;
-          ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( cell );
+          ObroVik.AddIns.Common.adxUtils.ReleaseComObject( cell );
           cell = null;
         }
       }
@@ -3024,9 +3031,9 @@ namespace ObroVik.AddIns.XL
         }
         finally
         {
-          ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( worksheet );
+          ObroVik.AddIns.Common.adxUtils.ReleaseComObject( worksheet );
           worksheet = null;
-          ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( rows );
+          ObroVik.AddIns.Common.adxUtils.ReleaseComObject( rows );
           rows = null;
         }
       }
@@ -3140,7 +3147,7 @@ namespace ObroVik.AddIns.XL
 			{ }
 			finally
 			{
-                ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheet);
+                ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheet);
                 worksheet = null;
 			}
 			return false;
@@ -3171,7 +3178,7 @@ namespace ObroVik.AddIns.XL
 			{ }
 			finally
 			{
-                ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(worksheet);
+                ObroVik.AddIns.Common.adxUtils.ReleaseComObject(worksheet);
                 worksheet = null;
 			}
 			return false;
@@ -3215,8 +3222,8 @@ namespace ObroVik.AddIns.XL
           }
           finally
           {
-            ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(rows); rows = null;
-            ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(cols); cols = null;
+            ObroVik.AddIns.Common.adxUtils.ReleaseComObject(rows); rows = null;
+            ObroVik.AddIns.Common.adxUtils.ReleaseComObject(cols); cols = null;
           }
         }
       }
@@ -3241,14 +3248,14 @@ namespace ObroVik.AddIns.XL
               }
               finally
               {
-                ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(item);
+                ObroVik.AddIns.Common.adxUtils.ReleaseComObject(item);
                 item = null;
               }
             }
           }
           finally
           {
-            ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areas);
+            ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areas);
             areas = null;
           }
         }
@@ -3299,7 +3306,7 @@ namespace ObroVik.AddIns.XL
 						}
 						finally
 						{
-							ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject( col );
+							ObroVik.AddIns.Common.adxUtils.ReleaseComObject( col );
 							col = null;
 						}
 					}
@@ -3325,7 +3332,7 @@ namespace ObroVik.AddIns.XL
 						}   
 						finally
 						{
-							ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(temp);
+							ObroVik.AddIns.Common.adxUtils.ReleaseComObject(temp);
 							temp = null;
 						}
 					}
@@ -3333,23 +3340,23 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areas);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areas);
 				areas = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(area);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(area);
 				area = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areaCols);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areaCols);
 				areaCols = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areaCel1Col);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areaCel1Col);
 				areaCel1Col = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areaCel1Col2);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areaCel1Col2);
 				areaCel1Col2 = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areaCel1Col3);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areaCel1Col3);
 				areaCel1Col3 = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(listObject);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(listObject);
 				listObject = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(dataBodyRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(dataBodyRange);
 				dataBodyRange = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(listColumns);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(listColumns);
 				listColumns = null;
 			}
 		}
@@ -3400,7 +3407,7 @@ namespace ObroVik.AddIns.XL
 						}
 						finally
 						{
-							ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(listRow);
+							ObroVik.AddIns.Common.adxUtils.ReleaseComObject(listRow);
 							listRow = null;
 						}
 					}
@@ -3423,7 +3430,7 @@ namespace ObroVik.AddIns.XL
 						}
 						finally
 						{
-							ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(temp);
+							ObroVik.AddIns.Common.adxUtils.ReleaseComObject(temp);
 							temp = null;
 						}
 					}
@@ -3431,16 +3438,16 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(area); area = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areaCel1Row);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(area); area = null;
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areaCel1Row);
 				areaCel1Row = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(areaCel1Row2);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(areaCel1Row2);
 				areaCel1Row2 = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(list);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(list);
 				list = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(dataBodyRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(dataBodyRange);
 				dataBodyRange = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(listRows);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(listRows);
 				listRows = null;
 			}
 		}
@@ -3506,17 +3513,17 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(objRangeListObject);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(objRangeListObject);
 				objRangeListObject = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(HeaderRowRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(HeaderRowRange);
 				HeaderRowRange = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(rangeTopLeft);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(rangeTopLeft);
 				rangeTopLeft = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(rangeTopLeftCell);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(rangeTopLeftCell);
 				rangeTopLeftCell = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(HeaderTopLeft);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(HeaderTopLeft);
 				HeaderTopLeft = null;
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(tempHeaderRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(tempHeaderRange);
 				tempHeaderRange = null;
 
 			}
@@ -3543,7 +3550,7 @@ namespace ObroVik.AddIns.XL
 			}
 			finally
 			{
-				ObroVik.AddIns.Common.obdelixUtils.ReleaseComObject(checkRange);
+				ObroVik.AddIns.Common.adxUtils.ReleaseComObject(checkRange);
 				checkRange = null;
 			}
 		}

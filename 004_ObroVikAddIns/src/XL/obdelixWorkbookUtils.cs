@@ -7,6 +7,8 @@ using System.Drawing;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
 using Excel = Microsoft.Office.Interop.Excel;
+using obdelixExcelUtils = ObroVik.AddIns.XL.adxExcelUtils;
+using obdelixExcelWarnings = ObroVik.AddIns.XL.adxExcelWarnings;
 
 namespace ObroVik.AddIns.XL
 {
@@ -38,10 +40,10 @@ namespace ObroVik.AddIns.XL
 				// Both COM wrappers are released even when the lookup throws, so the workbook's
 				// window objects are not held after return.
 				if (ws != null)
-					Marshal.ReleaseComObject(ws);
+					Common.adxUtils.ReleaseComObject(ws);
 				ws = null;
 				if (wnd != null)
-					Marshal.ReleaseComObject(wnd);
+					Common.adxUtils.ReleaseComObject(wnd);
 				wnd = null;
 			}
 		}

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using ObroVik.MSO;
+using ObroVik.AddIns.XL;
 
 
 namespace ObroVik.AddIns.Common.XL {
@@ -161,7 +162,7 @@ namespace ObroVik.AddIns.Common.XL {
             }
             finally {
                 if (wbs != null) {
-                    Marshal.ReleaseComObject(wbs);
+                    adxUtils.ReleaseComObject(wbs);
                     wbs = null;
                 }
             }
@@ -210,7 +211,7 @@ namespace ObroVik.AddIns.Common.XL {
                         }
                     }
                     finally {
-                        Marshal.ReleaseComObject(wbs);
+                        adxUtils.ReleaseComObject(wbs);
                     }
                 }
             }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using ObroVik.MSO;
 using Excel = Microsoft.Office.Interop.Excel;
+using ObroVik.AddIns.XL;
 using System.Windows.Forms;
 
 namespace ObroVik.AddIns.Common.XL {

@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using Excel = Microsoft.Office.Interop.Excel;
+using ObroVik.AddIns.XL;
 
 
 namespace ObroVik.AddIns.Common.XL {

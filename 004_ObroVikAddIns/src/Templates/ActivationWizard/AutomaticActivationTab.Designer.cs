@@ -91,7 +91,7 @@ namespace ObroVik.AddIns.Templates.ActivationWizard
             var resultMessage = owner.ThreadInfo.Method6(edLicenseKey.Text, edLicenseName.Text);
             if (!resultMessage.Active)
             {
-                Common.Messages.ShowWarningHTML(owner.ThreadInfo?.Properties.ProductIcon, string.Format(resultMessage.ErrorMessage, owner.ThreadInfo != null ? owner.ThreadInfo.GenerateSupportMailForActivationWizard(edLicenseKey.Text, edLicenseName.Text) : Localization.activation.mailToDefault), "Activation Failed");
+                Common.Messages.ShowWarningHTML(owner.ThreadInfo?.Properties.ProductIcon, string.Format(resultMessage.ErrorMessage ?? string.Empty, owner.ThreadInfo != null ? owner.ThreadInfo.GenerateSupportMailForActivationWizard(edLicenseKey.Text, edLicenseName.Text) : Localization.activation.mailToDefault), "Activation Failed");
                 return resultMessage.Active;
             }
             owner.LKey = edLicenseKey.Text;

@@ -264,7 +264,7 @@ namespace ObroVik.AddIns.Templates.CustomControls {
                 } finally {
                     // The COM range is released on every path, including after a failed Select.
                     if (range != null) {
-                        Marshal.ReleaseComObject(range);
+                        adxUtils.ReleaseComObject(range);
                     }
                     range = null;
                 }

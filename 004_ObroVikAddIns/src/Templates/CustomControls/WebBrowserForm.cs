@@ -18,6 +18,7 @@ using System.Net;
 
 namespace ObroVik.AddIns.Templates.CustomControls
 {
+    using NativeMethods = ObroVik.AddIns.Windows.NativeMethods;
     /// <summary>
     /// ComVisible together with ObjectForScripting = this lets page script call the public members
     /// through window.external. The methods between the JavaScript markers are called from the
@@ -538,7 +539,7 @@ namespace ObroVik.AddIns.Templates.CustomControls
                     // The window object is typed as object, so WindowState is read late-bound. The
                     // COM reference is released in finally.
                     windowState = (int)((object)activeWindow.GetType().InvokeMember("WindowState", BindingFlags.GetProperty, null, activeWindow, null));
-                    if (windowState == XlWindow_State.xlMinimized)
+                    if (windowState == (int)Microsoft.Office.Interop.Excel.XlWindowState.xlMinimized)
                         return false;
                     return true;
                 }
@@ -550,7 +551,7 @@ namespace ObroVik.AddIns.Templates.CustomControls
             finally
             {
                 if (activeWindow != null)
-                    Marshal.ReleaseComObject(activeWindow);
+                    adxUtils.ReleaseComObject(activeWindow);
                 activeWindow = null;
             }
             return false;
