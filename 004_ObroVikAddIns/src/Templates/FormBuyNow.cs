@@ -222,15 +222,15 @@ namespace ObroVik.AddIns.Templates
 			else
 				lblTrialDays.Text = string.Format(trialDays == 1 ? strings_buy_now.TrialDaysFormatSingle : strings_buy_now.TrialDaysFormat, trialDays);
 
-			// With a discount: its percentage and the dollars saved; without one, the product
-			// name (a single product's offer in two lines).
+			// With a discount: its percentage and the dollars saved (a single product's offer
+			// says so in two parts); without one, the product name alone.
 			if (parameters.Discount > 0)
 				lblDiscount.Text = string.Format(trialOver ? strings_buy_now.TrialOverDiscountFormat : strings_buy_now.DiscountFormat, parameters.Discount);
 			else
 				lblDiscount.Text = parameters.ProductName;
 			if (parameters.SaveDollars > 0)
 				lblSave.Text = string.Format(strings_buy_now.LabelSaveFormat, parameters.SaveDollars);
-			else if (!parameters.IsCollection)
+			else if (parameters.Discount > 0 && !parameters.IsCollection)
 				lblSave.Text = strings_buy_now.DiscountSingle1 + " " + strings_buy_now.DiscountSingle2;
 			else
 				lblSave.Visible = false;
