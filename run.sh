@@ -3,6 +3,6 @@
 # Needs a display; where there is none, run it inside xvfb-run.
 set -euo pipefail
 cd "$(dirname "$0")"
-[ -f out/ExcelHost.exe ] || bash build.sh
+[ -f out/Excel.exe ] || bash build.sh
 export LD_LIBRARY_PATH="$PWD/out/native${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
-exec mono out/ExcelHost.exe "$@"
+exec mono out/Excel.exe "$@"

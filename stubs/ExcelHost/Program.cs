@@ -1,7 +1,7 @@
 // The example host program, standing in for Excel with the add-in framework: it starts the Excel
 // stand-in with a workbook, creates the add-in module by its ProgId as Excel would (from the
 // assemblies beside this program) and shows the sheet and the add-in's ribbon in a window.
-// usage: ExcelHost.exe [--progid ProgId] [book.csv]
+// usage: Excel.exe [--progid ProgId] [book.csv]
 using System;
 using System.IO;
 using System.Linq;
