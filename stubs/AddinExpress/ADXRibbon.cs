@@ -38,7 +38,7 @@ namespace ObroVik.MSO
         public bool Enabled { get; set; } = true;
         public bool Visible { get; set; } = true;
         public ADXRibbons Ribbons { get; set; }
-        public Image Glyph { get; set; }
+        public Icon Glyph { get; set; }
         public Color ImageTransparentColor { get; set; } = Color.Transparent;
         public string ScreenTip { get; set; } = string.Empty;
         public string SuperTip { get; set; } = string.Empty;

@@ -114,7 +114,7 @@ namespace ExcelHost
                     strip.Items.Add(new ToolStripLabel(group.Caption) { ForeColor = SystemColors.GrayText });
                     foreach (ADXRibbonButton button in Buttons(group.Controls))
                     {
-                        Image glyph = button.Glyph ?? (button.ImageList != null && button.Image >= 0 && button.Image < button.ImageList.Images.Count
+                        Image glyph = button.Glyph?.ToBitmap() ?? (button.ImageList != null && button.Image >= 0 && button.Image < button.ImageList.Images.Count
                             ? button.ImageList.Images[button.Image] : null);
                         ToolStripButton item = new ToolStripButton(button.Caption, glyph) { Tag = button, TextImageRelation = TextImageRelation.ImageAboveText, ToolTipText = button.ScreenTip };
                         item.Click += (s, e) => { Guard(() => button.PerformClick()); RefreshView(); };

@@ -1,6 +1,6 @@
 using System;
 
-namespace XLSplitNames
+namespace ObroVik.AddIns.XLSplitNames
 {
     /// <summary>
     /// This Enumeration represents name parts

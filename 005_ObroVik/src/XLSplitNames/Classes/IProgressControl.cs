@@ -1,8 +1,8 @@
 using Excel = Microsoft.Office.Interop.Excel;
-using ObroVik.Addins.Common;
-using ObroVik.Addins.Common.XL;
+using ObroVik.AddIns.Common;
+using ObroVik.AddIns.Common.XL;
 
-namespace XLSplitNames.Classes
+namespace ObroVik.AddIns.XLSplitNames.Classes
 {
     /// <summary>
     /// The progress contract: PerformStep moves Position on by Step within the Minimum to Maximum

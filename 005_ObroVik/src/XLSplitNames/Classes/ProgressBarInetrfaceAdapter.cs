@@ -1,6 +1,6 @@
 using DevExpress.XtraEditors;
 
-namespace XLSplitNames.Classes
+namespace ObroVik.AddIns.XLSplitNames.Classes
 {
     /// <summary>
     /// Lets code that reports progress through IProgressControl drive a DevExpress progress bar

@@ -5,27 +5,24 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 
-using ObroVik.Addins.Common;
-using ObroVik.Addins.Common.Windows;
+using ObroVik.AddIns.Common;
+using ObroVik.AddIns.Common.Windows;
 using ObroVik.MSO;
-using ObroVik.Addins.Common.XL;
+using ObroVik.AddIns.Common.XL;
+using ObroVik.AddIns.XL;
 using DevExpress.LookAndFeel;
 using DevExpress.XtraEditors.Controls;
 
-using Ixnenex.SplitNames;
-using XLSplitNames.Classes;
-using XLSplitNames.Properties;
-
-using ADXThunkContainerExp;
-using ADXTypeLibExp;
+using ObroVik.AddIns.XLSplitNames.Classes;
 
 using Timer = System.Timers.Timer;
 
 using Excel = Microsoft.Office.Interop.Excel;
-using XL = ObroVik.Addins.Common.XL;
+using XL = ObroVik.AddIns.XL;
+using adxWindows = ObroVik.AddIns.Windows.NativeMethods;
 using DevExpress.Skins;
 
-namespace XLSplitNames.Forms
+namespace ObroVik.AddIns.XLSplitNames.Forms
 {
     public class xsnSplitNamesForm : DevExpress.XtraEditors.XtraForm
     {
@@ -41,10 +38,11 @@ namespace XLSplitNames.Forms
         private DevExpress.XtraEditors.CheckEdit cbInsertLastName;
         private DevExpress.XtraEditors.CheckEdit cbInsertMiddleName;
         private DevExpress.XtraEditors.CheckEdit cbInsertFirstName;
+        private DevExpress.XtraEditors.CheckEdit cbColumnHasHeader;
         private DevExpress.XtraEditors.ProgressBarControl pbSearch;
         private System.Windows.Forms.TableLayoutPanel OptionsCheckboxLayoutPanel;
 
-        private static xsnSplitNamesForm activeForm = null;
+        internal static xsnSplitNamesForm activeForm = null;
         private readonly ActionProcess ActionProcess = null;
         private readonly Dictionary<NamePartValues, DevExpress.XtraEditors.CheckEdit> arrNamePartCheckBox;
         private readonly AppOptions Options = null;
@@ -58,7 +56,7 @@ namespace XLSplitNames.Forms
             this.ApplyDefaultSkinStyle();
             UserLookAndFeel.Default.StyleChanged += this.DefaultLookAndFeel_StyleChanged;
 
-            using (var info = new AdxThreadInfo())
+            using (var info = new AdxThreadInfo(Consts.GetThreadInfoProperties()))
             {
                 if (info.ActivatedVersion)
                     this.dialogTemplate.ShowActivateButton = DevExpress.XtraBars.BarItemVisibility.Never;
@@ -144,6 +142,7 @@ namespace XLSplitNames.Forms
             this.cbInsertMiddleName = new DevExpress.XtraEditors.CheckEdit();
             this.cbInsertPrefix = new DevExpress.XtraEditors.CheckEdit();
             this.cbInsertLastName = new DevExpress.XtraEditors.CheckEdit();
+            this.cbColumnHasHeader = new DevExpress.XtraEditors.CheckEdit();
             this.lblSelectResultRange = new DevExpress.XtraEditors.LabelControl();
             this.edResultRange = new DevExpress.XtraEditors.ButtonEdit();
             ((System.ComponentModel.ISupportInitialize)(this.dialogTemplate.InnerPanel)).BeginInit();
@@ -159,6 +158,7 @@ namespace XLSplitNames.Forms
             ((System.ComponentModel.ISupportInitialize)(this.cbInsertMiddleName.Properties)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.cbInsertPrefix.Properties)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.cbInsertLastName.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.cbColumnHasHeader.Properties)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.edResultRange.Properties)).BeginInit();
             this.SuspendLayout();
             // 
@@ -172,13 +172,14 @@ namespace XLSplitNames.Forms
             this.dialogTemplate.InnerPanel.Controls.Add(this.pbSearch);
             this.dialogTemplate.InnerPanel.Controls.Add(this.lblSelectSourceRange);
             this.dialogTemplate.InnerPanel.Controls.Add(this.edSourceRange);
+            this.dialogTemplate.InnerPanel.Controls.Add(this.cbColumnHasHeader);
             this.dialogTemplate.InnerPanel.Controls.Add(this.gbInsertNameParts);
             this.dialogTemplate.InnerPanel.Controls.Add(this.lblSelectResultRange);
             this.dialogTemplate.InnerPanel.Controls.Add(this.edResultRange);
             this.dialogTemplate.InnerPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dialogTemplate.InnerPanel.Location = new System.Drawing.Point(6, 6);
             this.dialogTemplate.InnerPanel.Name = "Panel";
-            this.dialogTemplate.InnerPanel.Size = new System.Drawing.Size(268, 239);
+            this.dialogTemplate.InnerPanel.Size = new System.Drawing.Size(268, 263);
             this.dialogTemplate.InnerPanel.TabIndex = 14;
             this.dialogTemplate.Location = new System.Drawing.Point(0, 0);
             this.dialogTemplate.MinimumSize = new System.Drawing.Size(280, 250);
@@ -186,7 +187,7 @@ namespace XLSplitNames.Forms
             this.dialogTemplate.ShowActivateButton = DevExpress.XtraBars.BarItemVisibility.Always;
             this.dialogTemplate.ShowOptionsButton = DevExpress.XtraBars.BarItemVisibility.Never;
             this.dialogTemplate.ShowSupportButton = DevExpress.XtraBars.BarItemVisibility.Always;
-            this.dialogTemplate.Size = new System.Drawing.Size(280, 327);
+            this.dialogTemplate.Size = new System.Drawing.Size(280, 351);
             this.dialogTemplate.TabIndex = 13;
             this.dialogTemplate.TextOkButton = "Run";
             this.dialogTemplate.AdxSupportClick += this.dialogTemplate_AdxSupportClick;
@@ -199,7 +200,7 @@ namespace XLSplitNames.Forms
             // pbSearch
             // 
             this.pbSearch.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.pbSearch.Location = new System.Drawing.Point(2, 219);
+            this.pbSearch.Location = new System.Drawing.Point(2, 243);
             this.pbSearch.Name = "pbSearch";
             this.pbSearch.Properties.Appearance.BackColor = System.Drawing.SystemColors.Control;
             this.pbSearch.Properties.Appearance.Options.UseBackColor = true;
@@ -226,13 +227,21 @@ namespace XLSplitNames.Forms
             this.edSourceRange.TabIndex = 0;
             this.edSourceRange.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(this.edSourceRange_ButtonClick);
             // 
+            // cbColumnHasHeader
+            // 
+            this.cbColumnHasHeader.Location = new System.Drawing.Point(10, 55);
+            this.cbColumnHasHeader.Name = "cbColumnHasHeader";
+            this.cbColumnHasHeader.Properties.AutoWidth = true;
+            this.cbColumnHasHeader.Properties.Caption = Localization.ui.cbColumnHasHeaderCaption;
+            this.cbColumnHasHeader.TabIndex = 1;
+            // 
             // gbInsertNameParts
             // 
             this.gbInsertNameParts.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                         | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
             this.gbInsertNameParts.Controls.Add(this.OptionsCheckboxLayoutPanel);
-            this.gbInsertNameParts.Location = new System.Drawing.Point(10, 56);
+            this.gbInsertNameParts.Location = new System.Drawing.Point(10, 80);
             this.gbInsertNameParts.Name = "gbInsertNameParts";
             this.gbInsertNameParts.Size = new System.Drawing.Size(248, 105);
             this.gbInsertNameParts.TabIndex = 1;
@@ -324,7 +333,7 @@ namespace XLSplitNames.Forms
             // lblSelectResultRange
             // 
             this.lblSelectResultRange.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.lblSelectResultRange.Location = new System.Drawing.Point(10, 169);
+            this.lblSelectResultRange.Location = new System.Drawing.Point(10, 193);
             this.lblSelectResultRange.Name = "lblSelectResultRange";
             this.lblSelectResultRange.Size = new System.Drawing.Size(153, 13);
             this.lblSelectResultRange.TabIndex = 2;
@@ -334,7 +343,7 @@ namespace XLSplitNames.Forms
             // 
             this.edResultRange.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
-            this.edResultRange.Location = new System.Drawing.Point(10, 188);
+            this.edResultRange.Location = new System.Drawing.Point(10, 212);
             this.edResultRange.Name = "edResultRange";
             this.edResultRange.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
                 new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Glyph, "", 11, true, true, false, DevExpress.XtraEditors.ImageLocation.MiddleCenter, Properties.Resources.selectRange_NEW, new DevExpress.Utils.KeyShortcut(System.Windows.Forms.Keys.F4), serializableAppearanceObject2, "Press F4 to display a simple dialog box that will help you select the range needed.", null, null)});
@@ -346,7 +355,7 @@ namespace XLSplitNames.Forms
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-            this.ClientSize = new System.Drawing.Size(280, 327);
+            this.ClientSize = new System.Drawing.Size(280, 351);
             this.Controls.Add(this.dialogTemplate);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
@@ -368,6 +377,7 @@ namespace XLSplitNames.Forms
             ((System.ComponentModel.ISupportInitialize)(this.cbInsertMiddleName.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.cbInsertPrefix.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.cbInsertLastName.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.cbColumnHasHeader.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.edResultRange.Properties)).EndInit();
             this.ResumeLayout(false);
         }
@@ -379,6 +389,22 @@ namespace XLSplitNames.Forms
         private void DefaultLookAndFeel_StyleChanged(object sender, EventArgs e)
         {
             this.ApplyDefaultSkinStyle();
+        }
+
+        /// <summary>
+        /// Runs the dialog for the current add-in module; a warning raised on the way is shown.
+        /// </summary>
+        internal static bool Execute()
+        {
+            try
+            {
+                return Execute(AddinModule.CurrentInstance);
+            }
+            catch (EAdxExcelAddinWarning ex)
+            {
+                MessageBoxHtml.Show(ex.Message, "Split Names for Microsoft Excel", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
+            }
         }
 
         /// <summary>
@@ -403,7 +429,7 @@ namespace XLSplitNames.Forms
 
             if (!adxOfficeUtils.CheckSupportedOfficeVersion(addinModule,
                 "Split Names",
-                Consts.msgNotSupportedVersion)
+                Consts.msgNotSupportedVersion, AddinImages.split_names_all_16_64)
             )
             {
                 return false;
@@ -424,7 +450,7 @@ namespace XLSplitNames.Forms
                             (adxExcelUtils.Application.ActiveWorkbook as Excel.Workbook).Name));
                 }
 
-            using (var info = new AdxThreadInfo())
+            using (var info = new AdxThreadInfo(Consts.GetThreadInfoProperties()))
             {
                 if (info.ActivatedVersion)
                 {
@@ -480,7 +506,7 @@ namespace XLSplitNames.Forms
 
         private void ShowHelp()
         {
-            adxHtmlHelp.ShowHelp(Consts.ProductHelpFilePath);
+            adxHtmlHelp.ShowHelp(Localization.strings.ProductHelpLink);
         }
 
         private void ProcessData()
@@ -501,9 +527,9 @@ namespace XLSplitNames.Forms
                 try
                 {
                     src = XL.adxRangeUtils.RangeByAddressLocal(this.edSourceRange.Text);
-                    this.ActionProcess.SourceRange = src;
+                    this.ActionProcess.SourceColumnRange = src;
 
-                    XL.adxRangeUtils.RangeSelect(this.ActionProcess.SourceRange);
+                    XL.adxRangeUtils.RangeSelect(this.ActionProcess.SourceColumnRange);
                 }
                 finally
                 {
@@ -516,7 +542,7 @@ namespace XLSplitNames.Forms
                 try
                 {
                     src = XL.adxRangeUtils.RangeByAddressLocal(this.edResultRange.Text);
-                    this.ActionProcess.ResultTopLeftCell = src;
+                    this.ActionProcess.resultTopLeftCell = src;
                 }
                 finally
                 {
@@ -532,13 +558,14 @@ namespace XLSplitNames.Forms
                         nameParts |= item.Key;
 
                 this.Options.NameParts = nameParts;
+                this.Options.ColumnHasHeader = this.cbColumnHasHeader.Checked;
 
                 if (nameParts == NamePartValues.None)
                     throw new EAdxExcelAddinWarning("At least one column must be selected.", this.cbInsertFirstName);
 
                 // The destination is validated before Options are saved and the run starts, so a
                 // rejected destination saves nothing.
-                this.ActionProcess.ValidateResultRange(this.ActionProcess.ResultTopLeftCell);
+                this.ActionProcess.ValidateResultRange(this.ActionProcess.resultTopLeftCell);
 
                 this.Options.Save();
                 this.ActionProcess.Run();
@@ -582,7 +609,7 @@ namespace XLSplitNames.Forms
             IntPtr hwnd = IntPtr.Zero;
             hwnd = adxWindows.FindWindowEx(adxExcelUtils.Application.MainWindowHandle, IntPtr.Zero, "XLDESK", IntPtr.Zero);
             if (hwnd != IntPtr.Zero)
-                adxWindows.GetWindowRect(hwnd, ref R);
+                adxWindows.GetWindowRect(hwnd, out R);
 
             Graphics G = Ctrl.CreateGraphics();
             try
@@ -598,7 +625,7 @@ namespace XLSplitNames.Forms
             }
 
             adxWindows.RECT tmp = new adxWindows.RECT();
-            adxWindows.GetWindowRect(Ctrl.Handle, ref tmp);
+            adxWindows.GetWindowRect(Ctrl.Handle, out tmp);
 
             R.Left = (int)Math.Truncate((tmp.Left - R.Left) / ScaleFactor.X);
             // Places the InputBox 5 px below the bottom of the control, measured from the top of
@@ -748,8 +775,8 @@ namespace XLSplitNames.Forms
             if (XL.adxRangeUtils.HasListObject(ARange))
             {
                 object lo = XL.adxRangeUtils.GetListObject(ARange);
-                if (XL.adxListObjectUtils.GetListRowsCount(lo) > 0)
-                    Result = XL.adxListObjectUtils.Get_DataBodyRange(lo);
+                if (adxListObjectUtils.GetListRowsCount(lo) > 0)
+                    Result = adxListObjectUtils.Get_DataBodyRange(lo);
                 else
                     Result = ARange.Cells[1, 1] as Excel.Range;
             }
@@ -773,6 +800,29 @@ namespace XLSplitNames.Forms
             }
 
             return Result;
+        }
+
+        /// <summary>
+        /// Puts an address into the source field, as a pick in the sheet does.
+        /// </summary>
+        internal void SetRangeText(string address)
+        {
+            this.edSourceRange.Text = address;
+        }
+
+        /// <summary>
+        /// Normalises a picked source to its first data column, selects it and shows its address.
+        /// </summary>
+        internal void ExpandAndSelectColumn(Excel.Range range)
+        {
+            range = this.AutoExpandFirstColumnRange(range);
+            XL.adxRangeUtils.RangeSelect(range);
+            this.edSourceRange.Text = range.get_AddressLocal(
+                true,
+                true,
+                adxExcelUtils.Application.ReferenceStyle,
+                false,
+                System.Type.Missing);
         }
 
         private void edSourceRange_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
@@ -917,7 +967,7 @@ namespace XLSplitNames.Forms
 
         private void dialogTemplate_AdxAboutClick(object sender, EventArgs e)
         {
-            using (var info = new AdxThreadInfo())
+            using (var info = new AdxThreadInfo(Consts.GetThreadInfoProperties()))
             {
                 info.ShowAboutForm(false);
             }
@@ -935,9 +985,9 @@ namespace XLSplitNames.Forms
 
         private void dialogTemplate_AdxActivateClick(object sender, EventArgs e)
         {
-            using (var info = new AdxThreadInfo())
+            using (var info = new AdxThreadInfo(Consts.GetThreadInfoProperties()))
             {
-                if (info.AppObject.Method2("Split Names for Microsoft Excel", Consts.ProductHelpFilePath, "Excel"))
+                if (info.Method2("Split Names for Microsoft Excel", Localization.strings.ProductHelpLink, "Excel"))
                 {
                     this.dialogTemplate.ShowActivateButton = DevExpress.XtraBars.BarItemVisibility.Never;
                 }
@@ -951,9 +1001,9 @@ namespace XLSplitNames.Forms
 
         private void dialogTemplate_AdxSupportClick(object sender, EventArgs e)
         {
-            using (var info = new AdxThreadInfo())
+            using (var info = new AdxThreadInfo(Consts.GetThreadInfoProperties()))
             {
-                System.Diagnostics.Process.Start(info.GenerateSupportMail("Split Names for Microsoft Excel", false));
+                System.Diagnostics.Process.Start(info.GenerateSupportMail("Split Names for Microsoft Excel"));
             }
         }
     }

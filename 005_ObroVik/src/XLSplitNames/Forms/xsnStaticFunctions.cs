@@ -1,7 +1,7 @@
 using Excel = Microsoft.Office.Interop.Excel;
-using ObroVik.Addins.Common;
-using ObroVik.Addins.Common.XL;
+using ObroVik.AddIns.Common;
+using ObroVik.AddIns.Common.XL;
 
-namespace XLSplitNames.Forms
+namespace ObroVik.AddIns.XLSplitNames.Forms
 {
 }

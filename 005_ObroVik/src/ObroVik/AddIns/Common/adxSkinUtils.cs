@@ -1,4 +1,4 @@
-namespace ObroVik.Addins.Common
+namespace ObroVik.AddIns.Common
 {
 	/// <summary>
 	/// Maps between Office color themes and skin names.

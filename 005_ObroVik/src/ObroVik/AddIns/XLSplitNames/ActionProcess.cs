@@ -30,17 +30,17 @@ namespace ObroVik.AddIns.XLSplitNames {
 
     public void Dispose() {
       if (SourceColumnRange != null) {
-        System.Runtime.InteropServices.Marshal.ReleaseComObject(SourceColumnRange);
+        adxUtils.ReleaseComObject(SourceColumnRange);
       }
       SourceColumnRange = null;
 
       if (resultTopLeftCell != null) {
-        System.Runtime.InteropServices.Marshal.ReleaseComObject(resultTopLeftCell);
+        adxUtils.ReleaseComObject(resultTopLeftCell);
       }
       resultTopLeftCell = null;
 
       if (resultData != null) {
-        System.Runtime.InteropServices.Marshal.ReleaseComObject(resultData);
+        adxUtils.ReleaseComObject(resultData);
       }
       resultData = null;
     }
@@ -70,17 +70,17 @@ namespace ObroVik.AddIns.XLSplitNames {
         }
       } finally {
         if (activeWS != null) {
-          System.Runtime.InteropServices.Marshal.ReleaseComObject(activeWS);
+          adxUtils.ReleaseComObject(activeWS);
         }
         activeWS = null;
 
         if (sel != null) {
-          System.Runtime.InteropServices.Marshal.ReleaseComObject(sel);
+          adxUtils.ReleaseComObject(sel);
         }
         sel = null;
 
         if (currentRegion != null) {
-          System.Runtime.InteropServices.Marshal.ReleaseComObject(currentRegion);
+          adxUtils.ReleaseComObject(currentRegion);
         }
         currentRegion = null;
       }
@@ -138,7 +138,7 @@ namespace ObroVik.AddIns.XLSplitNames {
         adxExcelUtils.Application.ScreenUpdating = true;
 
         if (oldrow != null) {
-          System.Runtime.InteropServices.Marshal.ReleaseComObject(oldrow);
+          adxUtils.ReleaseComObject(oldrow);
         }
         oldrow = null;
 
@@ -286,18 +286,18 @@ namespace ObroVik.AddIns.XLSplitNames {
               arrCount = arr.GetLength(0);
               // Maps this area's first row to a row in the output, so visible rows keep their
               // sheet positions and hidden rows are skipped over.
-              rel = curArea.Columns.Row - resultData.Columns.Row + 1;
+              rel = curArea.Columns.Row - SourceColumnRange.Row + 1;
 
               targetFio = ((Excel.Range)resultData[rel, 1]).get_Offset(arrOffset, 0).get_Resize(arrCount, (int)Options.NamePartsCount);
               arrOffset += arrCount;
               targetFio.set_Value(System.Type.Missing, str);
 
               if (targetRange != null) {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(targetRange);
+                adxUtils.ReleaseComObject(targetRange);
               }
               targetRange = null;
               if (targetFio != null) {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(targetFio);
+                adxUtils.ReleaseComObject(targetFio);
               }
               targetFio = null;
             } //foreach rowBlocks
@@ -308,23 +308,23 @@ namespace ObroVik.AddIns.XLSplitNames {
                 n = n + rows.Count;
                 resRow = arrOffset;
               } finally {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(rows);
+                adxUtils.ReleaseComObject(rows);
               }
             }
 
           } finally {
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(curArea);
+            adxUtils.ReleaseComObject(curArea);
           }
       } //Excel.Areas
 
       //clean up!
       if (areas != null) {
-        System.Runtime.InteropServices.Marshal.ReleaseComObject(areas);
+        adxUtils.ReleaseComObject(areas);
       }
       areas = null;
 
       if (srcRange != null) {
-        System.Runtime.InteropServices.Marshal.ReleaseComObject(srcRange);
+        adxUtils.ReleaseComObject(srcRange);
       }
       srcRange = null;
 

@@ -5,12 +5,10 @@ using System.Windows.Forms;
 using Microsoft.Office.Interop.Excel;
 
 using ObroVik.MSO;
-using ObroVik.LE;
-using ObroVik.XL;
 
 using ObroVik.AddIns.Common;
 using ObroVik.AddIns.Common.Marketing;
-using ObroVik.AddIns.Parameters;
+using ObroVik.AddIns.Common.XL;
 using ObroVik.AddIns.Templates;
 using ObroVik.AddIns.XL;
 using ObroVik.AddIns.XLSplitNames.Localization;
@@ -21,7 +19,7 @@ namespace ObroVik.AddIns.XLSplitNames {
   /// Wires the add-in's ribbon buttons, start-up checks and range re-picking to the host module;
   /// the last constructed instance is the one returned by Getinstance.
   /// </summary>
-  internal class AddinManager : IModule {
+  internal class AddinManager : IModule, IEnableButtons {
     private _Application xlApp = null;
 
     private ADXAddinModule module;
@@ -116,7 +114,7 @@ namespace ObroVik.AddIns.XLSplitNames {
       // Warns once at start-up on an unrecognised Excel version, and only when a user is in
       // control, so automation sessions are not blocked by a dialog.
       if ( (app != null) && app.UserControl && !IsCollection ) {
-        if ( adxExcelUtils.Application.appVersion == ExcelVersion.Unknown ) {
+        if ( adxExcelUtils.Application.appVersion == ExcelVersion.UNKNOWN ) {
           string addinVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
           Messages.ShowWarning(AddinImages.split_names_all_16_64,
             String.Format(Templates.Localization.messages.NotSupportVersionFormat, strings.ProductName, addinVersion), strings.ProductNameShort);
@@ -138,7 +136,7 @@ namespace ObroVik.AddIns.XLSplitNames {
       runWizard();
     }
 
-    void IModule.EnableButtons(bool enable) {
+    void IEnableButtons.EnableButtons(bool enable) {
       enableButtons(enable);
     }
 
@@ -168,7 +166,7 @@ namespace ObroVik.AddIns.XLSplitNames {
       if ( xlApp == null ) {
         xlApp = this.module.HostApplication as _Application;
       }
-      if ( adxExcelUtils.Application.appVersion == ExcelVersion.Unknown ) {
+      if ( adxExcelUtils.Application.appVersion == ExcelVersion.UNKNOWN ) {
         string addinVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
         Messages.ShowWarning(AddinImages.split_names_all_16_64,
           String.Format(Templates.Localization.messages.NotSupportVersionFormat, strings.ProductName, addinVersion), strings.ProductNameShort);
@@ -195,7 +193,7 @@ namespace ObroVik.AddIns.XLSplitNames {
         // The Range is released in every case, including the early return, so Excel is not left
         // holding a COM reference.
         if ( range != null ) {
-          System.Runtime.InteropServices.Marshal.ReleaseComObject(range); range = null;
+          adxUtils.ReleaseComObject(range); range = null;
         }
       }
 
@@ -243,9 +241,9 @@ namespace ObroVik.AddIns.XLSplitNames {
         AddinManager.Logger.AddException("ShowInputBox(0)", ex);
         return;
       } finally {
-        if ( rng != null ) { System.Runtime.InteropServices.Marshal.ReleaseComObject(rng); rng = null; }
+        if ( rng != null ) { adxUtils.ReleaseComObject(rng); rng = null; }
         if ( obj != null && obj.GetType().IsCOMObject )
-          System.Runtime.InteropServices.Marshal.ReleaseComObject(obj); obj = null;
+          adxUtils.ReleaseComObject(obj); obj = null;
       }
     }
 
@@ -292,10 +290,10 @@ namespace ObroVik.AddIns.XLSplitNames {
         // Both COM ranges are released on every path, including the validation returns and the
         // catch.
         if ( rng != null ) {
-          System.Runtime.InteropServices.Marshal.ReleaseComObject(rng); rng = null;
+          adxUtils.ReleaseComObject(rng); rng = null;
         }
         if ( range != null ) {
-          System.Runtime.InteropServices.Marshal.ReleaseComObject(range); range = null;
+          adxUtils.ReleaseComObject(range); range = null;
         }
       }
     }
@@ -393,6 +391,16 @@ namespace ObroVik.AddIns.XLSplitNames {
           ribbonCreated2 = true;
           break;
       }
+    }
+
+    // G2 builds no command bars (Excel 2007 and later show the ribbon), so these add nothing.
+    public void GetCommandBar(ADXCommandBar bar) {
+    }
+
+    public void GetCommandBarQuickTools(ADXCommandBar bar) {
+    }
+
+    public void GetCommandBarPopup(ADXCommandBarPopup popup) {
     }
 
     #region We don't need Undo

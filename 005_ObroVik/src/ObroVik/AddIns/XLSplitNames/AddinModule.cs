@@ -3,10 +3,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Excel;
 using ObroVik.MSO;
-using ObroVik.LE;
-using ObroVik.XL;
 using ObroVik.AddIns.Common;
-using ObroVik.AddIns.Parameters;
 using ObroVik.AddIns.Templates;
 using ObroVik.AddIns.XL;
 

@@ -155,6 +155,18 @@ namespace ObroVik.AddIns.XLSplitNames
         }
 
         /// <summary>
+        /// The unsupported-version message, naming the product and this add-in's version.
+        /// </summary>
+        public static string msgNotSupportedVersion
+        {
+            get
+            {
+                return Common.adxOfficeUtils.GetNotSupportedVersionMessage(Localization.strings.ProductName,
+                    Assembly.GetExecutingAssembly().GetName().Version.ToString());
+            }
+        }
+
+        /// <summary>
         /// Returns a fresh object on every call; Init receives null as its third argument.
         /// </summary>
         public static Common.AdxThreadInfoProperties GetThreadInfoProperties()
@@ -166,7 +178,7 @@ namespace ObroVik.AddIns.XLSplitNames
                             null, 
                             Assembly.GetExecutingAssembly(),
                             ObroVik.AddIns.XLSplitNames.AddinImages.split_names_all_16_64, 
-                            XL.IxnenexAddinBuyNowUrlCode.SplitNames);
+                            XL.IxnenexAddinBuyNowUrlCode.XlSplitNames);
 
             return threadInfo;
         }

@@ -7,9 +7,15 @@ using System.Runtime.InteropServices;
 
 using ObroVik.AddIns.XL;
 using ObroVik.AddIns.Common;
+using ObroVik.AddIns.Common.XL;
 
 namespace ObroVik.AddIns.XLSplitNames.Classes
 {
+    /// <summary>
+    /// Raised after the column captions are built; onlyRefreshText tells a rename from a rebuilt list.
+    /// </summary>
+    internal delegate void AfterFillColumnNamesDelegate(xlRange sender, bool onlyRefreshText);
+
     /// <summary>
     /// Tracks a selected range split into a data part and an optional header row, and keeps one
     /// caption per data column in RangeColumns.
@@ -54,7 +60,7 @@ namespace ObroVik.AddIns.XLSplitNames.Classes
             private set
             {
                 if (dataRange != null)
-                    Marshal.ReleaseComObject(dataRange);
+                    adxUtils.ReleaseComObject(dataRange);
                 dataRange = value;
             }
         }
@@ -65,7 +71,7 @@ namespace ObroVik.AddIns.XLSplitNames.Classes
             private set
             {
                 if (baseRange != null)
-                    Marshal.ReleaseComObject(baseRange);
+                    adxUtils.ReleaseComObject(baseRange);
                 baseRange = value;
             }
         }
@@ -76,7 +82,7 @@ namespace ObroVik.AddIns.XLSplitNames.Classes
             private set
             {
                 if (headerRange != null)
-                    Marshal.ReleaseComObject(headerRange);
+                    adxUtils.ReleaseComObject(headerRange);
                 headerRange = value;
             }
         }
@@ -131,7 +137,7 @@ namespace ObroVik.AddIns.XLSplitNames.Classes
                     else
                     {
                         if (DataRange != null)
-                            Marshal.ReleaseComObject(DataRange);
+                            adxUtils.ReleaseComObject(DataRange);
 
                         DataRange = null;
 
@@ -139,7 +145,7 @@ namespace ObroVik.AddIns.XLSplitNames.Classes
                         // data, so a 5-row body becomes 6 rows starting one row higher.
                         if (baseRangeHasHeaderRowAbove)
                         {
-                            resized = this.BaseRange.get_Resize(this.BaseRange.RowsCount() + 1, this.BaseRange.ColumnsCount());
+                            resized = this.BaseRange.get_Resize(adxRangeUtils.RowsCount(this.BaseRange) + 1, adxRangeUtils.ColumnsCount(this.BaseRange));
                             DataRange = resized.get_Offset(-1, 0);
                         }
                         else
@@ -176,19 +182,19 @@ namespace ObroVik.AddIns.XLSplitNames.Classes
 
             // Inside a table only the data body is kept, and the table's own header flag decides
             // whether the header lies above it.
-            if (sourceBaseRange.HasListObject())
+            if (adxRangeUtils.HasListObject(sourceBaseRange))
             {
                 object listObject = null;
                 try
                 {
-                    listObject = sourceBaseRange.GetListObject();
-                    BaseRange = listObject.Get_DataBodyRange();
-                    baseRangeHasHeaderRowAbove = listObject.HasHeaderRow();
+                    listObject = adxRangeUtils.GetListObject(sourceBaseRange);
+                    BaseRange = adxListObjectUtils.Get_DataBodyRange(listObject);
+                    baseRangeHasHeaderRowAbove = adxListObjectUtils.HasHeaderRow(listObject);
                 }
                 finally
                 {
                     if (listObject != null)
-                        Marshal.ReleaseComObject(listObject);
+                        adxUtils.ReleaseComObject(listObject);
                     listObject = null;
                 }
             }
@@ -205,17 +211,17 @@ namespace ObroVik.AddIns.XLSplitNames.Classes
                     if (fc.Row > 1)
                     {
                         og = this.BaseRange.get_Offset(-1, 0);
-                        rg = og.get_Resize(this.BaseRange.RowsCount() + 1, this.BaseRange.ColumnsCount());
+                        rg = og.get_Resize(adxRangeUtils.RowsCount(this.BaseRange) + 1, adxRangeUtils.ColumnsCount(this.BaseRange));
                         baseRangeHasHeaderRowAbove = (this.BaseRange.ListHeaderRows == 0) && (fc.Row > 1) && (rg.ListHeaderRows == 1);
                     }
 
                 }
                 finally
                 {
-                    if (bc != null) Marshal.ReleaseComObject(bc); bc = null;
-                    if (fc != null) Marshal.ReleaseComObject(fc); fc = null;
-                    if (og != null) Marshal.ReleaseComObject(og); og = null;
-                    if (rg != null) Marshal.ReleaseComObject(rg); rg = null;
+                    if (bc != null) adxUtils.ReleaseComObject(bc); bc = null;
+                    if (fc != null) adxUtils.ReleaseComObject(fc); fc = null;
+                    if (og != null) adxUtils.ReleaseComObject(og); og = null;
+                    if (rg != null) adxUtils.ReleaseComObject(rg); rg = null;
                 }
             }
             // A header above wins, otherwise the range's own first row is checked.
@@ -273,7 +279,7 @@ namespace ObroVik.AddIns.XLSplitNames.Classes
                             // "(Column C)" in A1 style or "(Column 3)" in R1C1 style.
                             int CurrentColIndex = this.HeaderRange.Column + i;
                             if (adxExcelUtils.Application.ReferenceStyle == XlReferenceStyle.xlA1)
-                                ColumnNames[i] = string.Format(COLUMN_NAME_FORMAT_IF_HAS_HEADER, CurrentColIndex.ColumnNumberToName());
+                                ColumnNames[i] = string.Format(COLUMN_NAME_FORMAT_IF_HAS_HEADER, adxRangeUtils.ColumnNumberToName(CurrentColIndex));
                             else
                                 ColumnNames[i] = string.Format(COLUMN_NAME_FORMAT_IF_HAS_HEADER, CurrentColIndex);
                         }
@@ -287,7 +293,7 @@ namespace ObroVik.AddIns.XLSplitNames.Classes
                     {
                         int CurrentColIndex = ColumnRange.Column + i;
                         if (adxExcelUtils.Application.ReferenceStyle == XlReferenceStyle.xlA1)
-                            ColumnNames[i] = string.Format(COLUMN_NAME_FORMAT_IF_NO_HEADER, CurrentColIndex.ColumnNumberToName());
+                            ColumnNames[i] = string.Format(COLUMN_NAME_FORMAT_IF_NO_HEADER, adxRangeUtils.ColumnNumberToName(CurrentColIndex));
                         else
                             ColumnNames[i] = string.Format(COLUMN_NAME_FORMAT_IF_NO_HEADER, CurrentColIndex);
                     }
