@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using ObroVik.AddIns.Common;
+using ObroVik.AddIns.XL;
+using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace ObroVik.Tests
+{
+    /// <summary>
+    /// The shared library (004) through its own code, as the add-in joins it. Registry values go
+    /// under a lower-case key of the tests' own (Mono's file registry keeps key names in lower
+    /// case), removed after each test; modal windows are answered by the test.
+    /// </summary>
+    public class SharedLibraryTests
+    {
+        const string TestKey = @"software\obrovik-tests\shared-library";
+
+        [Fact]
+        public void LicenceGate_RefusesTheRunWithTheRefusingLicence()
+        {
+            DisplayModeParameters saved = DisplayModeParameters.Instance;
+            DisplayModeParameters.Instance = new DisplayModeParameters(TestKey);
+            try
+            {
+                using (new Dialogs(DialogResult.None))
+                using (var threadInfo = new AdxThreadInfo(ObroVik.AddIns.XLSplitNames.Consts.GetThreadInfoProperties()))
+                {
+                    bool isShowTrial;
+                    Assert.False(new AdxThreadInfoCheck(false).Execute(threadInfo, out isShowTrial));
+                    Assert.True(isShowTrial);
+                }
+            }
+            finally
+            {
+                DisplayModeParameters.Instance = saved;
+                Registry.CurrentUser.DeleteSubKeyTree(@"software\obrovik-tests", false);
+            }
+        }
+
+        [Fact]
+        public void BuyNowCounters_FromAnotherDayReadAsZeroAndTheFirstWriteTodayResetsThem()
+        {
+            try
+            {
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(TestKey))
+                {
+                    key.SetValue("lastShownBuyNow", DateTime.Today.AddDays(-1).ToBinary().ToString());
+                    key.SetValue("countOnStartBuyNow", 1, RegistryValueKind.DWord);
+                    key.SetValue("countOnButtonBuyNow", 2, RegistryValueKind.DWord);
+                    key.SetValue("countNotBuyNow", 3, RegistryValueKind.DWord);
+                }
+                var counters = new DisplayModeParameters(TestKey);
+                Assert.Equal(new[] { 0, 0, 0 }, new[] { counters.CountOnStartToday, counters.CountOnButtonToday, counters.CountNotShownOnButtonToday });
+
+                counters.CountNotShownOnButtonToday = 4;
+                Assert.Equal(DateTime.Today, counters.LastShownDate);
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(TestKey))
+                    Assert.Equal(new object[] { 0, 0, 4 }, new[] { "countOnStartBuyNow", "countOnButtonBuyNow", "countNotBuyNow" }.Select(n => key.GetValue(n)));
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(@"software\obrovik-tests", false);
+            }
+        }
+
+        [Fact]
+        public void RangeTextParser_A1BookAndSheetQualifiedAndInvalidText()
+        {
+            var app = NewExcel();
+            ((Excel.Worksheet)app.Workbooks.Add().ActiveSheet).Name = "My Sheet";
+            app.Workbooks.Add();
+            var parser = new RangeTextParser(new ActiveSheet(app));
+
+            Assert.True(parser.SetRange("'[Book1]My Sheet'!$A$1:$C$4", RangeEvent.None));
+            Assert.True(parser.Valid);
+            Assert.Equal(new object[] { "Book1", "My Sheet", 4L, 3L }, new object[] { parser.WorkbookName, parser.WorksheetName, parser.RowsCount, parser.ColumnsCount });
+            Assert.Equal("'[Book1]My Sheet'!$A$1:$C$4", parser.RangeTextForActiveSheet);
+
+            Assert.True(parser.SetRange("Sheet1!$B$2:$B$5", RangeEvent.None));
+            Assert.Equal(new object[] { "Sheet1", 4L, 1L, "$B$2:$B$5" }, new object[] { parser.WorksheetName, parser.RowsCount, parser.ColumnsCount, parser.RangeTextForActiveSheet });
+
+            parser.SetRange("B2:", RangeEvent.None);
+            Assert.False(parser.Valid);
+            Assert.Equal(0L, parser.RowsCount);
+        }
+
+        [Fact]
+        public void RangeTextParser_R1C1TextUnderTheR1C1ReferenceStyle()
+        {
+            var app = NewExcel();
+            app.Workbooks.Add();
+            app.ReferenceStyle = Excel.XlReferenceStyle.xlR1C1;
+            var parser = new RangeTextParser("R2C1:R5C2");
+            Assert.True(parser.Valid);
+            Assert.Equal(new[] { 1L, 4L, 2L }, new[] { parser.AreasCount, parser.RowsCount, parser.ColumnsCount });
+        }
+
+        [Fact]
+        public void RowBlocks_BlocksOfNRowsWithTheRestLastAndIndexesOutsideTheBoundsRefused()
+        {
+            var app = NewExcel();
+            var sheet = (Excel.Worksheet)app.Workbooks.Add().ActiveSheet;
+            var blocks = new adxExcelRowBlocks(sheet.Range["B1:C10"], 4);
+            Assert.Equal(3, blocks.Count);
+            Assert.Equal(new[] { "$B$1:$C$4", "$B$5:$C$8", "$B$9:$C$10" },
+                Enumerable.Range(blocks.LowerBound, blocks.UpperBound).Select(i => blocks[i].get_Address()));
+            Assert.Equal(EAdxExcelUtilsException.ERRNO_IndexIsOutOfBounds, Assert.Throws<EAdxExcelUtilsException>(() => blocks[4]).ErrorCode);
+            Assert.Throws<EAdxExcelUtilsException>(() => blocks[0]);
+        }
+
+        [Fact]
+        public void RegSettings_TypedValuesReadBackAndMissingOnesGiveTheDefault()
+        {
+            var when = new DateTime(2024, 3, 7, 13, 45, 10);
+            try
+            {
+                adxRegSettings.RegSetBoolValue(TestKey, "bool", true);
+                adxRegSettings.RegSetIntValue(TestKey, "int", -7);
+                adxRegSettings.RegSetDecimalValue(TestKey, "decimal", 2.75m);
+                adxRegSettings.RegSetDateTimeValue(TestKey, "date", when);
+                adxRegSettings.RegSetStringValue(TestKey, "string", "text");
+                adxRegSettings.RegSetStringsValue(TestKey, "strings", new[] { "a", "b" });
+
+                Assert.True(adxRegSettings.RegGetBoolValue(TestKey, "bool", false));
+                Assert.Equal(-7, adxRegSettings.RegGetIntValue(TestKey, "int", 0));
+                Assert.Equal(2.75m, adxRegSettings.RegGetDecimalValue(TestKey, "decimal", 0m));
+                Assert.Equal(when, adxRegSettings.RegGetDateTimeValue(TestKey, "date", DateTime.MinValue));
+                Assert.Equal("text", adxRegSettings.RegGetStringValue(TestKey, "string", null));
+                Assert.Equal(new[] { "a", "b" }, adxRegSettings.RegGetStringsValue(TestKey, "strings", null));
+
+                Assert.True(adxRegSettings.RegGetBoolValue(TestKey, "missing", true));
+                Assert.Equal(5, adxRegSettings.RegGetIntValue(TestKey, "missing", 5));
+                Assert.Equal("default", adxRegSettings.RegGetStringValue(TestKey, "missing", "default"));
+                Assert.Empty(adxRegSettings.RegGetStringsValue(TestKey, "missing", null));
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(@"software\obrovik-tests", false);
+            }
+        }
+
+        [Fact]
+        public void Logger_WritesTheExceptionToTheDaysFileUnderTemp()
+        {
+            // As the add-in builds it: %TEMP%/<LoggerFolderName>/Logs/<product>/MM-dd-yyyy.log.
+            string root = Path.Combine(Path.GetTempPath(), ObroVik.AddIns.Templates.Localization.strings.LoggerFolderName);
+            string made = Directory.Exists(root) ? Path.Combine(root, "Logs", "obrovik-tests") : root;
+            string file = Path.Combine(root, "Logs", "obrovik-tests", DateTime.Now.ToString("MM-dd-yyyy") + ".log");
+            var logger = new Logger("obrovik-tests", "1.2", false, true);
+            try
+            {
+                logger.AddException("Run()", new InvalidOperationException("boom"));
+                using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    Assert.Contains("Exception in Run(): System.InvalidOperationException: boom", reader.ReadToEnd());
+            }
+            finally
+            {
+                logger.Dispose();
+                Directory.Delete(made, true);
+            }
+        }
+
+        [Fact]
+        public void Messages_ShowWarningOpensTheMessageBoxAndReturnsTheButtonClicked()
+        {
+            using (var dialogs = new Dialogs(DialogResult.No))
+            {
+                Assert.Equal(DialogResult.No, Messages.ShowWarning(SystemIcons.Warning, "Check the range.", "Split Names", MessageBoxButtons.YesNo));
+                Assert.Equal("Split Names\nCheck the range.", Assert.Single(dialogs.Seen));
+            }
+        }
+
+        /// <summary>A fresh Excel stand-in for 004's Excel utilities, which keep the first application they get.</summary>
+        static Excel.ApplicationClass NewExcel()
+        {
+            var app = new Excel.ApplicationClass();
+            typeof(adxExcelUtils).GetField("_Application", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            adxExcelUtils.Initialize(app);
+            return app;
+        }
+
+        /// <summary>A range edit box's relation: the active sheet.</summary>
+        sealed class ActiveSheet : IExcelWorksheetRelation
+        {
+            readonly Excel.ApplicationClass app;
+            public ActiveSheet(Excel.ApplicationClass app) { this.app = app; }
+            public Excel._Worksheet GetWorksheet() { return (Excel._Worksheet)app.ActiveSheet; }
+        }
+
+        /// <summary>
+        /// Answers every modal window that opens while it lives: keeps its caption and shown text,
+        /// then clicks its button with the given result, or closes it when it has none.
+        /// </summary>
+        sealed class Dialogs : IDisposable
+        {
+            public readonly List<string> Seen = new List<string>();
+            readonly Timer timer = new Timer { Interval = 50 };
+
+            public Dialogs(DialogResult answer)
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        var controls = All(form).ToList();
+                        Seen.Add(form.Text + "\n" + string.Join("\n", controls.OfType<Label>().Where(l => l.Visible && l.Text.Length > 0).Select(l => l.Text)));
+                        Button button = controls.OfType<Button>().FirstOrDefault(b => b.Visible && answer != DialogResult.None && b.DialogResult == answer);
+                        if (button != null) button.PerformClick(); else form.Close();
+                    }
+                };
+                timer.Start();
+            }
+
+            static IEnumerable<Control> All(Control control)
+            {
+                return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+            }
+
+            public void Dispose()
+            {
+                timer.Dispose();
+            }
+        }
+    }
+}
