@@ -156,7 +156,7 @@ namespace ObroVik.Tests
         /// A fresh Excel stand-in for the add-in's Excel utilities, which otherwise keep the first
         /// application they were given for the whole process.
         /// </summary>
-        static Excel.ApplicationClass NewExcel()
+        internal static Excel.ApplicationClass NewExcel()
         {
             var app = new Excel.ApplicationClass();
             typeof(adxExcelUtils).GetField("_Application", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -194,7 +194,7 @@ namespace ObroVik.Tests
             return Enumerable.Range(1, values.GetLength(1)).Select(c => values[row, c]).ToArray();
         }
 
-        static T Field<T>(object owner, string name)
+        internal static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
@@ -202,9 +202,11 @@ namespace ObroVik.Tests
         /// <summary>
         /// Closes every modal window that opens while it lives and keeps its caption and texts.
         /// </summary>
-        sealed class Dialogs : IDisposable
+        internal sealed class Dialogs : IDisposable
         {
             public readonly List<string> Seen = new List<string>();
+            /// <summary>The class names of the windows, in the order they opened.</summary>
+            public readonly List<string> Forms = new List<string>();
             readonly Timer timer = new Timer { Interval = 50 };
 
             public Dialogs()
@@ -214,6 +216,7 @@ namespace ObroVik.Tests
                     foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
                         Seen.Add(Texts(form));
+                        Forms.Add(form.GetType().Name);
                         form.Close();
                     }
                 };
@@ -238,7 +241,7 @@ namespace ObroVik.Tests
         /// Keeps the add-in's options as they are: on dispose puts the values back, or removes the
         /// keys the test made.
         /// </summary>
-        sealed class SavedOptions : IDisposable
+        internal sealed class SavedOptions : IDisposable
         {
             readonly string createdKey;
             readonly Dictionary<string, object> values = new Dictionary<string, object>();

@@ -149,7 +149,7 @@ namespace Microsoft.Office.Interop.Excel
             if (active == book) ActivateBook(Books.Count > 0 ? Books[Math.Min(i, Books.Count - 1)] : null);
         }
 
-        internal void OnSheetActivate(WorksheetClass old, WorksheetClass sheet)
+        internal void OnSheetActivate(object old, object sheet)
         {
             if (!EnableEvents) return;
             if (old != null) SheetDeactivate?.Invoke(old);
@@ -173,10 +173,11 @@ namespace Microsoft.Office.Interop.Excel
 
         // ---------- state ----------
 
-        public object ActiveSheet => active?.Active;
+        public object ActiveSheet => active?.ActiveSheet;
         public Window ActiveWindow => active?.Window;
         public Workbook ActiveWorkbook => active;
-        public object Selection => active?.Active.Selected;
+        /// <summary>The selected cells; none while a chart sheet is the active sheet.</summary>
+        public object Selection => active?.ActiveChart != null ? null : active?.Active.Selected;
         public Workbooks Workbooks => new Workbooks(this);
         public Sheets Sheets => active?.Sheets;
         public Sheets Worksheets => active?.Worksheets;

@@ -14,6 +14,7 @@ namespace Microsoft.Office.Interop.Excel
     {
         Application Application { get; }
         object ActiveSheet { get; }
+        Charts Charts { get; }
         Indexer<object> Colors { get; }
         string FullName { get; }
         string Name { get; }
@@ -36,6 +37,9 @@ namespace Microsoft.Office.Interop.Excel
         internal readonly ApplicationClass App;
         internal readonly List<WorksheetClass> SheetList = new List<WorksheetClass>();
         internal WorksheetClass Active;
+        internal readonly List<ChartClass> ChartList = new List<ChartClass>();
+        /// <summary>The active sheet when it is a chart sheet (Active is then the last active worksheet).</summary>
+        internal ChartClass ActiveChart;
         internal readonly Window Window;
         private readonly Dictionary<int, object> colors = new Dictionary<int, object>();
 
@@ -53,12 +57,13 @@ namespace Microsoft.Office.Interop.Excel
             return sheet;
         }
 
-        internal void ActivateSheet(WorksheetClass sheet)
+        internal void ActivateSheet(object sheet)
         {
             App.ActivateBook(this);
-            if (Active == sheet) return;
-            var old = Active;
-            Active = sheet;
+            object old = ActiveSheet;
+            if (old == sheet) return;
+            ActiveChart = sheet as ChartClass;
+            if (ActiveChart == null) Active = (WorksheetClass)sheet;
             App.OnSheetActivate(old, sheet);
         }
 
@@ -76,7 +81,8 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         public Application Application => App;
-        public object ActiveSheet => Active;
+        public object ActiveSheet => (object)ActiveChart ?? Active;
+        public Charts Charts => new Charts(this);
         public string Name { get; private set; }
         public string FullName { get; private set; }
         public string Path => System.IO.Path.GetDirectoryName(FullName) ?? "";
@@ -168,7 +174,7 @@ namespace Microsoft.Office.Interop.Excel
         private readonly WorkbookClass book;
         private XlWindowState state = XlWindowState.xlMaximized;
         internal Window(WorkbookClass book) { this.book = book; }
-        public object ActiveSheet => book.Active;
+        public object ActiveSheet => book.ActiveSheet;
         public Sheets SelectedSheets => new Sheets(() => new List<WorksheetClass> { book.Active });
         public string Caption => book.Name;
         public XlWindowState WindowState

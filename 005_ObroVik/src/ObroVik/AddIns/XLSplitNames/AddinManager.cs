@@ -120,6 +120,13 @@ namespace ObroVik.AddIns.XLSplitNames {
             String.Format(Templates.Localization.messages.NotSupportVersionFormat, strings.ProductName, addinVersion), strings.ProductNameShort);
           return;
         }
+        // The first start of this user: the flag is cleared before the windows open, so they are
+        // shown once.
+        adxRegistry settings = new adxRegistry();
+        if ( settings.chFirstStart ) {
+          settings.chFirstStart = false;
+          ShowHelpAbout();
+        }
       }
     }
     private ADXRibbonButton ribbonButton1;

@@ -25,7 +25,7 @@ namespace ObroVik.AddIns.XLSplitNames {
       IsSheetActive,
       /// <summary>The selection is a range on a worksheet (not a chart sheet).</summary>
       IsOnWorksheet,
-      /// <summary>One cell is selected.</summary>
+      /// <summary>More than one cell is selected (a single cell is refused).</summary>
       SingleSelect,
       /// <summary>The selection is one block of cells.</summary>
       NoMultiAreas
@@ -83,7 +83,7 @@ namespace ObroVik.AddIns.XLSplitNames {
         case lcKind.IsOnWorksheet:
           return (range != null && isWorksheet(range.Parent) && isWorksheet(adxExcelUtils.Application.ActiveSheet)) ? null : messages.WarningSelectionIsNotRange;
         case lcKind.SingleSelect:
-          return (range != null && range.Count == 1) ? null : messages.WarningSingleCell;
+          return (range != null && range.Count > 1) ? null : messages.WarningSingleCell;
         case lcKind.NoMultiAreas:
           Areas areas = (range != null) ? range.Areas : null;
           try {
