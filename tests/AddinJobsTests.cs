@@ -195,11 +195,7 @@ namespace ObroVik.Tests
             if (app.ActiveWorkbook == null)
                 using (new Dialogs())
                     app.Workbooks.Add();
-            var sheet = (Excel.Worksheet)app.ActiveSheet;
-            string[] names = { "Full name", "Mr. John Robert Smith Jr.", "Doe, J. R.", "Ludwig van Beethoven" };
-            for (int i = 0; i < names.Length; i++)
-                sheet.Cells[i + 1, 1].Value = names[i];
-            sheet.Cells[2, 1].Select();
+            SplitNamesTests.NamesSheet(app);
             using (new Dialogs())
                 return new xsnSplitNamesForm();
         }

@@ -27,11 +27,7 @@ namespace ObroVik.Tests
         {
             var app = NewExcel();
             app.Workbooks.Add();
-            var sheet = (Excel.Worksheet)app.ActiveSheet;
-            string[] names = { "Full name", "Mr. John Robert Smith Jr.", "Doe, J. R.", "Ludwig van Beethoven" };
-            for (int i = 0; i < names.Length; i++)
-                sheet.Cells[i + 1, 1].Value = names[i];
-            sheet.Cells[2, 1].Select();
+            var sheet = NamesSheet(app);
 
             using (new SavedOptions())
             using (new Dialogs())
@@ -162,6 +158,17 @@ namespace ObroVik.Tests
             typeof(adxExcelUtils).GetField("_Application", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             adxExcelUtils.Initialize(app);
             return app;
+        }
+
+        /// <summary>The active sheet with a header and three names in column A, the first name selected.</summary>
+        internal static Excel.Worksheet NamesSheet(Excel.ApplicationClass app)
+        {
+            var sheet = (Excel.Worksheet)app.ActiveSheet;
+            string[] names = { "Full name", "Mr. John Robert Smith Jr.", "Doe, J. R.", "Ludwig van Beethoven" };
+            for (int i = 0; i < names.Length; i++)
+                sheet.Cells[i + 1, 1].Value = names[i];
+            sheet.Cells[2, 1].Select();
+            return sheet;
         }
 
         /// <summary>The parser loaded with the options' word lists, as the split loads it.</summary>

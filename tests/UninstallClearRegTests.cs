@@ -47,20 +47,20 @@ namespace ObroVik.Tests
         public void RemovePerMachineHostRegistration_DeletesOnlyThatAddinKey()
         {
             const string addins = @"Software\Microsoft\Office\Excel\Addins";
-            string created = Create(Registry.LocalMachine, addins + @"\p123test.addinmodule");
-            Create(Registry.LocalMachine, addins + @"\p123other.addinmodule");
+            string created = Create(Registry.LocalMachine, addins + @"\cleanuptest.addinmodule");
+            Create(Registry.LocalMachine, addins + @"\cleanupother.addinmodule");
             try
             {
-                RunMain("/RemovePerMachineHostRegistration:p123test.addinmodule");
+                RunMain("/RemovePerMachineHostRegistration:cleanuptest.addinmodule");
                 using (RegistryKey key = Registry.LocalMachine.OpenSubKey(addins))
                 {
-                    Assert.DoesNotContain("p123test.addinmodule", key.GetSubKeyNames());
-                    Assert.Contains("p123other.addinmodule", key.GetSubKeyNames());
+                    Assert.DoesNotContain("cleanuptest.addinmodule", key.GetSubKeyNames());
+                    Assert.Contains("cleanupother.addinmodule", key.GetSubKeyNames());
                 }
             }
             finally
             {
-                Registry.LocalMachine.DeleteSubKeyTree(addins + @"\p123other.addinmodule", false);
+                Registry.LocalMachine.DeleteSubKeyTree(addins + @"\cleanupother.addinmodule", false);
                 Remove(Registry.LocalMachine, created);
             }
         }
@@ -68,33 +68,33 @@ namespace ObroVik.Tests
         [Fact]
         public void KeyAndFolders_RemovesKeyTreeEmptyParentsFoldersAndXlamEntries()
         {
-            string createdKey = Create(Registry.CurrentUser, @"Software\p123vendor\usersettings\p123 product\options");
+            string createdKey = Create(Registry.CurrentUser, @"Software\cleanupvendor\usersettings\cleanup product\options");
             string createdOptions = Create(Registry.CurrentUser, XlamOptions);
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "p123vendor");
-            Directory.CreateDirectory(Path.Combine(folder, "p123 product", "sub"));
-            File.WriteAllText(Path.Combine(folder, "p123 product", "sub", "settings.txt"), "x");
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "cleanupvendor");
+            Directory.CreateDirectory(Path.Combine(folder, "cleanup product", "sub"));
+            File.WriteAllText(Path.Combine(folder, "cleanup product", "sub", "settings.txt"), "x");
             using (RegistryKey options = Registry.CurrentUser.OpenSubKey(XlamOptions, true))
             {
-                options.SetValue("p123open", XlamEntry);
-                options.SetValue("p123open1", "/R \"C:\\Addins\\Other.xlam\"");
+                options.SetValue("cleanupopen", XlamEntry);
+                options.SetValue("cleanupopen1", "/R \"C:\\Addins\\Other.xlam\"");
             }
             try
             {
-                RunMain(@"Software\p123vendor\usersettings\p123 product", Path.Combine("%appdata%", "p123vendor", "p123 product"));
+                RunMain(@"Software\cleanupvendor\usersettings\cleanup product", Path.Combine("%appdata%", "cleanupvendor", "cleanup product"));
 
                 using (RegistryKey software = Registry.CurrentUser.OpenSubKey("Software"))
-                    Assert.DoesNotContain("p123vendor", software.GetSubKeyNames());
+                    Assert.DoesNotContain("cleanupvendor", software.GetSubKeyNames());
                 Assert.False(Directory.Exists(folder));
                 using (RegistryKey options = Registry.CurrentUser.OpenSubKey(XlamOptions))
                 {
-                    Assert.Null(options.GetValue("p123open"));
-                    Assert.NotNull(options.GetValue("p123open1"));
+                    Assert.Null(options.GetValue("cleanupopen"));
+                    Assert.NotNull(options.GetValue("cleanupopen1"));
                 }
             }
             finally
             {
                 using (RegistryKey options = Registry.CurrentUser.OpenSubKey(XlamOptions, true))
-                    options.DeleteValue("p123open1", false);
+                    options.DeleteValue("cleanupopen1", false);
                 Remove(Registry.CurrentUser, createdOptions);
                 Remove(Registry.CurrentUser, createdKey);
                 if (Directory.Exists(folder)) Directory.Delete(folder, true);
@@ -106,17 +106,17 @@ namespace ObroVik.Tests
         {
             string createdOptions = Create(Registry.CurrentUser, XlamOptions);
             using (RegistryKey options = Registry.CurrentUser.OpenSubKey(XlamOptions, true))
-                options.SetValue("p123open", XlamEntry);
+                options.SetValue("cleanupopen", XlamEntry);
             try
             {
                 RunMain();
                 using (RegistryKey options = Registry.CurrentUser.OpenSubKey(XlamOptions))
-                    Assert.Equal(XlamEntry, options.GetValue("p123open"));
+                    Assert.Equal(XlamEntry, options.GetValue("cleanupopen"));
             }
             finally
             {
                 using (RegistryKey options = Registry.CurrentUser.OpenSubKey(XlamOptions, true))
-                    options.DeleteValue("p123open", false);
+                    options.DeleteValue("cleanupopen", false);
                 Remove(Registry.CurrentUser, createdOptions);
             }
         }
