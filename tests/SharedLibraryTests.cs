@@ -29,7 +29,7 @@ namespace ObroVik.Tests
             DisplayModeParameters.Instance = new DisplayModeParameters(TestKey);
             try
             {
-                using (new Dialogs(DialogResult.None))
+                using (new SplitNamesTests.Dialogs())
                 using (var threadInfo = new AdxThreadInfo(ObroVik.AddIns.XLSplitNames.Consts.GetThreadInfoProperties()))
                 {
                     bool isShowTrial;
@@ -73,7 +73,7 @@ namespace ObroVik.Tests
         [Fact]
         public void RangeTextParser_A1BookAndSheetQualifiedAndInvalidText()
         {
-            var app = NewExcel();
+            var app = SplitNamesTests.NewExcel();
             ((Excel.Worksheet)app.Workbooks.Add().ActiveSheet).Name = "My Sheet";
             app.Workbooks.Add();
             var parser = new RangeTextParser(new ActiveSheet(app));
@@ -94,7 +94,7 @@ namespace ObroVik.Tests
         [Fact]
         public void RangeTextParser_R1C1TextUnderTheR1C1ReferenceStyle()
         {
-            var app = NewExcel();
+            var app = SplitNamesTests.NewExcel();
             app.Workbooks.Add();
             app.ReferenceStyle = Excel.XlReferenceStyle.xlR1C1;
             var parser = new RangeTextParser("R2C1:R5C2");
@@ -105,7 +105,7 @@ namespace ObroVik.Tests
         [Fact]
         public void RowBlocks_BlocksOfNRowsWithTheRestLastAndIndexesOutsideTheBoundsRefused()
         {
-            var app = NewExcel();
+            var app = SplitNamesTests.NewExcel();
             var sheet = (Excel.Worksheet)app.Workbooks.Add().ActiveSheet;
             var blocks = new adxExcelRowBlocks(sheet.Range["B1:C10"], 4);
             Assert.Equal(3, blocks.Count);
@@ -170,20 +170,13 @@ namespace ObroVik.Tests
         [Fact]
         public void Messages_ShowWarningOpensTheMessageBoxAndReturnsTheButtonClicked()
         {
-            using (var dialogs = new Dialogs(DialogResult.No))
+            using (var dialogs = new SplitNamesTests.Dialogs(DialogResult.No))
             {
                 Assert.Equal(DialogResult.No, Messages.ShowWarning(SystemIcons.Warning, "Check the range.", "Split Names", MessageBoxButtons.YesNo));
-                Assert.Equal("Split Names\nCheck the range.", Assert.Single(dialogs.Seen));
+                string seen = Assert.Single(dialogs.Seen);
+                Assert.StartsWith("Split Names\n", seen);
+                Assert.Contains("Check the range.", seen);
             }
-        }
-
-        /// <summary>A fresh Excel stand-in for 004's Excel utilities, which keep the first application they get.</summary>
-        static Excel.ApplicationClass NewExcel()
-        {
-            var app = new Excel.ApplicationClass();
-            typeof(adxExcelUtils).GetField("_Application", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            adxExcelUtils.Initialize(app);
-            return app;
         }
 
         /// <summary>A range edit box's relation: the active sheet.</summary>
@@ -192,41 +185,6 @@ namespace ObroVik.Tests
             readonly Excel.ApplicationClass app;
             public ActiveSheet(Excel.ApplicationClass app) { this.app = app; }
             public Excel._Worksheet GetWorksheet() { return (Excel._Worksheet)app.ActiveSheet; }
-        }
-
-        /// <summary>
-        /// Answers every modal window that opens while it lives: keeps its caption and shown text,
-        /// then clicks its button with the given result, or closes it when it has none.
-        /// </summary>
-        sealed class Dialogs : IDisposable
-        {
-            public readonly List<string> Seen = new List<string>();
-            readonly Timer timer = new Timer { Interval = 50 };
-
-            public Dialogs(DialogResult answer)
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        var controls = All(form).ToList();
-                        Seen.Add(form.Text + "\n" + string.Join("\n", controls.OfType<Label>().Where(l => l.Visible && l.Text.Length > 0).Select(l => l.Text)));
-                        Button button = controls.OfType<Button>().FirstOrDefault(b => b.Visible && answer != DialogResult.None && b.DialogResult == answer);
-                        if (button != null) button.PerformClick(); else form.Close();
-                    }
-                };
-                timer.Start();
-            }
-
-            static IEnumerable<Control> All(Control control)
-            {
-                return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-            }
-
-            public void Dispose()
-            {
-                timer.Dispose();
-            }
         }
     }
 }

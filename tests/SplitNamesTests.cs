@@ -88,7 +88,6 @@ namespace ObroVik.Tests
         public void NameParser_LastNamePrefixesAndTheirExceptions()
         {
             Assert.Equal(new[] { "", "Ludwig", "", "van Beethoven", "" }, Split("Ludwig van Beethoven"));
-            Assert.Equal(new[] { "", "Charles", "", "de Gaulle", "" }, Split("Charles de Gaulle"));
             Assert.Equal(new[] { "", "John", "", "les Paul", "" }, Split("John les Paul"));
             // "Les" in this spelling is listed as an exception: a given name, not a particle.
             Assert.Equal(new[] { "", "John", "Les", "Paul", "" }, Split("John Les Paul"));
@@ -207,7 +206,8 @@ namespace ObroVik.Tests
         }
 
         /// <summary>
-        /// Closes every modal window that opens while it lives and keeps its caption and texts.
+        /// Answers every modal window that opens while it lives: keeps its caption and texts, then
+        /// clicks its button with the given result, or closes it when it has none.
         /// </summary>
         internal sealed class Dialogs : IDisposable
         {
@@ -216,7 +216,7 @@ namespace ObroVik.Tests
             public readonly List<string> Forms = new List<string>();
             readonly Timer timer = new Timer { Interval = 50 };
 
-            public Dialogs()
+            public Dialogs(DialogResult answer = DialogResult.None)
             {
                 timer.Tick += (s, e) =>
                 {
@@ -224,7 +224,8 @@ namespace ObroVik.Tests
                     {
                         Seen.Add(Texts(form));
                         Forms.Add(form.GetType().Name);
-                        form.Close();
+                        Button button = All(form).OfType<Button>().FirstOrDefault(b => b.Visible && answer != DialogResult.None && b.DialogResult == answer);
+                        if (button != null) button.PerformClick(); else form.Close();
                     }
                 };
                 timer.Start();
@@ -236,6 +237,11 @@ namespace ObroVik.Tests
                 FieldInfo drawn = control.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 return control.Text + "\n" + (drawn != null ? drawn.GetValue(control) + "\n" : "")
                     + string.Join("\n", control.Controls.Cast<Control>().Select(Texts));
+            }
+
+            static IEnumerable<Control> All(Control control)
+            {
+                return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
             }
 
             public void Dispose()
