@@ -19,16 +19,15 @@ namespace ObroVik.AddIns.AdxControls
     public class Button : System.Windows.Forms.Button
     {
         /// <summary>
-        /// Resolves the style actually used for sizing and drawing. Only ButtonType.Default uses
+        /// Resolves the style actually used for sizing and drawing. Only ButtonType.None uses
         /// the per-instance Style property; every other type reads the shared style from
-        /// StyleSet.Instance, so edits to Style have no visible effect on those buttons.
+        /// StyleSet.Instance (Default reads StyleSet.Button, as its preview shows), so edits to
+        /// Style have no visible effect on those buttons.
         /// </summary>
         private ButtonStyle currentStyle
         {
             get
             {
-                // Only None draws with the per-instance Style; Default reads StyleSet.Button, as
-                // its preview (GetButtonPreviewConrols) shows.
                 if (ButtonType == ButtonType.None)
                     return this.Style;
                 else

@@ -137,9 +137,9 @@ namespace ObroVik.AddIns.Templates
             }
             finally
             {
-                if (excelWorkbooks != null) Common.adxUtils.ReleaseComObject(excelWorkbooks);
+                if (excelWorkbooks != null) Marshal.ReleaseComObject(excelWorkbooks);
                 excelWorkbooks = null;
-                if (excelObject != null) Common.adxUtils.ReleaseComObject(excelObject);
+                if (excelObject != null) Marshal.ReleaseComObject(excelObject);
                 excelObject = null;
             }
 

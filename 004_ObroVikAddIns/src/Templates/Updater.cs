@@ -12,7 +12,6 @@ using System.Reflection;
 
 namespace ObroVik.AddIns.Templates
 {
-	using Logger = ObroVik.AddIns.Logging.Logger;
 	public static class Updater
 	{
 		private static String infoFileName = "version_info.xml";

@@ -88,7 +88,7 @@ namespace ObroVik.AddIns.XL
         {
             // On Excel 2003 and older, an empty table returns null here without reading
             // DataBodyRange; on newer versions the property is read directly.
-            if ((int)adxExcelUtils.Application.appVersion <= (int)Common.XL.ExcelVersion.EXCEL_2003)
+            if ((int)adxExcelUtils.Application.appVersion <= (int)adxOfficeExcelVersion.adxExcelVersion2003)
             {
                 if (GetListRowsCount(listObject) == 0)
                     return null;
