@@ -191,7 +191,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public string Name => "Microsoft Excel";
         public string Version => "16.0";
-        public double Build => 4266;
+        public double Build => 0;
         /// <summary>The folder of the running host program, where Excel's own files would be.</summary>
         public string Path => AppDomain.CurrentDomain.BaseDirectory.TrimEnd(System.IO.Path.DirectorySeparatorChar);
         public string PathSeparator => System.IO.Path.DirectorySeparatorChar.ToString();

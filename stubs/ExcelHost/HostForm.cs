@@ -1,6 +1,6 @@
 // The example host program, standing in for Excel with the add-in framework: its window shows the
-// Excel stand-in's active sheet in a grid whose selected cells are Excel's selection, the sheet
-// tabs, the add-in's ribbon (a click raises the button's OnClick) and Excel's status bar text;
+// Excel stand-in's active sheet in a grid whose selected cells are Excel's selection, the
+// add-in's ribbon (a click raises the button's OnClick) and Excel's status bar text;
 // it connects the add-in at start and disconnects it on close, writing the sheet back to its CSV.
 using System;
 using System.Collections.Generic;
@@ -20,7 +20,6 @@ namespace ExcelHost
         private readonly string progId, csvPath;
         private readonly DataGridView grid = new DataGridView();
         private readonly TabControl ribbon = new TabControl();
-        private readonly ToolStrip sheetTabs = new ToolStrip();
         private readonly ToolStripStatusLabel status = new ToolStripStatusLabel(), addinStatus = new ToolStripStatusLabel();
         private readonly List<ToolStripButton> ribbonButtons = new List<ToolStripButton>();
         private readonly Timer timer = new Timer { Interval = 500 };
@@ -54,13 +53,11 @@ namespace ExcelHost
             ribbon.Dock = DockStyle.Top;
             ribbon.Height = 96;
             ribbon.Visible = false;
-            sheetTabs.Dock = DockStyle.Bottom;
-            sheetTabs.GripStyle = ToolStripGripStyle.Hidden;
             StatusStrip statusStrip = new StatusStrip();
             status.Spring = true;
             status.TextAlign = ContentAlignment.MiddleLeft;
             statusStrip.Items.AddRange(new ToolStripItem[] { status, addinStatus });
-            Controls.AddRange(new Control[] { grid, ribbon, sheetTabs, statusStrip });
+            Controls.AddRange(new Control[] { grid, ribbon, statusStrip });
 
             // the Excel stand-in's events bring the add-in's changes to the window
             excel.SheetChange += (sh, target) => RefreshSoon();
@@ -141,7 +138,7 @@ namespace ExcelHost
             BeginInvoke((Action)RefreshView);
         }
 
-        /// <summary>Shows the model: the active sheet's cells and selection, the sheet tabs, the status line and buttons.</summary>
+        /// <summary>Shows the model: the active sheet's cells and selection, the status line and buttons.</summary>
         private void RefreshView()
         {
             refreshPending = false;
@@ -162,14 +159,6 @@ namespace ExcelHost
                 grid.Invalidate();
                 PullSelection(selection);
             }
-            sheetTabs.Items.Clear();
-            if (excel.ActiveWorkbook != null)
-                foreach (Excel.Worksheet ws in excel.ActiveWorkbook.Worksheets)
-                {
-                    Excel.Worksheet target = ws;
-                    sheetTabs.Items.Add(new ToolStripButton(ws.Name, null, (s, e) => Guard(target.Activate)) { Checked = ws == sheet });
-                }
-            sheetTabs.Visible = sheetTabs.Items.Count > 1;
             RefreshStatus();
         }
 
