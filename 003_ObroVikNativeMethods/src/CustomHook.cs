@@ -27,9 +27,8 @@ namespace ObroVik.NativeMethods
 			WH_MOUSE_LL = 14
 		}
 
-		private IntPtr hook = IntPtr.Zero;
-		// Kept in a field so the delegate lives as long as the hook.
-		private WinAPI.HookProc hookProc;
+		// The hook itself is a CustomHookEx; this class only leaves out the hook code.
+		private readonly CustomHookEx hook;
 
 		public event CustomHookHandler OnCallback;
 
@@ -39,29 +38,14 @@ namespace ObroVik.NativeMethods
 
 		public CustomHook(int hookType)
 		{
-			this.hookProc = new WinAPI.HookProc(this.CallbackFunction);
-			this.hook = WinAPI.SetWindowsHookEx(hookType, this.hookProc, IntPtr.Zero, WinAPI.GetCurrentThreadId());
-		}
-
-		private IntPtr CallbackFunction(int code, IntPtr wParam, IntPtr lParam)
-		{
-			if (code >= 0 && this.OnCallback != null)
-			{
-				bool handled = false;
-				int result = this.OnCallback(wParam, lParam, ref handled);
-				if (handled)
-					return (IntPtr)result;
-			}
-			return WinAPI.CallNextHookEx(this.hook, code, wParam, lParam);
+			this.hook = new CustomHookEx(hookType);
+			this.hook.OnCallback += (int code, IntPtr wParam, IntPtr lParam, ref bool handled) =>
+				code >= 0 && this.OnCallback != null ? this.OnCallback(wParam, lParam, ref handled) : 0;
 		}
 
 		public void Dispose()
 		{
-			if (this.hook != IntPtr.Zero)
-			{
-				WinAPI.UnhookWindowsHookEx(this.hook);
-				this.hook = IntPtr.Zero;
-			}
+			this.hook.Dispose();
 		}
 	}
 }
