@@ -50,6 +50,14 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>The error Excel raises for a bad reference or a method that cannot run.</summary>
         public static COMException Error(string message = "Exception from HRESULT: 0x800A03EC") => new COMException(message, unchecked((int)0x800A03EC));
 
+        /// <summary>An item of a collection by name (as <paramref name="named"/> matches it) or by 1-based index, else Excel's "Invalid index." error.</summary>
+        public static T Item<T>(IList<T> items, object index, Func<T, string, bool> named) where T : class
+        {
+            T found = index is string name ? System.Linq.Enumerable.FirstOrDefault(items, x => named(x, name))
+                    : Convert.ToInt32(index, CultureInfo.InvariantCulture) is int i && i >= 1 && i <= items.Count ? items[i - 1] : null;
+            return found ?? throw new COMException("Invalid index.", unchecked((int)0x8002000B));
+        }
+
         public static string ColumnName(int col)
         {
             var sb = new StringBuilder();

@@ -15,10 +15,8 @@ namespace Microsoft.Office.Interop.Excel
         internal AddIns() { }
         public int Count => items.Count;
         public AddIn this[object Index]
-            => (Index is string name ? items.FirstOrDefault(a => string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase)
-                                         || string.Equals(System.IO.Path.GetFileNameWithoutExtension(a.Name), name, StringComparison.OrdinalIgnoreCase))
-                                     : items.ElementAtOrDefault(Convert.ToInt32(Index, CultureInfo.InvariantCulture) - 1))
-               ?? throw new COMException("Invalid index.", unchecked((int)0x8002000B));
+            => Ref.Item(items, Index, (a, name) => string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase)
+                                                   || string.Equals(System.IO.Path.GetFileNameWithoutExtension(a.Name), name, StringComparison.OrdinalIgnoreCase));
         public AddIn Add(string Filename, [Optional] object CopyFile)
         {
             var addIn = new AddIn(Filename);

@@ -133,14 +133,7 @@ namespace Microsoft.Office.Interop.Excel
         internal Workbooks(ApplicationClass app) { this.app = app; }
         public int Count => app.Books.Count;
         public Workbook this[object Index]
-        {
-            get
-            {
-                var found = Index is string name ? app.Books.FirstOrDefault(b => string.Equals(b.Name, name, StringComparison.OrdinalIgnoreCase))
-                          : Convert.ToInt32(Index, CultureInfo.InvariantCulture) is int i && i >= 1 && i <= app.Books.Count ? app.Books[i - 1] : null;
-                return found ?? throw new COMException("Invalid index.", unchecked((int)0x8002000B));
-            }
-        }
+            => Ref.Item(app.Books, Index, (b, name) => string.Equals(b.Name, name, StringComparison.OrdinalIgnoreCase));
         public IEnumerator GetEnumerator() => app.Books.GetEnumerator();
 
         /// <summary>A new workbook "BookN" with one empty sheet "Sheet1"; it becomes the active one.</summary>

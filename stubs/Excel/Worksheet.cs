@@ -178,15 +178,7 @@ namespace Microsoft.Office.Interop.Excel
         internal Sheets(Func<List<WorksheetClass>> items) { this.items = items; }
         public int Count => items().Count;
         public Worksheet this[object Index]
-        {
-            get
-            {
-                var list = items();
-                var found = Index is string name ? list.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase))
-                          : Convert.ToInt32(Index, CultureInfo.InvariantCulture) is int i && i >= 1 && i <= list.Count ? list[i - 1] : null;
-                return found ?? throw new COMException("Invalid index.", unchecked((int)0x8002000B));
-            }
-        }
+            => Ref.Item(items(), Index, (s, name) => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
         public IEnumerator GetEnumerator() => items().GetEnumerator();
     }
 
