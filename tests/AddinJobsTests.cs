@@ -97,6 +97,17 @@ namespace ObroVik.Tests
             using (var dialogs = new Dialogs())
             using (var form = NewDialog())
             {
+                form.Show();
+                var template = SplitNamesTests.Field<DialogTemplate>(form, "dialogTemplate");
+                var strip = SplitNamesTests.Field<pnlCommandBar>(template, "commandBar").Controls.OfType<ToolStrip>().Single();
+                foreach (ToolStripItem item in strip.Items.Cast<ToolStripItem>().Where(i => i.Available))
+                {
+                    var bounds = strip.RectangleToScreen(item.Bounds);
+                    for (Control c = strip; c != null; c = c.Parent)
+                        Assert.True(c.RectangleToScreen(c.ClientRectangle).Contains(bounds), item.Text + " cut off by " + c.Name);
+                    foreach (Control button in new Control[] { template.ButtonOK, template.ButtonCancel })
+                        Assert.False(button.RectangleToScreen(button.ClientRectangle).IntersectsWith(bounds), item.Text + " under " + button.Text);
+                }
                 ClickBar(form, bar => bar.btnAbout);
                 Assert.Equal("aboutForm", dialogs.Forms.Last());
                 Assert.Contains(AddIns.Templates.Localization.ui.UnregistredUserName, dialogs.Seen.Last());

@@ -330,6 +330,8 @@ namespace DevExpress.XtraBars
             BarAndDockingController controller = bar.Manager.Controller;
             BarProperties properties = controller.PropertiesBar;
             ImageScalingSize = properties.DefaultGlyphSize;
+            // A multi-line bar wraps its items, each at its own size, instead of stretching them to the control's height.
+            LayoutStyle = bar.OptionsBar.MultiLine ? ToolStripLayoutStyle.Flow : ToolStripLayoutStyle.HorizontalStackWithOverflow;
             foreach (LinkPersistInfo info in bar.LinksPersistInfo)
             {
                 BarItem item = info.Item;

@@ -31,11 +31,12 @@ namespace ObroVik.AddIns.Templates
             ButtonCancel = new SimpleButton { Text = "Cancel", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
             PictureBox logo = new PictureBox { Dock = DockStyle.Left, Width = 24, Cursor = Cursors.Hand };
             // The command bar reads the Show*Button values while it is built, so they are set first.
-            commandBar = new pnlCommandBar(this) { Dock = DockStyle.Fill };
+            commandBar = new pnlCommandBar(this) { Dock = DockStyle.Top, Height = 44 };
 
-            // Docking goes from the last control added to the first, so the filling ones come first.
-            Panel footer = new Panel { Dock = DockStyle.Bottom, Height = 32 };
-            footer.Controls.AddRange(new Control[] { commandBar, logo, ButtonOK, ButtonCancel });
+            // Docking goes from the last control added to the first: the command bar takes the
+            // footer's whole top row, the logo and the buttons share the row below it.
+            Panel footer = new Panel { Dock = DockStyle.Bottom, Height = 76 };
+            footer.Controls.AddRange(new Control[] { logo, ButtonOK, ButtonCancel, commandBar });
             Controls.AddRange(new Control[] { InnerPanel, footer });
             Padding = new Padding(6);
 
