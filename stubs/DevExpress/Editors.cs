@@ -184,6 +184,18 @@ namespace DevExpress.XtraEditors
 
         public CheckEditProperties Properties { get; private set; }
         public bool AutoSizeInLayoutControl { get; set; }
+
+        /// <summary>
+        /// Draws the caption beside the check mark, centred on the box's height, when the box is no
+        /// taller than a line of text: Mono's check box then leaves the caption out.
+        /// </summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if (Height <= Font.Height)
+                TextRenderer.DrawText(e.Graphics, Text, Font, new Rectangle(15, 0, Width - 15, Height), ForeColor,
+                    TextFormatFlags.VerticalCenter | TextFormatFlags.NoClipping);
+        }
     }
 
     /// <summary>Progress bar whose Position stays within Minimum..Maximum.</summary>
