@@ -51,10 +51,11 @@ namespace AdxHelper
         /// </summary>
         public void Force()
         {
-            foreach (AsyncProc asyncCallBack in this.asyncCallBacks)
+            List<AsyncProc> pending = this.asyncCallBacks.ToList();
+            this.asyncCallBacks.Clear();
+            foreach (AsyncProc asyncCallBack in pending)
                 if (asyncCallBack != null)
                     asyncCallBack.Action(asyncCallBack.Param);
-            this.asyncCallBacks.Clear();
         }
 
         private void ExecuteCallback(int id)
