@@ -450,7 +450,7 @@ namespace AdxHelper
         }
 
         /// <summary>
-        /// When dockRegion or its Parent is null, monitor stays null and monitor.Handle throws.
+        /// When dockRegion or its Parent is null, no monitor is found and nothing is updated.
         /// </summary>
         internal void UpdateHostPosition(ADXDockRegion dockRegion, bool async)
         {
@@ -458,6 +458,10 @@ namespace AdxHelper
             if (dockRegion != null && dockRegion.Parent != null)
             {
                 monitor = dockRegion.Parent.DefaultMonitor;
+            }
+            if (monitor == null)
+            {
+                return;
             }
             if (async)
             {
