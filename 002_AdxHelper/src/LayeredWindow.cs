@@ -95,7 +95,7 @@ namespace AdxHelper
 				IntPtr hScreenDC = NativeMethods.WinAPI.GetDC(NativeMethods.WinAPI.GetDesktopWindow());
 				IntPtr hMemDC = NativeMethods.WinAPI.CreateCompatibleDC(hScreenDC);
 				IntPtr hBitmap = NativeMethods.WinAPI.CreateCompatibleBitmap(hScreenDC, wPos.cx, wPos.cy);
-				NativeMethods.WinAPI.SelectObject(hMemDC, hBitmap);
+				IntPtr oldBmp = NativeMethods.WinAPI.SelectObject(hMemDC, hBitmap);
 				Graphics canvas = Graphics.FromHdc(hMemDC);
 				this.Draw(canvas, new Rectangle(0, 0, wPos.cx, wPos.cy));
 
@@ -111,9 +111,10 @@ namespace AdxHelper
 				NativeMethods.WinAPI.SetWindowPos(this.Handle, this.OwnerHandle, wPos.x, wPos.y, wPos.cx, wPos.cy,
 					 NativeMethods.WinAPI.SWP_NOSIZE | NativeMethods.WinAPI.SWP_NOREDRAW | NativeMethods.WinAPI.SWP_NOACTIVATE | NativeMethods.WinAPI.SWP_SHOWWINDOW);
 
+				NativeMethods.WinAPI.SelectObject(hMemDC, oldBmp);
 				NativeMethods.WinAPI.DeleteObject(hBitmap);
-				NativeMethods.WinAPI.DeleteObject(hMemDC);
-				NativeMethods.WinAPI.DeleteObject(hScreenDC);
+				NativeMethods.WinAPI.DeleteDC(hMemDC);
+				NativeMethods.WinAPI.ReleaseDC(NativeMethods.WinAPI.GetDesktopWindow(), hScreenDC);
 			}
 			else
 			{
@@ -139,8 +140,8 @@ namespace AdxHelper
 			NativeMethods.WinAPI.UpdateLayeredWindow(this.Handle, hScreenDC, ref ptLocation, ref szMemory, hMemDC, ref ptDC, 0, ref blend, NativeMethods.WinAPI.ULW_ALPHA);
 			NativeMethods.WinAPI.SelectObject(hMemDC, oldBmp);
 
-			NativeMethods.WinAPI.DeleteObject(hMemDC);
-			NativeMethods.WinAPI.DeleteObject(hScreenDC);
+			NativeMethods.WinAPI.DeleteDC(hMemDC);
+			NativeMethods.WinAPI.ReleaseDC(NativeMethods.WinAPI.GetDesktopWindow(), hScreenDC);
 		}
 
 		/// <summary>
