@@ -230,7 +230,8 @@ namespace AdxHelper
             var rcClient = inInfo.rcClient.ToRectangle();
             // LParam packs signed 16-bit screen coordinates; the shift pair sign-extends X so
             // positions on monitors left of or above the primary stay negative.
-            Point pt = new Point((int)m.LParam << 16 >> 16, (int)m.LParam >> 16);
+            int lp = unchecked((int)m.LParam.ToInt64());
+            Point pt = new Point(lp << 16 >> 16, lp >> 16);
             if (!rcClient.Contains(pt))
             {
                 pt.Offset(-rcWindow.Left, -rcWindow.Top);
@@ -315,7 +316,8 @@ namespace AdxHelper
 
         private void OnMouseDown(ref Message m, ref bool handled)
         {
-            Point pt = new Point((int)m.LParam << 16 >> 16, (int)m.LParam >> 16);
+            int lp = unchecked((int)m.LParam.ToInt64());
+            Point pt = new Point(lp << 16 >> 16, lp >> 16);
             WINDOWINFO inInfo;
             GetWindowInfo(this.ownerHandle, out inInfo);
             pt.Offset(-inInfo.rcWindow.Left, -inInfo.rcWindow.Top);
@@ -346,7 +348,8 @@ namespace AdxHelper
 
         private void OnNcMouseMove(ref Message m)
         {
-            Point pt = new Point((int)m.LParam << 16 >> 16, (int)m.LParam >> 16);
+            int lp = unchecked((int)m.LParam.ToInt64());
+            Point pt = new Point(lp << 16 >> 16, lp >> 16);
             WINDOWINFO inInfo;
             GetWindowInfo(this.ownerHandle, out inInfo);
             pt.Offset(-inInfo.rcWindow.Left, -inInfo.rcWindow.Top);
