@@ -49,7 +49,7 @@ namespace AddIns.Templates.Statistic {
     [StringValue("qt1")] QuickTools = 21,
     /// <summary>
     /// The QuickTools sub-tools use 211 to 218, which is the parent value 21 times ten plus one
-    /// digit, so they stay clear of the sequential range 0 to 45.
+    /// digit, so they stay clear of the sequential range 0 to 46.
     /// </summary>
     [StringValue("qtm")] QuickToolsMath = 211,
     [StringValue("qtt")] QuickToolsTransform = 212,
@@ -84,7 +84,7 @@ namespace AddIns.Templates.Statistic {
     [StringValue("tbl")] TableContent = 43,
     [StringValue("dtcalc")] DateTimeCalculator = 44,
     [StringValue("vlw")] VLookupWizard = 45,
-    [StringValue("cmp")] CompareWorksheets = 45,
+    [StringValue("cmp")] CompareWorksheets = 46,
   }
 
   /// <summary>
