@@ -51,7 +51,10 @@ namespace AddIns.Templates.Statistic
 				// Skips whitespace so the check below sees the item's end tag.
 				reader.MoveToContent();
 				reader.ReadEndElement();
+				reader.MoveToContent();
 			}
+
+			reader.ReadEndElement();
 		}
 
 		public void WriteXml(XmlWriter writer)
