@@ -319,8 +319,8 @@ namespace ObroVik.AddIns.AdxControls
             var glyphImage = currentStyle.GlyphSprite.Image;
             if (glyphImage != null)
             {
-                w += currentStyle.GlyphPaddings.Horizontal;
-                h += currentStyle.GlyphPaddings.Vertical;
+                w += currentStyle.GlyphPaddings.Horizontal.GetSizeFromDpiInt();
+                h += currentStyle.GlyphPaddings.Vertical.GetSizeFromDpiInt();
                 w += glyphImage.Width;
                 // The height uses the image width on purpose: one frame is square, while the image
                 // height covers the whole strip of eight frames.
