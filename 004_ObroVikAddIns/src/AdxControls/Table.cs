@@ -827,7 +827,11 @@ namespace ObroVik.AddIns.AdxControls
             }
             set
             {
+                if (this.nodes != null)
+                    this.nodes.ListChanged -= onNodesChanged;
                 this.nodes = value;
+                if (this.nodes != null)
+                    this.nodes.ListChanged += onNodesChanged;
                 this.Invalidate();
                 this.reloadNodes();
             }
@@ -3672,6 +3676,12 @@ namespace ObroVik.AddIns.AdxControls
                             && dragNode.Index == insertIndex - 1)
                         {
                             continue;
+                        }
+                        // Removing an earlier sibling shifts the target down by one.
+                        if (overNode.DragPosition == DragPosition.Before
+                            && dragNode.Index < insertIndex)
+                        {
+                            insertIndex--;
                         }
                     }
 
