@@ -31,6 +31,10 @@ namespace ObroVik.AddIns.Common
                 e.Cancel = true; //We must set Cancel property to true!
                 Thread.ResetAbort(); //Prevents ThreadAbortException propagation
             }
+            finally
+            {
+                this._workerThread = null;
+            }
         }
 
         #endregion
