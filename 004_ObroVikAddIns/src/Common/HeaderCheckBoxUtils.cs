@@ -168,11 +168,10 @@ namespace ObroVik.AddIns.Common
         object node = nodes.GetType().InvokeMember("Item", System.Reflection.BindingFlags.GetProperty, (System.Reflection.Binder) null, nodes, new object[]{i});
         if (node != null)
         {
-          // The result is inverted compared with IsAllChildNodesChecked: any node whose column
-          // value is true makes the method return false, so true means no node in the subtree has
-          // the column set.
+          // Like IsAllChildNodesChecked: any node whose column value is false makes the method
+          // return false, so true means every node in the subtree has the column set.
           bool flag = (bool) node.GetType().InvokeMember("GetValue", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder) null, node, new object[] { columnWithCheckbox });
-          if (flag)
+          if (!flag)
             return false;
           // The same column object is passed down so every level is tested against one column.
           if (!IsAllChildColumnsChecked(node.GetType().InvokeMember("Nodes", System.Reflection.BindingFlags.GetProperty, (System.Reflection.Binder) null, node, (object[]) null), columnWithCheckbox))
