@@ -740,11 +740,12 @@ namespace ObroVik.AddIns.Common
 		}
         public void ValidateRange()
         {
-            // The area, row and column counts are reset before resolving, so unresolvable text
-            // leaves them at 0.
+            // The area, row, column and cell counts are reset before resolving, so unresolvable
+            // text leaves them at 0.
             _areasCount = 0;
             _rowsCount = 0;
             _columnsCount = 0;
+            _cellsCount = 0;
 
             Microsoft.Office.Interop.Excel.Range TestRange = null;
             Microsoft.Office.Interop.Excel.Areas areas = null;
