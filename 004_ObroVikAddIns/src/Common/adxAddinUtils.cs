@@ -86,7 +86,15 @@ namespace ObroVik.AddIns.Common
             try
             {
                 if (regKey != null)
-                    HandleShortcuts = (bool)regKey.GetValue("EnableShortCuts", HandleShortcuts);
+                {
+                    object value = regKey.GetValue("EnableShortCuts", HandleShortcuts);
+                    string text = value as string;
+                    bool parsed;
+                    if (text != null && bool.TryParse(text, out parsed))
+                        HandleShortcuts = parsed;
+                    else
+                        HandleShortcuts = Convert.ToInt32(value, CultureInfo.InvariantCulture) != 0;
+                }
             }
             finally
             {
