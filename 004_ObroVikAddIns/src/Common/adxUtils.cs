@@ -199,7 +199,7 @@ namespace ObroVik.AddIns.Common
                 if (needed > available)
                 {
                     int one = (available - columnPanelHeight - addition - borderStyle) / rowHeight;
-                    needed = DPIUtils.GetSizeFromDpiInt((int)treeList.GetType().InvokeMember("ColumnPanelRowHeight", System.Reflection.BindingFlags.GetProperty, null, treeList, null)) - addition + rowHeight * one + borderStyle;
+                    needed = columnPanelHeight - addition + rowHeight * one + borderStyle;
                 }
                 treeList.GetType().InvokeMember("Height", System.Reflection.BindingFlags.SetProperty, null, treeList, new object[] { needed });
             }
