@@ -185,12 +185,12 @@ namespace ObroVik.AddIns.CustomEditors
                 for (int i = 0; i < dib.dsBmih.biWidth; ++i)
                     for (int j = 0; j < dib.dsBmih.biHeight; ++j)
                     {
-                        // Row j of the DIB is written to row j of the bitmap unchanged, so any
-                        // bottom-up or top-down order in the source carries over as it is.
+                        // Row j of the bottom-up DIB is written to row height - 1 - j of the
+                        // top-down bitmap, so the image keeps its orientation.
                         int index = j * dib.dsBmih.biWidth + i;
                         if (rgb_ptr[index].rgbReserved != 0)
                         {
-                            bmp.SetPixel(i, j, Color.FromArgb(rgb_ptr[index].rgbReserved, rgb_ptr[index].rgbRed, rgb_ptr[index].rgbGreen, rgb_ptr[index].rgbBlue));
+                            bmp.SetPixel(i, height - 1 - j, Color.FromArgb(rgb_ptr[index].rgbReserved, rgb_ptr[index].rgbRed, rgb_ptr[index].rgbGreen, rgb_ptr[index].rgbBlue));
                         }
                     }
             }
