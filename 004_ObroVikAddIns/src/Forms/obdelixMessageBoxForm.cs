@@ -222,6 +222,7 @@ namespace ObroVik.AddIns.Forms
 		public obdelixMessageBoxForm() {
 			// Required for Windows Form Designer support
 			InitializeComponent();
+			this.labelTextLink.LinkClicked += new LinkLabelLinkClickedEventHandler(onHyperlinkClick);
 		}
 
 		protected override void OnSizeChanged(EventArgs e)
@@ -272,11 +273,10 @@ namespace ObroVik.AddIns.Forms
 						Size labelSize = frm.labelText.Size;
 						frm.labelText.Text = text;
 						Size prefSize = frm.labelText.GetPreferredSize(Size.Empty);
-						// Plain text sets the width outright: preferred width plus the label's
-						// left offset plus a DPI-scaled 36 margin, so short text can narrow the
-						// form.
+						// Plain text needs its preferred width plus the label's left offset plus
+						// a DPI-scaled 36 margin; it only widens the form, never narrows it.
 						int addW = frm.labelText.Left + DPIUtils.GetSizeFromDpiInt(36);
-						newWidthForm = prefSize.Width + addW;
+						newWidthForm = Math.Max(newWidthForm, prefSize.Width + addW);
 						// Height only grows; text shorter than the designer label keeps the
 						// original height.
 						if (prefSize.Height > labelSize.Height) {
