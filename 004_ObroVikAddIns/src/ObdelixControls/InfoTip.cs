@@ -97,9 +97,8 @@ namespace ObroVik.AddIns.AdxControls
             }
             set
             {
-                // The old control's handlers are detached only when the binding is cleared with
-                // null.
-                if ((value == null) && (this.bindControl != null))
+                // The old control's handlers are detached whenever a control was bound before.
+                if (this.bindControl != null)
                 {
                     this.bindControl.SizeChanged -= new System.EventHandler(this.onBindControlSizeChanged);
                     this.bindControl.LocationChanged -= new System.EventHandler(this.onBindControlLocationChanged);
@@ -2149,7 +2148,13 @@ namespace ObroVik.AddIns.AdxControls
         /// <returns>A hash code for the current <see cref="Object"/>.</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = this.ColumnIndex;
+                hash = (hash * 31) + this.RowIndex;
+                hash = (hash * 31) + this.DragPosition.GetHashCode();
+                return hash;
+            }
         }
     }
 

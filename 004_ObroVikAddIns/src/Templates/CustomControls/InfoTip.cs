@@ -103,15 +103,14 @@ namespace ObroVik.AddIns.Templates.CustomControls
         {
             set
             {
-                if (value == null && bindControl != null)
+                if (bindControl != null)
                 {
                     bindControl.SizeChanged -= onBindControlSizeChanged;
                     bindControl.LocationChanged -= onBindControlLocationChanged;
 
                     bindControl.VisibleChanged -= onBindControlVisibleChanged;
-                    // Handlers are removed only when null is assigned, and CheckedChanged only if
-                    // the style is still BackupWarning then. Assigning a different control keeps
-                    // the old control's handlers attached.
+                    // The old control's handlers are removed whenever a control was bound before,
+                    // and CheckedChanged only if the style is still BackupWarning then.
                     if (TipStyle == InfoTipStyle.BackupWarning)
                     {
                         if (bindControl is CheckBox)
