@@ -130,7 +130,7 @@ namespace ObroVik.AddIns.AdxControls {
 					sizeText = Utils.MeasureText(this.Text, currentStyle.GetFont(ControlState.Normal), false);
 				}
 				else {
-					sizeText = Utils.MeasureText(this.Text, currentStyle.GetFont(ControlState.Normal), maxWidth, false);
+					sizeText = Utils.MeasureText(this.Text, currentStyle.GetFont(ControlState.Normal), Math.Max(0, maxWidth - DPIUtils.GetSizeFromDpiInt(currentStyle.TextPaddings.Horizontal)), false);
 				}
 			}
 
