@@ -316,9 +316,12 @@ namespace ObroVik.AddIns.AdxControls
             }
             set
             {
-                // The replacement list is not subscribed to the changed handler and its children
-                // are not re-parented here.
+                // The replacement list is subscribed to the changed handler and its children
+                // are re-parented here.
+                if (nodes != null) { nodes.ListChanged -= onNodesChanged; }
                 nodes = value;
+                if (nodes != null) { nodes.ListChanged += onNodesChanged; }
+                setChildParents();
                 if (ParentTable != null) { ParentTable.ReloadNodes(); }
             }
         }
@@ -1227,9 +1230,10 @@ namespace ObroVik.AddIns.AdxControls
         /// <returns>Returns a TableNode instance representing the newly added node.</returns>
         public TableNode Add(Image nodeImage, params object[] values)
         {
-            // This overload returns null when no node is created, so the following assignment
-            // throws. The same applies to the overloads below.
+            // This overload returns null when no node is created. The same applies to the
+            // overloads below.
             TableNode result = Add(values);
+            if (result == null) { return null; }
             result.Image = nodeImage;
             return result;
         }
@@ -1243,6 +1247,7 @@ namespace ObroVik.AddIns.AdxControls
         public TableNode Add(bool checkedValue, params object[] values)
         {
             TableNode result = Add(values);
+            if (result == null) { return null; }
             result.Checked = checkedValue;
             return result;
         }
@@ -1257,6 +1262,7 @@ namespace ObroVik.AddIns.AdxControls
         public TableNode Add(bool checkedValue, Image nodeImage, params object[] values)
         {
             TableNode result = Add(values);
+            if (result == null) { return null; }
             result.Checked = checkedValue;
             result.Image = nodeImage;
             return result;
