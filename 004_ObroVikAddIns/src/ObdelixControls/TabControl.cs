@@ -353,8 +353,8 @@ namespace ObroVik.AddIns.AdxControls
         {
             get { return _mouseOverIndex; }
             // Only the old and new header rectangles are repainted, not the whole control. The
-            // indices come from the same getTabRects list that OnMouseMove searched, so they are
-            // in range unless the pages change in between.
+            // new index comes from the same getTabRects list that OnMouseMove searched; the old
+            // one is skipped when pages removed since then leave it out of range.
             set
             {
                 if (_mouseOverIndex == value)
@@ -363,7 +363,7 @@ namespace ObroVik.AddIns.AdxControls
                 _mouseOverIndex = value;
 
                 var rcs = getTabRects();
-                if (oldIndex != -1)
+                if (oldIndex != -1 && oldIndex < rcs.Count)
                     Invalidate(rcs[oldIndex]);
 
                 if (_mouseOverIndex != -1)
