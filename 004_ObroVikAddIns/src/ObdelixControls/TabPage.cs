@@ -89,13 +89,13 @@ namespace ObroVik.AddIns.AdxControls
                 if (!textSize.IsEmpty)
                 {
                     // Surrounds the centred text with 2 px of extra margin on each side. For 40x14
-                    // text in a 60x24 header this gives (6, 5, 48, 16) before the 2 px inset
+                    // text in a 60x24 header this gives (6, 1, 48, 22) before the 2 px inset
                     // below.
                     rc = new Rectangle(
                         baseRect.X + Convert.ToInt32((baseRect.Width - textSize.Width) / 2) - add * 2,
-                        baseRect.Y + Convert.ToInt32((baseRect.Height - textSize.Height) / 2),
+                        baseRect.Y + Convert.ToInt32((baseRect.Height - textSize.Height) / 2) - add * 2,
                         textSize.Width + add * 4,
-                        textSize.Height + add);
+                        textSize.Height + add * 4);
                 }
                 var penFocus = new Pen(currentStyle.GetFocusColor(state), 1);
                 penFocus.DashStyle = DashStyle.Dot;
@@ -123,6 +123,7 @@ namespace ObroVik.AddIns.AdxControls
                     g.DrawLine(pen, new Point(baseRect.X, yy2), new Point(baseRect.X + baseRect.Width - borderWidth, yy2));
                 if (currentStyle.Borders.ShowLeftBorder(state))
                     g.DrawLine(pen, new Point(baseRect.X, yy1), new Point(baseRect.X, yy2));
+                pen.Dispose();
             }
         }
 
