@@ -574,6 +574,7 @@ namespace ObroVik.AddIns.AdxControls
             {
                 if (item is Button)
                 {
+                    item.LostFocus -= onButtonLostFocus;
                     item.LostFocus += onButtonLostFocus;
                     bool oldVisible = item.Visible;
                     item.Visible = !isFocusLeave();
