@@ -474,9 +474,9 @@ namespace ObroVik.AddIns.Publish
     {
       this.UserLinkMessage = string.Format("Ultimate Suite {0} is now available.", version);
       this.UserNoteMessage = string.Empty;
-      // This is a verbatim string, so "&amp;" stays literal in the stored text, and XmlSerializer
-      // escapes it again on write as "&amp;amp;".
-      this.UpdateLinkPage = string.Format(@"https://www.vendor-site.example/downloads/excel-collection.php?r1=download-update&amp;r2=xl-suite&amp;r3=check-update");
+      // This is a verbatim string holding plain "&" separators, and XmlSerializer escapes each one
+      // on write as "&amp;".
+      this.UpdateLinkPage = string.Format(@"https://www.vendor-site.example/downloads/excel-collection.php?r1=download-update&r2=xl-suite&r3=check-update");
       // Only the file name part of zipName is kept, so "C:\out\suite.zip" gives
       // ".../downloads/suite.zip".
       this.UpdateLinkFile = string.Format(@"https://www.vendor-site.example/downloads/{0}", Path.GetFileName(zipName));
