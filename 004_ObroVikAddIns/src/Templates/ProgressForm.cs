@@ -173,6 +173,7 @@ namespace ObroVik.AddIns.Templates
 		{
 			CurrentHandle = IntPtr.Zero;
 			dialogResult = System.Windows.Forms.DialogResult.OK;
+			cancel = false;
 			isProgressDialog = showProgressDialog;
 
 			if (!showProgressDialog)
@@ -498,7 +499,7 @@ namespace ObroVik.AddIns.Templates
 				this.marqueeProgressBarControl.Visible = true;
 			}
 
-			if (this.progressBar.Maximum != maxValue)
+			if (maxValue >= this.progressBar.Minimum && this.progressBar.Maximum != maxValue)
 				this.progressBar.Maximum = maxValue;
 
 
