@@ -380,7 +380,9 @@ namespace ObroVik.AddIns.Templates
 				Debug.WriteLine("  getResponseRawString response.GetResponseStream");
 				Stream responseStream = response.GetResponseStream();
 
-				StreamReader responseStreamReader = new StreamReader(responseStream, Encoding.GetEncoding(response.CharacterSet));
+				StreamReader responseStreamReader = string.IsNullOrEmpty(response.CharacterSet)
+					? new StreamReader(responseStream, Encoding.UTF8, true)
+					: new StreamReader(responseStream, Encoding.GetEncoding(response.CharacterSet));
 				responseResult = responseStreamReader.ReadToEnd();
 				responseStreamReader.Close();
 
