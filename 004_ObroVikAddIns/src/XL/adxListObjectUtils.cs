@@ -43,6 +43,11 @@ namespace ObroVik.AddIns.XL
                     // Add plus 4 inserted gives 5.
                     rngResize = rngNewRow.Resize[rowsCount - 1];
                     rngResize.Insert(Microsoft.Office.Interop.Excel.XlInsertShiftDirection.xlShiftDown);
+                    // The insert pushes the added row down to the last new row, so the range is
+                    // moved back up to the first new row.
+                    Microsoft.Office.Interop.Excel.Range rngFirst = rngNewRow.Offset[-(rowsCount - 1)];
+                    Marshal.ReleaseComObject(rngNewRow);
+                    rngNewRow = rngFirst;
                 }
 
                 // The returned range is a new COM object that the caller owns and must release;

@@ -40,6 +40,10 @@ namespace ObroVik.AddIns.Common.XL {
                 if (ARowsCount > 1) {
                     ResizedRange = ResultRange.Resize[ARowsCount - 1, Type.Missing];
                     ResizedRange.Insert(Excel.XlInsertShiftDirection.xlShiftDown, Type.Missing);
+                    // The added row moved down with the insert, so the new rows now start above it.
+                    Excel.Range ShiftedRange = ResultRange;
+                    ResultRange = ShiftedRange.Offset[1 - ARowsCount, Type.Missing];
+                    adxUtils.ReleaseComObject(ShiftedRange);
                 }
                 // The returned range is ARowsCount rows tall and starts at ResultRange.
                 InsertedRange = ResultRange.Resize[ARowsCount, Type.Missing];
