@@ -910,7 +910,7 @@ namespace ObroVik.AddIns.XL
 							{
 								areaRows = area.Rows;
 								areaCols = area.Columns;
-								count += areaRows.Count * areaCols.Count;
+								count += (long)areaRows.Count * areaCols.Count;
 							}
 							finally 
 							{
@@ -1283,7 +1283,7 @@ namespace ObroVik.AddIns.XL
 						  topLeftCell = sheetCells[filterRange.Row, result.Column] as Range;
 						  // Bottom-right equals the new top row plus the region height minus one;
 						  // for a 10-row region moved to filter row 3 it ends at row 12.
-						  bottomRightCell = sheetCells[(RowsCount(result) + filterRange.Row - 1), (ColumnsCount(result) + filterRange.Column - 1)] as Range;
+						  bottomRightCell = sheetCells[(RowsCount(result) + filterRange.Row - 1), (ColumnsCount(result) + result.Column - 1)] as Range;
 						  result = sheet.Range[topLeftCell, bottomRightCell];
 					  }
 				  }
