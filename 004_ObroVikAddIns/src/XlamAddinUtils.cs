@@ -336,6 +336,15 @@ namespace ObroVik.AddIns
                         addin.Installed = false;
                         AddinAvailable = false;
                     }
+                    else
+                    {
+                        if (!addin.Installed)
+                        {
+                            addin.Installed = true;
+                        }
+
+                        AddinAvailable = true;
+                    }
 
                     Common.adxUtils.ReleaseComObject(addin);
                 }
