@@ -441,10 +441,10 @@ namespace ObroVik.AddIns.XL {
 		/// </summary>
 		public int Build {
 			get {
-				// Excel returns Build as a double, so it is unboxed as a double before narrowing
-				// to int. A direct int cast of the boxed value would throw.
-				return (int)(double)(_excelApp.GetType().InvokeMember("Build", BindingFlags.GetProperty,
-				null, _excelApp, null, _excelCulture));
+				// Excel returns Build as a boxed number, so it is converted to int rather than
+				// unboxed as a specific type.
+				return Convert.ToInt32(_excelApp.GetType().InvokeMember("Build", BindingFlags.GetProperty,
+				null, _excelApp, null, _excelCulture), CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -618,8 +618,8 @@ namespace ObroVik.AddIns.XL {
 		}
 
 		public Excel.Range get_Range (Object Cell1, Object Cell2) {
-			return (Excel.Range)_excelApp.GetType().InvokeMember("Get_Range",
-			BindingFlags.InvokeMethod, null, _excelApp, new object[2] { (object)Cell1, (object)Cell2 });
+			return (Excel.Range)_excelApp.GetType().InvokeMember("Range",
+			BindingFlags.GetProperty, null, _excelApp, new object[2] { (object)Cell1, (object)Cell2 });
 		}
 
 		/// <summary>
@@ -648,10 +648,11 @@ namespace ObroVik.AddIns.XL {
 		/// </summary>
 		public Object CutCopyMode {
 			get {
-				// The boxed value is re-boxed as XlCutCopyMode. A non-integer result, such as a
-				// boolean, makes this cast throw.
-				return (Excel.XlCutCopyMode)(_excelApp.GetType().InvokeMember("CutCopyMode",
-				BindingFlags.GetProperty, null, _excelApp, null, _excelCulture));
+				// An integer result is re-boxed as XlCutCopyMode. A boolean result, returned when
+				// Excel is not in cut or copy mode, is returned as it is.
+				object mode = _excelApp.GetType().InvokeMember("CutCopyMode",
+				BindingFlags.GetProperty, null, _excelApp, null, _excelCulture);
+				return mode is bool ? mode : (Excel.XlCutCopyMode)mode;
 			}
 			set {
 				_excelApp.GetType().InvokeMember("CutCopyMode", BindingFlags.SetProperty, null, _excelApp,
