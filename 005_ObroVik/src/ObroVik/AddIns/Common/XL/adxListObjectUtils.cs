@@ -66,6 +66,10 @@ namespace ObroVik.Addins.Common.XL
                     objExcELRange = excELRangeTemp.Resize[ARowsCount - 1];
                     // insert more rows
                     objExcELRange.Insert(Excel.XlInsertShiftDirection.xlShiftDown);
+                    // the added row moved down with the insert; the new rows now start above it
+                    Excel.Range excelShiftedRange = excELRangeTemp;
+                    excELRangeTemp = excelShiftedRange.Offset[1 - ARowsCount, 0];
+                    adxUtils.ReleaseComObject(excelShiftedRange);
                 }
                 // The returned range starts at the first added row and spans ARowsCount rows; the
                 // caller must release it.
