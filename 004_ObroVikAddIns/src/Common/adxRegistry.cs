@@ -47,7 +47,7 @@ namespace ObroVik.AddIns.Common
             // never opened is refused before any native call.
             if (parentKey == null || GetRegistryKeyHandle(parentKey).Equals(IntPtr.Zero))
                 throw new Exception("OpenSubKey: Parent key is not open");
-            RegistryRights rights = (writable ? RegistryRights.WriteKey : RegistryRights.ReadKey);
+            RegistryRights rights = (writable ? RegistryRights.ReadKey | RegistryRights.WriteKey : RegistryRights.ReadKey);
             IntPtr hSubKey;
             // The WOW64 flag is OR-ed into the access mask, so KEY_WOW64_64KEY or KEY_WOW64_32KEY
             // picks the registry view whatever the bitness of the host process.
@@ -55,9 +55,9 @@ namespace ObroVik.AddIns.Common
             switch (errorCode)
             {
                 case ERROR_SUCCESS:
-                    // The handle is wrapped with ownsHandle false, so disposing the returned key
-                    // does not close the native handle.
-                    registryKey = PointerToRegistryKey(hSubKey, writable, false);
+                    // The handle is wrapped with ownsHandle true, so disposing the returned key
+                    // closes the native handle.
+                    registryKey = PointerToRegistryKey(hSubKey, writable, true);
                     break;
                 // A missing subkey is not an error here; the caller gets null, as with
                 // RegistryKey.OpenSubKey.
