@@ -158,6 +158,7 @@ namespace XLSplitNames
 				// "False".
 				ObroVik.Addins.Common.XL.adxExcelUtils.Application.StatusBar = false;
 				ObroVik.Addins.Common.XL.adxExcelUtils.Application.ScreenUpdating = true;
+				ObroVik.Addins.Common.XL.adxExcelUtils.Application.Interactive = true;
 				ObroVik.Addins.Common.XL.adxExcelUtils.Application.Cursor = Excel.XlMousePointer.xlNorthwestArrow;
 				ObroVik.Addins.Common.adxUtils.ReleaseComObject(autoCorrectSettings);
 				// AfterFinish is raised last, after Excel is restored, and its success flag is
