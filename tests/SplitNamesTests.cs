@@ -67,6 +67,27 @@ namespace ObroVik.Tests
         }
 
         [Fact]
+        public void Dialog_AStoppedRunEndsWithCancel()
+        {
+            var app = NewExcel();
+            app.Workbooks.Add();
+            NamesSheet(app);
+
+            using (new SavedOptions())
+            using (var dialogs = new Dialogs())
+            using (var form = new xsnSplitNamesForm())
+            {
+                Field<Control>(form, "edResultRange").Text = "$C$6";
+                Field<ActionProcess>(form, "ActionProcess").BeforeStart += process => process.InterruptSearch();
+
+                typeof(xsnSplitNamesForm).GetMethod("ProcessData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+
+                Assert.Equal(DialogResult.Cancel, form.DialogResult);
+                Assert.Contains("The operation was stopped.", dialogs.Seen.Last());
+            }
+        }
+
+        [Fact]
         public void NameParser_PrefixesAndSuffixesFromTheLists()
         {
             Assert.Equal(new[] { "Mr.", "John", "Robert", "Smith", "Jr." }, Split("Mr. John Robert Smith Jr."));

@@ -570,7 +570,8 @@ namespace ObroVik.AddIns.XLSplitNames.Forms
                 this.Options.Save();
                 this.ActionProcess.Run();
 
-                this.DialogResult = DialogResult.OK;
+                if (this.DialogResult != DialogResult.Cancel)
+                    this.DialogResult = DialogResult.OK;
             }
             catch (EAdxExcelAddinException ex)
             {
