@@ -8,7 +8,7 @@ using Microsoft.Win32;
 using ObroVik.AddIns.Templates;
 using ObroVik.AddIns.XLSplitNames;
 using ObroVik.AddIns.XLSplitNames.Forms;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using Xunit;
 using Excel = Microsoft.Office.Interop.Excel;
 using messages = ObroVik.AddIns.Templates.Localization.messages;

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Excel = Microsoft.Office.Interop.Excel;
 
-namespace ObroVik.MSO
+namespace AddinExpress.MSO
 {
     public class ADXAddinModule : Component
     {

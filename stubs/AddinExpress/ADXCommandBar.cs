@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace ObroVik.MSO
+namespace AddinExpress.MSO
 {
     public class ADXCommandBar : Component
     {

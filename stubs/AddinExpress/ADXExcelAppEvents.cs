@@ -4,7 +4,7 @@ using System;
 using System.ComponentModel;
 using Excel = Microsoft.Office.Interop.Excel;
 
-namespace ObroVik.MSO
+namespace AddinExpress.MSO
 {
     public class ADXExcelAppEvents : Component
     {

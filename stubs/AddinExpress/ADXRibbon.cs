@@ -7,7 +7,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace ObroVik.MSO
+namespace AddinExpress.MSO
 {
     public interface IADXRibbonComponent
     {

@@ -1,8 +1,8 @@
-// Stand-in for the add-in framework's delegates, enums and small types (namespace ObroVik.MSO):
+// Stand-in for the add-in framework's delegates, enums and small types (namespace AddinExpress.MSO):
 // only the members the add-in uses.
 using System;
 
-namespace ObroVik.MSO
+namespace AddinExpress.MSO
 {
     public delegate void ADXEvents_EventHandler(object sender, EventArgs e);
     public delegate void ADXHostActiveObject_EventHandler(object sender, object hostObj);

@@ -8,7 +8,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using Excel = Microsoft.Office.Interop.Excel;
 
 namespace ExcelHost

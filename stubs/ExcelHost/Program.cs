@@ -8,7 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 
 namespace ExcelHost
 {

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 
 namespace ObroVik.AddIns.Common
 {

@@ -1,4 +1,4 @@
-using ObroVik.MSO;
+using AddinExpress.MSO;
 
 namespace ObroVik.AddIns.Common
 {

@@ -12,7 +12,7 @@ using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraEditors.PopupControl;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.Controls;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using ObroVik.AddIns.Common;
 using ObroVik.AddIns.Controls;
 using ObroVik.AddIns.CustomEditors;
@@ -343,7 +343,7 @@ namespace ObroVik.AddIns.CustomEditors
                     new object[] { "FontShadingColorMoreColorsDialog", DPIUtils.SmallIconSize, DPIUtils.SmallIconSize });
                 if (ret == null)
                     return null;
-                _img = IPictureDispConverter.ConvertPixelByPixel((ObroVik.MSO.IPictureDisp)ret);
+                _img = IPictureDispConverter.ConvertPixelByPixel((AddinExpress.MSO.IPictureDisp)ret);
             }
             catch (System.Exception)
             { }

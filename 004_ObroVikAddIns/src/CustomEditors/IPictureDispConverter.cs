@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using UXTheme = System.Windows.Forms.VisualStyles.VisualStyleRenderer;
 using UXParts = System.Windows.Forms.VisualStyles.VisualStyleElement;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 
 namespace ObroVik.AddIns.CustomEditors
 {

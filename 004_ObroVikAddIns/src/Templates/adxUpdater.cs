@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using ObroVik.AddIns.Common;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using System.Diagnostics;
 
 namespace ObroVik.AddIns.Templates {

@@ -1,4 +1,4 @@
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -55,17 +55,17 @@ namespace XLSplitNames
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(XLSplitNames.AddinModule));
-            this.cmdIxnenexBar = new ObroVik.MSO.ADXCommandBar(this.components);
-            this.SneBarButton = new ObroVik.MSO.ADXCommandBarButton(this.components);
+            this.cmdIxnenexBar = new AddinExpress.MSO.ADXCommandBar(this.components);
+            this.SneBarButton = new AddinExpress.MSO.ADXCommandBarButton(this.components);
             this.imageListCommandbarButtons16x16 = new System.Windows.Forms.ImageList(this.components);
-            this.cmdIxnenexMenu = new ObroVik.MSO.ADXCommandBar(this.components);
-            this.cmdIxnenexPopupMenu = new ObroVik.MSO.ADXCommandBarPopup(this.components);
-            this.SneMenuButton = new ObroVik.MSO.ADXCommandBarButton(this.components);
-            this.adxIxnenexRibbonTab = new ObroVik.MSO.ADXRibbonTab(this.components);
-            this.SneRibbonGroup = new ObroVik.MSO.ADXRibbonGroup(this.components);
-            this.SneRibbonButton = new ObroVik.MSO.ADXRibbonButton(this.components);
+            this.cmdIxnenexMenu = new AddinExpress.MSO.ADXCommandBar(this.components);
+            this.cmdIxnenexPopupMenu = new AddinExpress.MSO.ADXCommandBarPopup(this.components);
+            this.SneMenuButton = new AddinExpress.MSO.ADXCommandBarButton(this.components);
+            this.adxIxnenexRibbonTab = new AddinExpress.MSO.ADXRibbonTab(this.components);
+            this.SneRibbonGroup = new AddinExpress.MSO.ADXRibbonGroup(this.components);
+            this.SneRibbonButton = new AddinExpress.MSO.ADXRibbonButton(this.components);
             this.imageListRibbonButtons32x32 = new System.Windows.Forms.ImageList(this.components);
-            this.adxExcelEvents = new ObroVik.MSO.ADXExcelAppEvents(this.components);
+            this.adxExcelEvents = new AddinExpress.MSO.ADXExcelAppEvents(this.components);
             this.defaultLookAndFeel = new DevExpress.LookAndFeel.DefaultLookAndFeel(this.components);
             // 
             // cmdIxnenexBar
@@ -73,7 +73,7 @@ namespace XLSplitNames
             this.cmdIxnenexBar.CommandBarName = "IxneNex.com";
             this.cmdIxnenexBar.CommandBarTag = "451a9517-25ad-4a34-951c-573b939e202f";
             this.cmdIxnenexBar.Controls.Add(this.SneBarButton);
-            this.cmdIxnenexBar.SupportedApps = ObroVik.MSO.ADXOfficeHostApp.ohaExcel;
+            this.cmdIxnenexBar.SupportedApps = AddinExpress.MSO.ADXOfficeHostApp.ohaExcel;
             this.cmdIxnenexBar.UpdateCounter = 11;
             // 
             // SneBarButton
@@ -84,10 +84,10 @@ namespace XLSplitNames
             this.SneBarButton.Image = 0;
             this.SneBarButton.ImageList = this.imageListCommandbarButtons16x16;
             this.SneBarButton.ImageTransparentColor = System.Drawing.Color.Fuchsia;
-            this.SneBarButton.Style = ObroVik.MSO.ADXMsoButtonStyle.adxMsoButtonAutomatic;
+            this.SneBarButton.Style = AddinExpress.MSO.ADXMsoButtonStyle.adxMsoButtonAutomatic;
             this.SneBarButton.TooltipText = "Split Names for Excel";
             this.SneBarButton.UpdateCounter = 33;
-            this.SneBarButton.Click += new ObroVik.MSO.ADXClick_EventHandler(this.SneMenuButton_Click);
+            this.SneBarButton.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.SneMenuButton_Click);
             // 
             // imageListCommandbarButtons16x16
             // 
@@ -100,7 +100,7 @@ namespace XLSplitNames
             this.cmdIxnenexMenu.CommandBarName = "Worksheet Menu Bar";
             this.cmdIxnenexMenu.CommandBarTag = "22efd57b-e332-437a-a505-5172f7b4f972";
             this.cmdIxnenexMenu.Controls.Add(this.cmdIxnenexPopupMenu);
-            this.cmdIxnenexMenu.SupportedApps = ObroVik.MSO.ADXOfficeHostApp.ohaExcel;
+            this.cmdIxnenexMenu.SupportedApps = AddinExpress.MSO.ADXOfficeHostApp.ohaExcel;
             this.cmdIxnenexMenu.UpdateCounter = 11;
             // 
             // cmdIxnenexPopupMenu
@@ -118,16 +118,16 @@ namespace XLSplitNames
             this.SneMenuButton.Image = 0;
             this.SneMenuButton.ImageList = this.imageListCommandbarButtons16x16;
             this.SneMenuButton.ImageTransparentColor = System.Drawing.Color.Fuchsia;
-            this.SneMenuButton.Style = ObroVik.MSO.ADXMsoButtonStyle.adxMsoButtonAutomatic;
+            this.SneMenuButton.Style = AddinExpress.MSO.ADXMsoButtonStyle.adxMsoButtonAutomatic;
             this.SneMenuButton.UpdateCounter = 13;
-            this.SneMenuButton.Click += new ObroVik.MSO.ADXClick_EventHandler(this.SneMenuButton_Click);
+            this.SneMenuButton.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.SneMenuButton_Click);
             // 
             // adxIxnenexRibbonTab
             // 
             this.adxIxnenexRibbonTab.Caption = "IxneNex.com";
             this.adxIxnenexRibbonTab.Controls.Add(this.SneRibbonGroup);
             this.adxIxnenexRibbonTab.Id = "IXNENEX.TAB";
-            this.adxIxnenexRibbonTab.Ribbons = ObroVik.MSO.ADXRibbons.msrExcelWorkbook;
+            this.adxIxnenexRibbonTab.Ribbons = AddinExpress.MSO.ADXRibbons.msrExcelWorkbook;
             this.adxIxnenexRibbonTab.Shared = true;
             // 
             // SneRibbonGroup
@@ -136,7 +136,7 @@ namespace XLSplitNames
             this.SneRibbonGroup.Controls.Add(this.SneRibbonButton);
             this.SneRibbonGroup.Id = "IXNENEX.TAB.GROUPS.DATAMANAGEMENT";
             this.SneRibbonGroup.ImageTransparentColor = System.Drawing.Color.Transparent;
-            this.SneRibbonGroup.Ribbons = ObroVik.MSO.ADXRibbons.msrExcelWorkbook;
+            this.SneRibbonGroup.Ribbons = AddinExpress.MSO.ADXRibbons.msrExcelWorkbook;
             this.SneRibbonGroup.Shared = true;
             // 
             // SneRibbonButton
@@ -146,10 +146,10 @@ namespace XLSplitNames
             this.SneRibbonButton.Image = 0;
             this.SneRibbonButton.ImageList = this.imageListRibbonButtons32x32;
             this.SneRibbonButton.ImageTransparentColor = System.Drawing.Color.Transparent;
-            this.SneRibbonButton.Ribbons = ObroVik.MSO.ADXRibbons.msrExcelWorkbook;
+            this.SneRibbonButton.Ribbons = AddinExpress.MSO.ADXRibbons.msrExcelWorkbook;
             this.SneRibbonButton.ScreenTip = "Split Names for Excel";
-            this.SneRibbonButton.Size = ObroVik.MSO.ADXRibbonXControlSize.Large;
-            this.SneRibbonButton.OnClick += new ObroVik.MSO.ADXRibbonOnAction_EventHandler(this.SneRibbonButton_OnClick);
+            this.SneRibbonButton.Size = AddinExpress.MSO.ADXRibbonXControlSize.Large;
+            this.SneRibbonButton.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.SneRibbonButton_OnClick);
             // 
             // imageListRibbonButtons32x32
             // 
@@ -159,11 +159,11 @@ namespace XLSplitNames
             // 
             // adxExcelEvents
             // 
-            this.adxExcelEvents.SheetDeactivate += new ObroVik.MSO.ADXHostActiveObject_EventHandler(this.adxExcelEvents_SheetDeactivate);
-            this.adxExcelEvents.WindowActivate += new ObroVik.MSO.ADXHostWindow_EventHandler(this.adxExcelEvents_WindowActivate);
-            this.adxExcelEvents.WindowResize += new ObroVik.MSO.ADXHostWindow_EventHandler(this.adxExcelEvents_WindowResize);
-            this.adxExcelEvents.SheetActivate += new ObroVik.MSO.ADXHostActiveObject_EventHandler(this.adxExcelEvents_SheetActivate);
-            this.adxExcelEvents.WindowDeactivate += new ObroVik.MSO.ADXHostWindow_EventHandler(this.adxExcelEvents_WindowDeactivate);
+            this.adxExcelEvents.SheetDeactivate += new AddinExpress.MSO.ADXHostActiveObject_EventHandler(this.adxExcelEvents_SheetDeactivate);
+            this.adxExcelEvents.WindowActivate += new AddinExpress.MSO.ADXHostWindow_EventHandler(this.adxExcelEvents_WindowActivate);
+            this.adxExcelEvents.WindowResize += new AddinExpress.MSO.ADXHostWindow_EventHandler(this.adxExcelEvents_WindowResize);
+            this.adxExcelEvents.SheetActivate += new AddinExpress.MSO.ADXHostActiveObject_EventHandler(this.adxExcelEvents_SheetActivate);
+            this.adxExcelEvents.WindowDeactivate += new AddinExpress.MSO.ADXHostWindow_EventHandler(this.adxExcelEvents_WindowDeactivate);
             // 
             // defaultLookAndFeel
             // 
@@ -172,14 +172,14 @@ namespace XLSplitNames
             // AddinModule
             // 
             this.AddinName = "Split Names for Microsoft Excel";
-            this.LoadBehavior = ObroVik.MSO.ADXLoadBehavior.lbConnectFirstTime;
+            this.LoadBehavior = AddinExpress.MSO.ADXLoadBehavior.lbConnectFirstTime;
             this.Namespace = "http://schemas.add-in-express.com/excel/customui";
-            this.SupportedApps = ObroVik.MSO.ADXOfficeHostApp.ohaExcel;
-            this.AddinFinalize += new ObroVik.MSO.ADXEvents_EventHandler(this.AddinModule_AddinFinalize);
-            this.AddinInitialize += new ObroVik.MSO.ADXEvents_EventHandler(this.AddinModule_AddinInitialize);
-            this.OnError += new ObroVik.MSO.ADXError_EventHandler(this.AddinModule_OnError);
-            this.OfficeColorSchemeChanged += new ObroVik.MSO.OfficeColorSchemeChanged_EventHandler(this.AddinModule_OfficeColorSchemeChanged);
-            this.AddinStartupComplete += new ObroVik.MSO.ADXEvents_EventHandler(this.AddinModule_AddinStartupComplete);
+            this.SupportedApps = AddinExpress.MSO.ADXOfficeHostApp.ohaExcel;
+            this.AddinFinalize += new AddinExpress.MSO.ADXEvents_EventHandler(this.AddinModule_AddinFinalize);
+            this.AddinInitialize += new AddinExpress.MSO.ADXEvents_EventHandler(this.AddinModule_AddinInitialize);
+            this.OnError += new AddinExpress.MSO.ADXError_EventHandler(this.AddinModule_OnError);
+            this.OfficeColorSchemeChanged += new AddinExpress.MSO.OfficeColorSchemeChanged_EventHandler(this.AddinModule_OfficeColorSchemeChanged);
+            this.AddinStartupComplete += new AddinExpress.MSO.ADXEvents_EventHandler(this.AddinModule_AddinStartupComplete);
         }
 
         public override System.ComponentModel.IContainer GetContainer()
@@ -192,13 +192,13 @@ namespace XLSplitNames
         [ComRegisterFunctionAttribute]
         public static void AddinRegister(Type t)
         {
-            ObroVik.MSO.ADXAddinModule.ADXRegister(t);
+            AddinExpress.MSO.ADXAddinModule.ADXRegister(t);
         }
 
         [ComUnregisterFunctionAttribute]
         public static void AddinUnregister(Type t)
         {
-            ObroVik.MSO.ADXAddinModule.ADXUnregister(t);
+            AddinExpress.MSO.ADXAddinModule.ADXUnregister(t);
         }
 
         public override void UninstallControls()
@@ -210,7 +210,7 @@ namespace XLSplitNames
         {
             get
             {
-                return ObroVik.MSO.ADXAddinModule.CurrentInstance as AddinModule;
+                return AddinExpress.MSO.ADXAddinModule.CurrentInstance as AddinModule;
             }
         }
 

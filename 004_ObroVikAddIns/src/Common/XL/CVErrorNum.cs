@@ -1,5 +1,5 @@
 using System.Runtime.InteropServices;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 
 namespace ObroVik.AddIns.Common.XL
 {

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using ObroVik.AddIns.XL;
 
 

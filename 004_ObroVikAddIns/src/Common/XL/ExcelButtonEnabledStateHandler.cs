@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using Excel = Microsoft.Office.Interop.Excel;
 using ObroVik.AddIns.XL;
 using System.Windows.Forms;

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using System.Diagnostics;
 using ObroVik.AddIns.Common;
 

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 using ObroVik.AddIns.Common;
 using ObroVik.AddIns.Common.Windows;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using ObroVik.AddIns.Common.XL;
 using ObroVik.AddIns.XL;
 using DevExpress.LookAndFeel;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using ObroVik.AddIns.XL;
 using Microsoft.Office.Interop.Excel;
 using System.Runtime.InteropServices;

@@ -39,7 +39,7 @@ namespace ObroVik.Addins.Common
 			return retVal;
 		}
 
-		public static Boolean CheckSupportedOfficeVersion(ObroVik.MSO.ADXAddinModule addinModule)
+		public static Boolean CheckSupportedOfficeVersion(AddinExpress.MSO.ADXAddinModule addinModule)
 		{
 			Boolean retVal = addinModule.HostMajorVersion <= OFFICE_LATEST_SUPPORTED_VERSION;
 			return retVal;
@@ -49,7 +49,7 @@ namespace ObroVik.Addins.Common
 		/// The message box and the download page appear only when the version fails and a non-empty
 		/// message is given; otherwise this is a silent check.
 		/// </summary>
-		public static Boolean CheckSupportedOfficeVersion(ObroVik.MSO.ADXAddinModule addinModule,
+		public static Boolean CheckSupportedOfficeVersion(AddinExpress.MSO.ADXAddinModule addinModule,
 				string productNameShort, string message)
 		{
 			Boolean retVal = CheckSupportedOfficeVersion(addinModule);

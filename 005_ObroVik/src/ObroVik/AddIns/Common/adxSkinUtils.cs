@@ -15,17 +15,17 @@ namespace ObroVik.AddIns.Common
 		}
 		#endregion Constants
 
-		public static string GetSkinName(ObroVik.MSO.OfficeColorScheme theme)
+		public static string GetSkinName(AddinExpress.MSO.OfficeColorScheme theme)
 		{
 			// Black and silver themes get their own skin; every other theme gets the default skin,
 			// Blue.
 			string sRet = SkinNames.Blue;
 			switch (theme)
 			{
-				case ObroVik.MSO.OfficeColorScheme.BlackTheme:
+				case AddinExpress.MSO.OfficeColorScheme.BlackTheme:
 					sRet = SkinNames.Black;
 					break;
-				case ObroVik.MSO.OfficeColorScheme.SilverTheme:
+				case AddinExpress.MSO.OfficeColorScheme.SilverTheme:
 					sRet = SkinNames.Gray;
 					break;
 				default:
@@ -40,17 +40,17 @@ namespace ObroVik.AddIns.Common
 		/// </summary>
 		public static int SkinNameToThemeIndex(string skinName)
 		{
-			int nRet = (int)ObroVik.MSO.OfficeColorScheme.DefaultTheme;
+			int nRet = (int)AddinExpress.MSO.OfficeColorScheme.DefaultTheme;
 			switch (skinName)
 			{
 				case SkinNames.Black:
-					nRet = (int)ObroVik.MSO.OfficeColorScheme.BlackTheme;
+					nRet = (int)AddinExpress.MSO.OfficeColorScheme.BlackTheme;
 					break;
 				case SkinNames.Gray:
-					nRet = (int)ObroVik.MSO.OfficeColorScheme.SilverTheme;
+					nRet = (int)AddinExpress.MSO.OfficeColorScheme.SilverTheme;
 					break;
 				default:
-					nRet = (int)ObroVik.MSO.OfficeColorScheme.DefaultTheme;
+					nRet = (int)AddinExpress.MSO.OfficeColorScheme.DefaultTheme;
 					break;
 			}
 			return nRet;

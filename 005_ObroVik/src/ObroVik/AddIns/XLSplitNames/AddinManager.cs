@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using Microsoft.Office.Interop.Excel;
 
-using ObroVik.MSO;
+using AddinExpress.MSO;
 
 using ObroVik.AddIns.Common;
 using ObroVik.AddIns.Common.Marketing;

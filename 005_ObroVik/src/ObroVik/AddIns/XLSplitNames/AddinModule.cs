@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Excel;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using ObroVik.AddIns.Common;
 using ObroVik.AddIns.Templates;
 using ObroVik.AddIns.XL;
@@ -16,8 +16,8 @@ namespace ObroVik.AddIns.XLSplitNames {
 
     private bool isBuyNowShouldBeShown = false;
 
-    private ObroVik.MSO.ADXRibbonTab adxRibbonTab1;
-    private ObroVik.MSO.ADXExcelAppEvents excelEvents;
+    private AddinExpress.MSO.ADXRibbonTab adxRibbonTab1;
+    private AddinExpress.MSO.ADXExcelAppEvents excelEvents;
     private System.ComponentModel.IContainer components;
 
     public AddinModule() {
@@ -68,18 +68,18 @@ namespace ObroVik.AddIns.XLSplitNames {
 
     private void InitializeComponent() {
       this.components = new System.ComponentModel.Container();
-      this.adxRibbonTab1 = new ObroVik.MSO.ADXRibbonTab(this.components);
-      this.excelEvents = new ObroVik.MSO.ADXExcelAppEvents(this.components);
+      this.adxRibbonTab1 = new AddinExpress.MSO.ADXRibbonTab(this.components);
+      this.excelEvents = new AddinExpress.MSO.ADXExcelAppEvents(this.components);
       this.adxRibbonTab1.Caption = "Ixnenex Data";
       this.adxRibbonTab1.Id = "TabIxnenex";
-      this.adxRibbonTab1.Ribbons = ObroVik.MSO.ADXRibbons.msrExcelWorkbook;
+      this.adxRibbonTab1.Ribbons = AddinExpress.MSO.ADXRibbons.msrExcelWorkbook;
       this.adxRibbonTab1.Shared = true;
-      this.excelEvents.WorkbookActivate += new ObroVik.MSO.ADXHostActiveObject_EventHandler(this.excelEvents_WorkbookActivate);
+      this.excelEvents.WorkbookActivate += new AddinExpress.MSO.ADXHostActiveObject_EventHandler(this.excelEvents_WorkbookActivate);
       this.AddinName = "Ixnenex Split Names for Microsoft Excel";
       this.Namespace = "http://schemas.add-in-express.com/excel/customui";
-      this.SupportedApps = ObroVik.MSO.ADXOfficeHostApp.ohaExcel;
-      this.AddinStartupComplete += new ObroVik.MSO.ADXEvents_EventHandler(this.AddinModule_AddinStartupComplete);
-      this.OnRibbonBeforeCreate += new ObroVik.MSO.ADXRibbonBeforeCreate_EventHandler(this.AddinModule_OnRibbonBeforeCreate);
+      this.SupportedApps = AddinExpress.MSO.ADXOfficeHostApp.ohaExcel;
+      this.AddinStartupComplete += new AddinExpress.MSO.ADXEvents_EventHandler(this.AddinModule_AddinStartupComplete);
+      this.OnRibbonBeforeCreate += new AddinExpress.MSO.ADXRibbonBeforeCreate_EventHandler(this.AddinModule_OnRibbonBeforeCreate);
     }
     #endregion
 
@@ -103,10 +103,10 @@ namespace ObroVik.AddIns.XLSplitNames {
     }
     #endregion
   
-    public ObroVik.MSO.ADXExcelAppEvents GetEvents() {
+    public AddinExpress.MSO.ADXExcelAppEvents GetEvents() {
       return this.excelEvents;
     }
-    public ObroVik.MSO.ADXAddinModule Instance {
+    public AddinExpress.MSO.ADXAddinModule Instance {
       get {
         return this;
       }

@@ -1,5 +1,5 @@
 using System;
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using System.Runtime.InteropServices;
 
 namespace ObroVik.AddIns.XLSplitNames {

@@ -1,4 +1,4 @@
-using ObroVik.MSO;
+using AddinExpress.MSO;
 using Excel = Microsoft.Office.Interop.Excel;
 
 namespace ObroVik.Addins.Common.XL
