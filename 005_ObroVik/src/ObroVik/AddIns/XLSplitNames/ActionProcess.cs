@@ -87,28 +87,28 @@ namespace ObroVik.AddIns.XLSplitNames {
     }
 
     public bool Run() {
-      bool oldui = false;
-      bool oldwsev = false;
+      bool vEnableEvents = false;
+      bool vAutoExpandListRange = false;
       DoStartSearch();
 
       // Events, screen updating and table auto-expansion are turned off while writing. The finally
       // block puts events and auto-expansion back and always turns screen updating on again.
       adxExcelUtils.Application.ScreenUpdating = false;
-      oldui = adxExcelUtils.Application.EnableEvents;
+      vEnableEvents = adxExcelUtils.Application.EnableEvents;
       adxExcelUtils.Application.EnableEvents = false;
 
-      object oldrow = null;
+      object autoCorrectSettings = null;
 
       // AutoCorrect is reached by late binding because AutoExpandListRange exists only from
-      // version 11. The same version check guards the restore in finally, so oldrow is never null
-      // there.
+      // version 11. The same version check guards the restore in finally, so autoCorrectSettings
+      // is never null there.
       if ((int)adxExcelUtils.Application.appVersion >= 11) {
-        oldrow = adxExcelUtils.Application.excelApp.GetType().InvokeMember("AutoCorrect",
+        autoCorrectSettings = adxExcelUtils.Application.excelApp.GetType().InvokeMember("AutoCorrect",
                   BindingFlags.GetProperty, null, adxExcelUtils.Application.excelApp, null);
-        oldwsev = (bool)oldrow.GetType().InvokeMember("AutoExpandListRange",
-                  BindingFlags.GetProperty, null, oldrow, null);
-        oldrow.GetType().InvokeMember("AutoExpandListRange", BindingFlags.SetProperty,
-                  null, oldrow, new object[] { false });
+        vAutoExpandListRange = (bool)autoCorrectSettings.GetType().InvokeMember("AutoExpandListRange",
+                  BindingFlags.GetProperty, null, autoCorrectSettings, null);
+        autoCorrectSettings.GetType().InvokeMember("AutoExpandListRange", BindingFlags.SetProperty,
+                  null, autoCorrectSettings, new object[] { false });
       }
 
       try {
@@ -129,18 +129,18 @@ namespace ObroVik.AddIns.XLSplitNames {
 
       } finally {
         if ((int)adxExcelUtils.Application.appVersion >= 11) {
-          oldrow.GetType().InvokeMember("AutoExpandListRange", BindingFlags.SetProperty,
-                    null, oldrow, new object[] { oldwsev });
+          autoCorrectSettings.GetType().InvokeMember("AutoExpandListRange", BindingFlags.SetProperty,
+                    null, autoCorrectSettings, new object[] { vAutoExpandListRange });
         }
 
-        adxExcelUtils.Application.EnableEvents = oldui;
+        adxExcelUtils.Application.EnableEvents = vEnableEvents;
         adxExcelUtils.Application.StatusBar = false;
         adxExcelUtils.Application.ScreenUpdating = true;
 
-        if (oldrow != null) {
-          adxUtils.ReleaseComObject(oldrow);
+        if (autoCorrectSettings != null) {
+          adxUtils.ReleaseComObject(autoCorrectSettings);
         }
-        oldrow = null;
+        autoCorrectSettings = null;
 
         DoFinishSearch();
       }
@@ -170,7 +170,7 @@ namespace ObroVik.AddIns.XLSplitNames {
       // Output column numbers follow the enum order of the selected flags. For example, with only
       // FirstName and LastName selected they get columns 1 and 2.
       foreach (var npv in Enum.GetValues(typeof(NamePartValues))) {
-        np = (NamePartValues)(int)npv;
+        np = (NamePartValues)npv;
         if (np == NamePartValues.None)
           continue;
         if ((np & Options.NameParts) == np) {
@@ -191,7 +191,7 @@ namespace ObroVik.AddIns.XLSplitNames {
           srcRange = srcRange.get_Offset(offsetRows);
         }
 
-        Excel.Range headerRange = resultTopLeftCell.get_Resize(1, (int)Options.NamePartsCount);
+        Excel.Range headerRange = resultTopLeftCell.get_Resize(1, Options.NamePartsCount);
         foreach (var kvp in nameParts) {
           ((Excel.Range)headerRange[1, kvp.Value]).set_Value(System.Type.Missing, Consts.arrNamePartsTableHeader[kvp.Key]);
         }
@@ -261,7 +261,7 @@ namespace ObroVik.AddIns.XLSplitNames {
               }
 
               object[,] str = (object[,])System.Array.CreateInstance(typeof(object),
-                                          new int[] { arr.GetLength(0), (int)Options.NamePartsCount }, new int[] { 1, 1 });
+                                          new int[] { arr.GetLength(0), Options.NamePartsCount }, new int[] { 1, 1 });
 
               for (int k = arr.GetLowerBound(0); k <= arr.GetUpperBound(0); k++) {
                 val = arr[k, 1];
@@ -288,7 +288,7 @@ namespace ObroVik.AddIns.XLSplitNames {
               // sheet positions and hidden rows are skipped over.
               rel = curArea.Columns.Row - SourceColumnRange.Row + 1;
 
-              targetFio = ((Excel.Range)resultData[rel, 1]).get_Offset(arrOffset, 0).get_Resize(arrCount, (int)Options.NamePartsCount);
+              targetFio = ((Excel.Range)resultData[rel, 1]).get_Offset(arrOffset, 0).get_Resize(arrCount, Options.NamePartsCount);
               arrOffset += arrCount;
               targetFio.set_Value(System.Type.Missing, str);
 
