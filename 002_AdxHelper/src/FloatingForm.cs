@@ -457,17 +457,17 @@ namespace AdxHelper
                         catch
                         {
                         }
-                        int lic = unchecked((int)msg.LParam.ToInt64());
+                        int lp = unchecked((int)msg.LParam.ToInt64());
                         if (hitTest == WinAPI.HitTestValues.HTCAPTION)
                         {
                             // Screen coordinates are packed in LParam as low word X and high word
                             // Y. Each word is read as a signed 16-bit value, so positions left of
                             // or above the primary monitor stay negative.
-                            ptStartDrag = new Point((short)(lic & 0xFFFF), (short)((lic >> 16) & 0xFFFF));
+                            ptStartDrag = new Point((short)(lp & 0xFFFF), (short)((lp >> 16) & 0xFFFF));
                         }
                         else if ((dockRegion != null) && dockRegion.CheckHitTest(hitTest))
                         {
-                            ptStartResize = new Point((short)(lic & 0xFFFF), (short)((lic >> 16) & 0xFFFF));
+                            ptStartResize = new Point((short)(lp & 0xFFFF), (short)((lp >> 16) & 0xFFFF));
                             // Records the current size in the region before its layout preview is
                             // shown for a resize.
                             dockRegion.SetArea(Size);
