@@ -125,10 +125,10 @@ namespace ObroVik.AddIns.AdxControls
             if (!string.IsNullOrEmpty(this.Text))
             {
                 size = Utils.MeasureText(this.Text, this.currentStyle.GetFont(ControlState.Normal));
-                width += size.Width + ((int)DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Horizontal));
+                width += size.Width + DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Horizontal);
                 // With text, the height is replaced rather than added to, and minHeight below
                 // keeps the glyph from being clipped.
-                height = size.Height + (int)DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Vertical);
+                height = size.Height + DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Vertical);
             }
 
             if (height < minHeight)
@@ -392,7 +392,7 @@ namespace ObroVik.AddIns.AdxControls
                 var glyphSize = sourceImage.Size;
                 // The glyph is vertically centered in the padded area and drawn square at the
                 // strip's width.
-                glyphRect = new Rectangle(controlRect.X + (int)DPIUtils.GetSizeFromDpiInt(this.currentStyle.GlyphPaddings.Left), controlRect.Y + Convert.ToInt32((controlRect.Height - glyphSize.Width) / 2), glyphSize.Width, glyphSize.Width);
+                glyphRect = new Rectangle(controlRect.X + DPIUtils.GetSizeFromDpiInt(this.currentStyle.GlyphPaddings.Left), controlRect.Y + Convert.ToInt32((controlRect.Height - glyphSize.Width) / 2), glyphSize.Width, glyphSize.Width);
                 CheckBox.DrawCheckbox(e.Graphics, glyphRect, this.currentStyle, state, this.CheckState);
             }
 
@@ -409,16 +409,16 @@ namespace ObroVik.AddIns.AdxControls
                 // without one only the left text padding applies.
                 if (null != sourceImage)
                 {
-                    x += glyphRect.Width + (int)DPIUtils.GetSizeFromDpiInt(this.currentStyle.GlyphPaddings.Horizontal);
-                    width -= glyphRect.Width + (int)DPIUtils.GetSizeFromDpiInt(this.currentStyle.GlyphPaddings.Horizontal);
+                    x += glyphRect.Width + DPIUtils.GetSizeFromDpiInt(this.currentStyle.GlyphPaddings.Horizontal);
+                    width -= glyphRect.Width + DPIUtils.GetSizeFromDpiInt(this.currentStyle.GlyphPaddings.Horizontal);
                 }
                 else
                 {
-                    x += (int)DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Left);
-                    width -= (int)DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Horizontal);
+                    x += DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Left);
+                    width -= DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Horizontal);
                 }
 
-                textRect = new Rectangle(x, controlRect.Y + (int)DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Top), width, controlRect.Height - (int)DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Vertical));
+                textRect = new Rectangle(x, controlRect.Y + DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Top), width, controlRect.Height - DPIUtils.GetSizeFromDpiInt(this.currentStyle.TextPaddings.Vertical));
 
                 var flags = TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak | TextFormatFlags.NoPadding;
                 var font = this.currentStyle.GetFont(state);
