@@ -157,9 +157,8 @@ namespace ObroVik.AddIns.Templates
 
 		private int OnCallKeyboardHook(IntPtr wParam, IntPtr lParam, ref bool handled)
 		{
-			// 27 is the Escape virtual key code. It only sets the flag; the job has to poll Cancel
-			// to stop.
-			if (wParam.ToInt32() == 27)
+			// Escape only sets the flag; the job has to poll Cancel to stop.
+			if (wParam.ToInt32() == (int)Keys.Escape)
 				cancel = true;
 
 			return 0;
