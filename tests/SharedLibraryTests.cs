@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using ObroVik.AddIns.Common;
@@ -164,6 +167,78 @@ namespace ObroVik.Tests
             {
                 logger.Dispose();
                 Directory.Delete(made, true);
+            }
+        }
+
+        [Fact]
+        public void Logger_SkipsAnOldFileItCannotDeleteAndStarts()
+        {
+            // Twelve old files, the oldest made undeletable with chattr +i (root on ext4; where that
+            // can't be done, the case can't be shown): pruning to ten skips it and deletes the next.
+            string folder = Path.Combine(Path.GetTempPath(), ObroVik.AddIns.Templates.Localization.strings.LoggerFolderName, "Logs", "obrovik-tests-prune");
+            Directory.CreateDirectory(folder);
+            string[] files = Enumerable.Range(0, 12).Select(i => Path.Combine(folder, "old" + i + ".log")).ToArray();
+            for (int i = 0; i < files.Length; i++)
+            {
+                File.WriteAllText(files[i], "");
+                File.SetLastWriteTime(files[i], DateTime.Now.AddDays(i - 30));
+            }
+            Logger logger = null;
+            try
+            {
+                if (!Chattr("+i", files[0]))
+                    return;
+                Assert.True(Task.Run(() => logger = new Logger("obrovik-tests-prune", "1.2", false, true)).Wait(10000), "the logger's start hangs");
+                Assert.Equal(new[] { true, false, true }, files.Take(3).Select(File.Exists));
+            }
+            finally
+            {
+                Chattr("-i", files[0]);
+                if (logger != null)
+                    logger.Dispose();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        static bool Chattr(string flag, string file)
+        {
+            try
+            {
+                using (Process chattr = Process.Start(new ProcessStartInfo("chattr", flag + " " + file) { UseShellExecute = false, RedirectStandardError = true }))
+                {
+                    chattr.WaitForExit();
+                    return chattr.ExitCode == 0;
+                }
+            }
+            catch (Win32Exception)
+            {
+                return false;
+            }
+        }
+
+        [Fact]
+        public void ColorPicker_MoreColoursGivesThePaletteSlotItsOwnColourBack()
+        {
+            var app = SplitNamesTests.NewExcel();
+            Excel.Workbook book = app.Workbooks.Add();
+            book.Colors[32] = 0x123456;
+            using (var picker = new ObroVik.AddIns.AdxControls.ColorPicker { Color = Color.Red })
+            {
+                // The stand-in's edit-colour dialog is cancelled, as Excel's is by the user.
+                typeof(ObroVik.AddIns.AdxControls.ColorPicker).GetMethod("showColorsDialog", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(picker, null);
+                Assert.Equal(0x123456, book.Colors[32]);
+                Assert.Equal(Color.Red, picker.Color);
+            }
+        }
+
+        [Fact]
+        public void SelectRangeDialog_TheDesignerKeepsHeaderAndFilterOptionsThatDifferFromTheStart()
+        {
+            using (var dialog = new SelectRangeDialog { ExcludeHeaderRow = false, ExcludeFilteredHeader = true })
+            {
+                PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(dialog);
+                Assert.True(properties["ExcludeHeaderRow"].ShouldSerializeValue(dialog));
+                Assert.True(properties["ExcludeFilteredHeader"].ShouldSerializeValue(dialog));
             }
         }
 

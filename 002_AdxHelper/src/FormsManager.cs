@@ -564,9 +564,9 @@ namespace AdxHelper
 
             if (GetMessageHookHandler != null)
             {
-                // The first argument is true only when the message arrived inside a message-box
-                // loop.
-                GetMessageHookHandler(wParam == (IntPtr)WinAPI.MSGFType.MSGF_MESSAGEBOX, msg.ToMessage());
+                // The first argument is true when the message is being removed from the queue
+                // (PM_REMOVE).
+                GetMessageHookHandler(wParam == (IntPtr)WinAPI.PM_REMOVE, msg.ToMessage());
             }
             return 0;
         }

@@ -472,29 +472,29 @@ namespace ObroVik.AddIns.AdxControls
           {
             colorDialog = Dialogs[XlBuiltInDialog.xlDialogEditColor];
             // The chosen colour is written into workbook palette slot 32 so the edit dialog opens
-            // showing it; the slot's prior value is read back only after this write, so the
-            // restore below puts back this colour, not the workbook's original one.
+            // showing it; the slot's prior value is read first, so the restore below puts back the
+            // workbook's original colour.
+            colorDlgResult = wb.Colors[defaultColorIndex];
             wb.Colors[defaultColorIndex] = ColorTranslator.ToOle(Color);
             if (colorDialog != null)
             {
-              colorDlgResult = wb.Colors[defaultColorIndex];
               // Focus is captured before the modal Excel dialog takes it, so it can be handed back
               // to the same window afterwards.
               IntPtr hWnd = NativeMethods.GetFocus();
-              // Show returns true only when the dialog is confirmed; on cancel the palette slot
-              // keeps the picker's colour and Color is left unchanged.
+              // Show returns true only when the dialog is confirmed; on cancel Color is left
+              // unchanged. Either way the palette slot gets its original colour back.
               if (colorDialog.Show(defaultColorIndex, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value))
               {
                 // The edited colour is read from the palette slot before the slot is restored,
                 // since the dialog reports its result only through the workbook palette.
                 tempWbColor = wb.Colors[defaultColorIndex];
-                wb.Colors[defaultColorIndex] = colorDlgResult;
                 // Palette entries come back as OLE colour integers, so they are converted back to
                 // a System.Drawing.Color; assigning Color raises ColorChanged only if the value
                 // differs.
                 Color color = ColorTranslator.FromOle(Convert.ToInt32(tempWbColor));
                 Color = color;
               }
+              wb.Colors[defaultColorIndex] = colorDlgResult;
               NativeMethods.SetFocus(hWnd);
                 if (!OwnerIsTaskPane)
               {

@@ -173,18 +173,18 @@ namespace ObroVik.AddIns.Common
           return;
 
         var filesByDate = files.OrderBy(f => f.LastWriteTime).ToList();
-        // Files are deleted oldest first by last write time; a file that cannot be deleted stays
-        // first in the list, so deletion is retried on it.
+        // Files are deleted oldest first by last write time; a file that cannot be deleted is
+        // skipped and stays on disk.
         while (filesByDate.Count > maxLogFilesCount && filesByDate.Count > 0)
         {
           try
           {
             File.Delete(filesByDate[0].FullName);
-            filesByDate.RemoveAt(0);
           }
           catch (Exception)
           {
           }
+          filesByDate.RemoveAt(0);
         }
       }
       catch (Exception)

@@ -52,7 +52,7 @@ namespace ObroVik.AddIns.Windows
 			GWL_WNDPROC = -4,
 		}
 
-		public delegate int WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam);
+		public delegate IntPtr WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam);
 		/// <summary>
 		/// A handler that sets handled returns the result itself; otherwise the window's own procedure runs.
 		/// </summary>

@@ -107,13 +107,13 @@ namespace ObroVik.AddIns.XL
         /// <summary>
         /// Indicates whether to exclude table header (top row).
         /// </summary>
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         public bool ExcludeHeaderRow { get; set; }
 
         /// <summary>
         /// Indicates whether to exclude filtered out rows from selection (to show this range, the filter must be removed).
         /// </summary>
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         public bool ExcludeFilteredHeader { get; set; }
 
         /// <summary>

@@ -155,7 +155,7 @@ namespace ObroVik.AddIns.Common.Windows
         /// <param name="wParam">First message parameter</param>
         /// <param name="lParam">Second message parameter</param>
         /// <returns>Result processing message</returns>
-        private int WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam)
+        private IntPtr WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam)
         {
             // A handler sets Instead to true to return its own result and skip the original
             // procedure; with several handlers, Instead is shared and only the last handler's
@@ -166,12 +166,12 @@ namespace ObroVik.AddIns.Common.Windows
                 int Result = OnCallWndProc(hwnd, uMsg, wParam, lParam, ref Instead);
 
                 if (!Instead)
-                    return (int)WinAPI.CallWindowProc(oldWindowProc, hwnd, uMsg, wParam, lParam);
+                    return WinAPI.CallWindowProc(oldWindowProc, hwnd, uMsg, wParam, lParam);
                 else
-                    return Result;
+                    return (IntPtr)Result;
             }
             else
-                return (int)WinAPI.CallWindowProc(oldWindowProc, hwnd, uMsg, wParam, lParam);
+                return WinAPI.CallWindowProc(oldWindowProc, hwnd, uMsg, wParam, lParam);
         }
 
         #endregion

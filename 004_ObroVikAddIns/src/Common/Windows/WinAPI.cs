@@ -13,7 +13,7 @@ namespace ObroVik.AddIns.Common.Windows
     {
         public const int GWL_WNDPROC = (int)NM.WindowLongParam.GWL_WNDPROC;
 
-        public delegate int WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam);
+        public delegate IntPtr WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam);
 
         /// <summary>
         /// A handler that sets Instead returns the result itself; otherwise the window's own

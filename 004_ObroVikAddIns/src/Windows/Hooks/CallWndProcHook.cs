@@ -104,17 +104,17 @@ namespace ObroVik.AddIns.Windows.Hooks
 		/// Falls back to the saved procedure unless a handler sets bHandled, so unhandled messages
 		/// keep their default behaviour.
 		/// </summary>
-		private int WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam) {
+		private IntPtr WndProc(IntPtr hwnd, int uMsg, IntPtr wParam, IntPtr lParam) {
 			bool bHandled = false;
 			if (OnCallWndProc != null) {
 				int i = OnCallWndProc(hwnd, uMsg, wParam, lParam, ref bHandled);
 				if (!bHandled)
-					return (int)NativeMethods.CallWindowProc(oldWindowProc, hwnd, uMsg, wParam, lParam);
+					return NativeMethods.CallWindowProc(oldWindowProc, hwnd, uMsg, wParam, lParam);
 				else
-					return i;
+					return (IntPtr)i;
 			}
 			else {
-				return (int)NativeMethods.CallWindowProc(oldWindowProc, hwnd, uMsg, wParam, lParam);
+				return NativeMethods.CallWindowProc(oldWindowProc, hwnd, uMsg, wParam, lParam);
 			}
 		}
 	}

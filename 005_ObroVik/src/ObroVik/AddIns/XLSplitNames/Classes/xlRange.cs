@@ -139,7 +139,7 @@ namespace ObroVik.AddIns.XLSplitNames.Classes
                         if (DataRange != null)
                             adxUtils.ReleaseComObject(DataRange);
 
-                        DataRange = null;
+                        dataRange = null;
 
                         // Switching the header off when it sat above puts that row back into the
                         // data, so a 5-row body becomes 6 rows starting one row higher.
