@@ -150,15 +150,6 @@ namespace ObroVik.NativeMethods
 			HC_ACTION = 0
 		}
 
-		/// <summary>
-		/// Code passed in wParam of a message-filter hook; it equals PM_REMOVE of a get-message hook.
-		/// </summary>
-		public enum MSGFType
-		{
-			MSGF_DIALOGBOX = 0,
-			MSGF_MESSAGEBOX = 1
-		}
-
 		public enum WindowStyles
 		{
 			WS_MAXIMIZE = 0x01000000
